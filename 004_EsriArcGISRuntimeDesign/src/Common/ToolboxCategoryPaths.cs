@@ -1,0 +1,12 @@
+using Microsoft.Windows.Design.Interaction;
+
+namespace Esri.ArcGISRuntime.Design.Common
+{
+    static class ToolboxCategoryPaths
+    {
+        /// <summary>
+        /// Toolbox group name for these controls; changing it moves them to another group.
+        /// </summary>
+        public const string ESRI = "ArcGIS Runtime";
+    }
+}
