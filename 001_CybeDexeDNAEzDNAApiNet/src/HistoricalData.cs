@@ -29,6 +29,27 @@ namespace CybeDex.eDNA.EzDNAApiNet
     }
 
     /// <summary>
+    /// Native history return codes that the matrix reads act on.
+    /// </summary>
+    public enum ResultCodes
+    {
+        S_OK = 0,
+        WARN_NO_DATA_FOUND = 10,
+        S_ULWW_V1_AV_DATA_TS_DATA = 31,
+        WARN_DUP_DATA_TIMES_REMOVED = -77
+    }
+
+    /// <summary>
+    /// State of a point in the high-speed matrix read.
+    /// </summary>
+    public enum T_HSPointStatus : ushort
+    {
+        Unused = 0,
+        Success = 1,
+        Failed = 2
+    }
+
+    /// <summary>
     /// Return status codes from the history conversation
     /// </summary>
     public enum eDNAHistoryReturnStatus
@@ -109,6 +130,7 @@ namespace CybeDex.eDNA.EzDNAApiNet
     [Serializable, StructLayout(LayoutKind.Sequential, Size = 1131)]
     public struct T_DataPointValueList
     {
+        public const ushort KEY_INIT = 0, KEY_OK = 1, KEY_ERROR = 2;
         public string PointId;
         public int Error;
         public ulong Key;

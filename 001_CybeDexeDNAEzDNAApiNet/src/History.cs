@@ -1375,31 +1375,31 @@ namespace CybeDex.eDNA.EzDNAApiNet
                 {
                     switch (makeVar)
                     {
-                        case (UInt16)(HistClProp.HIS_RAW):
+                        case (UInt16)(eDNAHistoryEnum.EDNA_HIST_RAW):
                             rc = DnaGetHistRawUTC(dataMatrix[u].PointId, (int)local.startSecs, (int)local.endSecs, out Key);
                             dataMatrix[u].Key = Key;
                             break;
-                        case (UInt16)(HistClProp.HIS_AVG):
+                        case (UInt16)(eDNAHistoryEnum.EDNA_HIST_AVG):
                             rc = DnaGetHistAvgUTC(dataMatrix[u].PointId, (int)local.startSecs, (int)local.endSecs, local.periodSecs, out Key);
                             dataMatrix[u].Key = Key;
                             break;
-                        case (UInt16)(HistClProp.HIS_SNAP):
+                        case (UInt16)(eDNAHistoryEnum.EDNA_HIST_SNAP):
                             rc = DnaGetHistSnapUTC(dataMatrix[u].PointId, (int)local.startSecs, (int)local.endSecs, local.periodSecs, out Key);
                             dataMatrix[u].Key = Key;
                             break;
-                        case (UInt16)(HistClProp.HIS_MIN):
+                        case (UInt16)(eDNAHistoryEnum.EDNA_HIST_MIN):
                             rc = DnaGetHistMinUTC(dataMatrix[u].PointId, (int)local.startSecs, (int)local.endSecs, local.periodSecs, out Key);
                             dataMatrix[u].Key = Key;
                             break;
-                        case (UInt16)(HistClProp.HIS_MAX):
+                        case (UInt16)(eDNAHistoryEnum.EDNA_HIST_MAX):
                             rc = DnaGetHistMaxUTC(dataMatrix[u].PointId, (int)local.startSecs, (int)local.endSecs, local.periodSecs, out Key);
                             dataMatrix[u].Key = Key;
                             break;
-                        case (UInt16)(HistClProp.HIS_INTERP):
+                        case (UInt16)(eDNAHistoryEnum.EDNA_HIST_INTERP):
                             rc = DnaGetHistInterpUTC(dataMatrix[u].PointId, (int)local.startSecs, (int)local.endSecs, local.periodSecs, out Key);
                             dataMatrix[u].Key = Key;
                             break;
-                        case (UInt16)(HistClProp.HIS_TOTAL):
+                        case (UInt16)(eDNAHistoryEnum.EDNA_HIST_TOTAL):
                             rc = DnaGetHistTotalUTC(dataMatrix[u].PointId, (int)local.startSecs, (int)local.endSecs, local.periodSecs, out Key);
                             dataMatrix[u].Key = Key;
                             break;
@@ -1462,31 +1462,31 @@ namespace CybeDex.eDNA.EzDNAApiNet
 
                             switch (makeVar)
                             {
-                                case (UInt16)(HistClProp.HIS_RAW):
+                                case (UInt16)(eDNAHistoryEnum.EDNA_HIST_RAW):
                                     rc = DnaGetHistRawUTC(dataMatrix[u].PointId, (int)lastDataValue.Seconds, (int)local.endSecs, out Key);
                                     dataMatrix[u].Key = Key;
                                     break;
-                                case (UInt16)(HistClProp.HIS_AVG):
+                                case (UInt16)(eDNAHistoryEnum.EDNA_HIST_AVG):
                                     rc = DnaGetHistAvgUTC(dataMatrix[u].PointId, (int)lastDataValue.Seconds, (int)local.endSecs, local.periodSecs, out Key);
                                     dataMatrix[u].Key = Key;
                                     break;
-                                case (UInt16)(HistClProp.HIS_SNAP):
+                                case (UInt16)(eDNAHistoryEnum.EDNA_HIST_SNAP):
                                     rc = DnaGetHistSnapUTC(dataMatrix[u].PointId, (int)lastDataValue.Seconds, (int)local.endSecs, local.periodSecs, out Key);
                                     dataMatrix[u].Key = Key;
                                     break;
-                                case (UInt16)(HistClProp.HIS_MIN):
+                                case (UInt16)(eDNAHistoryEnum.EDNA_HIST_MIN):
                                     rc = DnaGetHistMinUTC(dataMatrix[u].PointId, (int)lastDataValue.Seconds, (int)local.endSecs, local.periodSecs, out Key);
                                     dataMatrix[u].Key = Key;
                                     break;
-                                case (UInt16)(HistClProp.HIS_MAX):
+                                case (UInt16)(eDNAHistoryEnum.EDNA_HIST_MAX):
                                     rc = DnaGetHistMaxUTC(dataMatrix[u].PointId, (int)lastDataValue.Seconds, (int)local.endSecs, local.periodSecs, out Key);
                                     dataMatrix[u].Key = Key;
                                     break;
-                                case (UInt16)(HistClProp.HIS_INTERP):
+                                case (UInt16)(eDNAHistoryEnum.EDNA_HIST_INTERP):
                                     rc = DnaGetHistInterpUTC(dataMatrix[u].PointId, (int)lastDataValue.Seconds, (int)local.endSecs, local.periodSecs, out Key);
                                     dataMatrix[u].Key = Key;
                                     break;
-                                case (UInt16)(HistClProp.HIS_TOTAL):
+                                case (UInt16)(eDNAHistoryEnum.EDNA_HIST_TOTAL):
                                     rc = DnaGetHistTotalUTC(dataMatrix[u].PointId, (int)lastDataValue.Seconds, (int)local.endSecs, local.periodSecs, out Key);
                                     dataMatrix[u].Key = Key;
                                     break;

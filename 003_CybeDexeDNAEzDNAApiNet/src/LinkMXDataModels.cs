@@ -137,20 +137,4 @@ namespace CybeDex.eDNA.EzDNAApiNet {
         
         QUEUE_COUNT = 12,
     }
-
-    /// <summary>
-    /// Ensures that DLLs are used from the same name, as the library header.  Advisable to keep these identical.
-    /// </summary>
-    internal static class NativeDllImportNames
-    {
-        public const string eDnaXmlRemote = "ednaxmlremote.dll";
-
-        public const string EzDnaAPI = "ezdnaapi.dll";
-
-        /// <summary>
-        /// Library that every LinkMX import binds to. It is located through the normal DLL search
-        /// and loaded on the first call.
-        /// </summary>
-        public const string EzDNAServAPI = "ezdnaservapi.dll";
-    }
 }
