@@ -1,5 +1,3 @@
-using Microsoft.Windows.Design.Interaction;
-
 namespace Esri.ArcGISRuntime.Design.Common
 {
     static class ToolboxCategoryPaths
