@@ -1,11 +1,8 @@
 using GSF.Data;
 using GSF.Data.Model;
 using GSF.Security;
-using GSF.Web.Model;
-using GSF.Web.Model.Handlers;
 using LSCVSReport.Model;
 using Newtonsoft.Json.Linq;
-using openXDA.Model;
 using System;
 using System.Collections.Generic;
 using System.Data;
