@@ -287,10 +287,14 @@ namespace CybeDex.eDNA.EzDNAApiNet
                         // The parse uses en-US rules so it matches the fixed month/day format
                         // above. The thread culture is changed only for this one conversion.
                         Thread.CurrentThread.CurrentCulture = CultureInfo.CreateSpecificCulture("en-US");
-                        dt = Convert.ToDateTime(strTime.ToString().TrimEnd(new char[] { (char)0x00 }).Trim());
-                        // If Convert throws, the catch skips this line and the thread keeps the
-                        // en-US culture.
-                        Thread.CurrentThread.CurrentCulture = oldCulture;
+                        try
+                        {
+                            dt = Convert.ToDateTime(strTime.ToString().TrimEnd(new char[] { (char)0x00 }).Trim());
+                        }
+                        finally
+                        {
+                            Thread.CurrentThread.CurrentCulture = oldCulture;
+                        }
                     }
                 }
             }

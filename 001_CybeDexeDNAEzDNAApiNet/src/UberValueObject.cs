@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text;
 
 namespace CybeDex.eDNA.EzDNAApiNet
 {
@@ -74,7 +75,7 @@ namespace CybeDex.eDNA.EzDNAApiNet
                 case UberDataTypeEnum.UDR_DATA_TYPE_INT64:
                     return (this.i64Value == otherUberObjectCast.i64Value);
                 case UberDataTypeEnum.UDR_DATA_TYPE_MULTI_STATE:
-                    return (this.multiStateObject == otherUberObjectCast.multiStateObject);
+                    return this.multiStateObject.Equals(otherUberObjectCast.multiStateObject);
             }
 
             // This is reached only when the type value is outside the five handled cases.
@@ -124,7 +125,7 @@ namespace CybeDex.eDNA.EzDNAApiNet
             switch (uberDataTypeEnum)
             {
                 case UberDataTypeEnum.UDR_DATA_TYPE_STRING:
-                    strValue = BitConverter.ToString(inValueByte, 0);
+                    strValue = Encoding.Default.GetString(inValueByte).TrimEnd('\0');
                     dValue = (double)BitConverter.ToDouble(inValueByte, 0);
                     fValue = (float)BitConverter.ToSingle(inValueByte, 0);
                     break;

@@ -1,0 +1,279 @@
+/* Stand-in for the eDNA system behind the native client libraries: the in-memory model and the
+ * data file it is loaded from. Records, one a line, fields separated by '|', '#' starts a comment:
+ *   service|site.service|type|status|description
+ *   point|site.service.id|kind|value|time|status|units|description|long id|extended id
+ *     kind: A double, F float, I int64, S string (value is the text), D digital ("code label")
+ *     time: UTC seconds, with milliseconds as a fraction (1717236000.250)
+ *   sample|site.service.id|time|value|status          (a history sample, time as above)
+ *   statusmap|site.service|code|text                  (a service's custom status text)
+ *   clientuser|name                                   (the client's user id) */
+#define _GNU_SOURCE
+#include "edna.h"
+#include <ctype.h>
+#include <math.h>
+#include <stdio.h>
+#include <stdlib.h>
+#include <string.h>
+#include <strings.h>
+#include <time.h>
+
+model_t M;
+pthread_mutex_t model_lock = PTHREAD_RECURSIVE_MUTEX_INITIALIZER_NP;
+static char loaded_path[4096];
+static int loaded;
+
+#define GROW(arr, n) (arr = realloc(arr, sizeof(*(arr)) * ((n) + 1)), memset(&(arr)[n], 0, sizeof(*(arr))), &(arr)[(n)++])
+
+static void clear_model(void)
+{
+    for (int i = 0; i < M.npoints; i++)
+        free(M.points[i].samples);
+    free(M.points);
+    free(M.services);
+    free(M.statusmaps);
+    memset(&M, 0, sizeof M);
+}
+
+static void split_time(const char *text, int32_t *secs, int32_t *ms)
+{
+    double t = strtod(text, NULL);
+    *secs = (int32_t)floor(t);
+    *ms = (int32_t)lround((t - floor(t)) * 1000);
+}
+
+static void load_line(char *line)
+{
+    char *f[12] = {0};
+    int n = 0;
+    line[strcspn(line, "\r\n")] = 0;
+    if (line[0] == '#' || line[0] == 0)
+        return;
+    for (char *s = line; n < 12; n++) {
+        f[n] = s;
+        s = strchr(s, '|');
+        if (!s) { n++; break; }
+        *s++ = 0;
+    }
+    for (int i = n; i < 12; i++)
+        f[i] = "";
+
+    if (!strcmp(f[0], "service")) {
+        service_t *s = GROW(M.services, M.nservices);
+        put(s->name, sizeof s->name, f[1]);
+        put(s->type, sizeof s->type, f[2]);
+        put(s->status, sizeof s->status, f[3]);
+        put(s->desc, sizeof s->desc, f[4]);
+    } else if (!strcmp(f[0], "point")) {
+        point_t *p = GROW(M.points, M.npoints);
+        put(p->id, sizeof p->id, f[1]);
+        p->kind = f[2][0] ? (char)toupper((unsigned char)f[2][0]) : 'A';
+        if (p->kind == 'S') {
+            put(p->text, sizeof p->text, f[3]);
+        } else {
+            char *label;
+            p->value = strtod(f[3], &label);
+            while (*label == ' ') label++;
+            put(p->text, sizeof p->text, label);
+        }
+        split_time(f[4], &p->secs, &p->ms);
+        p->status = (uint16_t)strtoul(f[5], NULL, 0);
+        put(p->units, sizeof p->units, f[6]);
+        put(p->desc, sizeof p->desc, f[7]);
+        put(p->longid, sizeof p->longid, f[8]);
+        put(p->extid, sizeof p->extid, f[9]);
+    } else if (!strcmp(f[0], "sample")) {
+        point_t *p = find_point(f[1]);
+        int32_t secs, ms;
+        if (!p) return;
+        split_time(f[2], &secs, &ms);
+        add_sample(p, secs, ms, strtod(f[3], NULL), (uint16_t)strtoul(f[4], NULL, 0));
+    } else if (!strcmp(f[0], "statusmap")) {
+        statusmap_t *m = GROW(M.statusmaps, M.nstatusmaps);
+        put(m->service, sizeof m->service, f[1]);
+        m->code = (uint16_t)strtoul(f[2], NULL, 0);
+        put(m->text, sizeof m->text, f[3]);
+    } else if (!strcmp(f[0], "clientuser")) {
+        put(M.clientuser, sizeof M.clientuser, f[1]);
+    }
+}
+
+void enter(void)
+{
+    const char *path = getenv("EDNA_DATA");
+    pthread_mutex_lock(&model_lock);
+    if (!path) path = "";
+    if (loaded && !strcmp(path, loaded_path))
+        return;
+    clear_model();
+    put(loaded_path, sizeof loaded_path, path);
+    loaded = 1;
+    FILE *file = fopen(path, "r");
+    if (!file)
+        return;
+    char line[2048];
+    while (fgets(line, sizeof line, file))
+        load_line(line);
+    fclose(file);
+}
+
+void leave(void)
+{
+    pthread_mutex_unlock(&model_lock);
+}
+
+point_t *find_point(const char *id)
+{
+    if (!id) return NULL;
+    for (int i = 0; i < M.npoints; i++)
+        if (!strcasecmp(M.points[i].id, id))
+            return &M.points[i];
+    return NULL;
+}
+
+service_t *find_service(const char *name)
+{
+    if (!name) return NULL;
+    for (int i = 0; i < M.nservices; i++)
+        if (!strcasecmp(M.services[i].name, name))
+            return &M.services[i];
+    return NULL;
+}
+
+void add_sample(point_t *p, int32_t secs, int32_t ms, double value, uint16_t status)
+{
+    int at = p->nsamples;
+    while (at > 0 && (p->samples[at - 1].secs > secs || (p->samples[at - 1].secs == secs && p->samples[at - 1].ms > ms)))
+        at--;
+    if (p->nsamples == p->capsamples) {
+        p->capsamples = p->capsamples ? p->capsamples * 2 : 16;
+        p->samples = realloc(p->samples, sizeof *p->samples * p->capsamples);
+    }
+    memmove(&p->samples[at + 1], &p->samples[at], sizeof *p->samples * (p->nsamples - at));
+    p->samples[at] = (sample_t){ secs, ms, value, status };
+    p->nsamples++;
+}
+
+void put(char *dst, int len, const char *src)
+{
+    if (!dst || len <= 0)
+        return;
+    if (!src) src = "";
+    int n = (int)strlen(src);
+    if (n > len - 1) n = len - 1;
+    memcpy(dst, src, n);
+    dst[n] = 0;
+}
+
+void format_time(int32_t secs, char *buf, int size)
+{
+    time_t t = secs;
+    struct tm tm;
+    localtime_r(&t, &tm);
+    strftime(buf, size, "%m/%d/%Y %H:%M:%S", &tm);
+}
+
+static uint32_t fraction_nanos(const char *frac)
+{
+    uint32_t nanos = 0;
+    int digits = 0;
+    for (; isdigit((unsigned char)*frac) && digits < 9; frac++, digits++)
+        nanos = nanos * 10 + (uint32_t)(*frac - '0');
+    for (; digits < 9; digits++)
+        nanos *= 10;
+    return nanos;
+}
+
+int parse_time(const char *text, int32_t *secs, uint32_t *nanos)
+{
+    struct tm tm = {0};
+    int used = 0;
+    if (!text || sscanf(text, " %d/%d/%d %d:%d:%d%n", &tm.tm_mon, &tm.tm_mday, &tm.tm_year, &tm.tm_hour, &tm.tm_min, &tm.tm_sec, &used) != 6)
+        return -1;
+    tm.tm_mon -= 1;
+    tm.tm_year -= 1900;
+    tm.tm_isdst = -1;
+    *secs = (int32_t)mktime(&tm);
+    if (nanos)
+        *nanos = text[used] == '.' ? fraction_nanos(text + used + 1) : 0;
+    return 0;
+}
+
+int parse_period(const char *text, int32_t *secs, uint32_t *nanos)
+{
+    int days = 0, h, m, s, used = 0;
+    if (!text)
+        return -1;
+    if (sscanf(text, " %d.%d:%d:%d%n", &days, &h, &m, &s, &used) != 4) {
+        days = 0;
+        if (sscanf(text, " %d:%d:%d%n", &h, &m, &s, &used) != 3)
+            return -1;
+    }
+    *secs = ((days * 24 + h) * 60 + m) * 60 + s;
+    if (nanos)
+        *nanos = text[used] == '.' ? fraction_nanos(text + used + 1) : 0;
+    return 0;
+}
+
+void value_text(const point_t *p, char *buf, int size)
+{
+    if (p->kind == 'S')
+        snprintf(buf, size, "%s", p->text);
+    else if (p->kind == 'D' || p->kind == 'I')
+        snprintf(buf, size, "%.0f", p->value);
+    else
+        snprintf(buf, size, "%.3f", p->value);
+}
+
+void status_text(uint16_t status, const char *service, char *buf, int size)
+{
+    char text[128] = "";
+    int digital = (status & RTSTAT_TYPE_MASK) == RTSTAT_DIGITAL_IN || (status & RTSTAT_TYPE_MASK) == RTSTAT_DIGITAL_OUT;
+
+    for (int i = 0; service && i < M.nstatusmaps; i++) {
+        if (!strcasecmp(M.statusmaps[i].service, service) && M.statusmaps[i].code == status) {
+            put(buf, size, M.statusmaps[i].text);
+            return;
+        }
+    }
+#define WORD(cond, word) if (cond) { if (*text) strcat(text, " "); strcat(text, word); }
+    WORD(!(status & RTSTAT_INITED), "NOT INIT");
+    WORD(status & RTSTAT_UNRELIABLE, "UNRELIABLE");
+    WORD(status & RTSTAT_OOR, "OOR");
+    if (digital) {
+        WORD(status & 64, "SET");
+        WORD(status & 16, "CHATTER");
+        WORD(status & 128, "WARNING");
+    } else {
+        WORD(status & RTSTAT_LL_ALARM, "LOLO");
+        WORD(status & RTSTAT_L_ALARM, "LOW");
+        WORD(status & RTSTAT_H_ALARM, "HIGH");
+        WORD(status & RTSTAT_HH_ALARM, "HIHI");
+    }
+    WORD(status & RTSTAT_MANUAL, "MANUAL");
+    WORD(status & RTSTAT_UNACKAL, "UNACK");
+    WORD(status & RTSTAT_UNACKRST, "UNACK RST");
+    WORD(status & RTSTAT_REPEAT, "REPEAT");
+    WORD(!*text, "OK");
+#undef WORD
+    put(buf, size, text);
+}
+
+const char *client_error_text(int code)
+{
+    switch (code) {
+    case 0: return "No error";
+    case -1: return "Client not initialized";
+    case -2: return "Out of memory";
+    case -3: return "Not logged in";
+    case -5: return "Name not found";
+    case -6: return "Bad name";
+    case -7: return "Table full";
+    case -8: return "Version error";
+    case -9: return "Service out of service";
+    case -10: return "Request failed";
+    case -11: return "No directory";
+    case -12: return "Directory failure";
+    case -13: return "Service busy";
+    }
+    return NULL;
+}
