@@ -1245,6 +1245,10 @@ namespace CybeDex.eDNA.EzDNAApiNet
 				// and the cycle position in increments of 1, defining the next point to read.
 				int index = inParams.startPointRange + cycle;
 
+				// Each point starts from a clean result, so one point's end or failure does not
+				// stop the next point's read.
+				success = 0;
+
 				// Check that the index is within the array of points to process... if not, end this thread;
 				// the initiating thread waits until all threads are finished.
 				if ( index >= dataMatrix.LongLength )

@@ -1034,7 +1034,8 @@ namespace CybeDex.eDNA.EzDNAApiNet
             Int32           retVal;
 
 
-            if (SourcePointList.Length != StartEntryList.Length || StartEntryList.Length != StartEntryList.Length)
+            if (SourcePointList.Length != StartEntryList.Length || StartEntryList.Length != StartMillisList.Length ||
+                StartMillisList.Length != EndEntryList.Length || EndEntryList.Length != EndMillisList.Length)
             {
                 Error = "SourcePointList, StartEntryList, StartMillisList, EndEntryList, and EndMillisList contain a different " +
                         "number of elements. All Lists must have same number of elements.";
@@ -1059,7 +1060,8 @@ namespace CybeDex.eDNA.EzDNAApiNet
             Int32           retVal;
 
 
-            if (SourcePointList.Length != StartEntryList.Length || StartEntryList.Length != StartEntryList.Length)
+            if (SourcePointList.Length != StartEntryList.Length || StartEntryList.Length != StartMillisList.Length ||
+                StartMillisList.Length != EndEntryList.Length || EndEntryList.Length != EndMillisList.Length)
             {
                 Error = "SourcePointList, StartEntryList, StartMillisList, EndEntryList, and EndMillisList contain a different " +
                         "number of elements. All Lists must have same number of elements.";
@@ -1373,6 +1375,10 @@ namespace CybeDex.eDNA.EzDNAApiNet
                 if (u >= dataMatrix.LongLength)
                     return;
 
+                // Each point starts from a clean return code, so one point's end or failure does
+                // not stop the next point's read.
+                rc = (Int32)ResultCodes.S_OK;
+
                 // A point that already has a key from an earlier call is not asked for again.
                 // Reading continues from that existing key.
                 if (dataMatrix[u].Status == T_DataPointValueList.KEY_INIT)
@@ -1407,15 +1413,12 @@ namespace CybeDex.eDNA.EzDNAApiNet
                             rc = DnaGetHistTotalUTC(dataMatrix[u].PointId, (int)local.startSecs, (int)local.endSecs, local.periodSecs, out Key);
                             dataMatrix[u].Key = Key;
                             break;
-                        // An unknown read method leaves rc at its earlier value. The point is then
-                        // marked KEY_OK or KEY_ERROR based on that leftover code.
+                        // An unknown read method opens no request, and the point is marked KEY_OK
+                        // with no key.
                         default:
                             break;
                     }
 
-                    // rc is carried from point to point. A failed point leaves rc nonzero, and
-                    // that can stop the read loop for the next point in this range that already
-                    // has a key.
                     if (rc == (Int32)ResultCodes.S_OK)
                         dataMatrix[u].Status = T_DataPointValueList.KEY_OK;
                     else

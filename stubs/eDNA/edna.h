@@ -61,6 +61,7 @@ typedef struct {
     char desc[64];
     char longid[64];
     char extid[130];
+    char history[64];       /* the history service that keeps its samples */
     sample_t *samples;      /* in time order */
     int nsamples, capsamples;
     int cached;             /* in the EzSvc cache */
@@ -89,6 +90,10 @@ void leave(void);
 point_t *find_point(const char *id);
 service_t *find_service(const char *name);
 void add_sample(point_t *p, int32_t secs, int32_t ms, double value, uint16_t status);
+/* Adds a point of kind A with no value, or returns the one of that id. */
+point_t *make_point(const char *id);
+/* The typed value (UberDataTypeEnum and 16 bytes) of a value of a point's kind. */
+void typed_value(char kind, double number, const char *text, uint8_t *type, uint8_t *bytes, int len);
 
 /* Copies src into a buffer of len bytes (terminator counted), truncating. */
 void put(char *dst, int len, const char *src);

@@ -5,6 +5,7 @@
  *     kind: A double, F float, I int64, S string (value is the text), D digital ("code label")
  *     time: UTC seconds, with milliseconds as a fraction (1717236000.250)
  *   sample|site.service.id|time|value|status          (a history sample, time as above)
+ *   history|site.service|site.service.id              (the history service that keeps a point)
  *   statusmap|site.service|code|text                  (a service's custom status text)
  *   clientuser|name                                   (the client's user id) */
 #define _GNU_SOURCE
@@ -87,6 +88,9 @@ static void load_line(char *line)
         if (!p) return;
         split_time(f[2], &secs, &ms);
         add_sample(p, secs, ms, strtod(f[3], NULL), (uint16_t)strtoul(f[4], NULL, 0));
+    } else if (!strcmp(f[0], "history")) {
+        point_t *p = find_point(f[2]);
+        if (p) put(p->history, sizeof p->history, f[1]);
     } else if (!strcmp(f[0], "statusmap")) {
         statusmap_t *m = GROW(M.statusmaps, M.nstatusmaps);
         put(m->service, sizeof m->service, f[1]);
@@ -151,6 +155,16 @@ void add_sample(point_t *p, int32_t secs, int32_t ms, double value, uint16_t sta
     memmove(&p->samples[at + 1], &p->samples[at], sizeof *p->samples * (p->nsamples - at));
     p->samples[at] = (sample_t){ secs, ms, value, status };
     p->nsamples++;
+}
+
+point_t *make_point(const char *id)
+{
+    point_t *p = find_point(id);
+    if (p) return p;
+    p = GROW(M.points, M.npoints);
+    put(p->id, sizeof p->id, id);
+    p->kind = 'A';
+    return p;
 }
 
 void put(char *dst, int len, const char *src)
@@ -276,4 +290,39 @@ const char *client_error_text(int code)
     case -13: return "Service busy";
     }
     return NULL;
+}
+
+void typed_value(char kind, double number, const char *text, uint8_t *type, uint8_t *bytes, int len)
+{
+    uint8_t value[16] = {0};
+    switch (kind) {
+    case 'S':
+        *type = 0;
+        strncpy((char *)value, text, sizeof value);
+        break;
+    case 'F': {
+        float f = (float)number;
+        *type = 2;
+        memcpy(value, &f, sizeof f);
+        break;
+    }
+    case 'I': {
+        int64_t i = (int64_t)number;
+        *type = 3;
+        memcpy(value, &i, sizeof i);
+        break;
+    }
+    case 'D': {
+        uint16_t code = (uint16_t)number;
+        *type = 4;
+        memcpy(value, &code, sizeof code);
+        strncpy((char *)value + 2, text, 4);
+        break;
+    }
+    default:
+        *type = 1;
+        memcpy(value, &number, sizeof number);
+    }
+    if (bytes)
+        memcpy(bytes, value, len < 16 ? len : 16);
 }

@@ -92,42 +92,6 @@ EXPORT int DNAGetRTAllList2(uint16_t count, const char **points, double *values,
     return 0;
 }
 
-/* The typed value: type byte as UberDataTypeEnum and 16 bytes of value. */
-static void typed_value(const point_t *p, uint8_t *type, uint8_t *bytes, int len)
-{
-    uint8_t value[16] = {0};
-    switch (p->kind) {
-    case 'S':
-        *type = 0;
-        strncpy((char *)value, p->text, sizeof value);
-        break;
-    case 'F': {
-        float f = (float)p->value;
-        *type = 2;
-        memcpy(value, &f, sizeof f);
-        break;
-    }
-    case 'I': {
-        int64_t i = (int64_t)p->value;
-        *type = 3;
-        memcpy(value, &i, sizeof i);
-        break;
-    }
-    case 'D': {
-        uint16_t code = (uint16_t)p->value;
-        *type = 4;
-        memcpy(value, &code, sizeof code);
-        strncpy((char *)value + 2, p->text, 4);
-        break;
-    }
-    default:
-        *type = 1;
-        memcpy(value, &p->value, sizeof p->value);
-    }
-    if (bytes)
-        memcpy(bytes, value, len < 16 ? len : 16);
-}
-
 EXPORT int EzGetRTFull(const char *point, int64_t *utcTime, uint32_t *nanos, char *utcTimeStr, uint16_t lenUtcTime,
     uint8_t *dataType, uint8_t *valueObject, uint16_t lenValueObject, char *valueStr, uint16_t lenValue,
     uint16_t *status, char *statusStr, uint16_t lenStatus, int64_t *rawStatus, char *rawStatusStr, uint16_t lenRawStatus,
@@ -140,7 +104,7 @@ EXPORT int EzGetRTFull(const char *point, int64_t *utcTime, uint32_t *nanos, cha
     *utcTime = p->secs;
     *nanos = (uint32_t)p->ms * 1000000u;
     format_time(p->secs, text, sizeof text); put(utcTimeStr, lenUtcTime, text);
-    typed_value(p, dataType, valueObject, lenValueObject);
+    typed_value(p->kind, p->value, p->text, dataType, valueObject, lenValueObject);
     value_text(p, text, sizeof text); put(valueStr, lenValue, text);
     *status = p->status;
     point_status(p, statusStr, lenStatus);
