@@ -1264,15 +1264,15 @@ namespace CybeDex.eDNA.EzDNAApiNet
             Int32 rs0 = subRecordSize > 0 ? recordSize - subRecordSize : recordSize;
             Int32 rs1 = subRecordSize;
             Int32 start = 0;
-            // Only recordCount iterations run below, so when subRecordSize is set only the first
-            // half of this array is filled and the rest stays null.
+            // With a sub-record size each record gives two slices, so the array holds two
+            // entries per record.
             result = new String[recordCount * (subRecordSize > 0 ? 2 : 1)];
             recordSize = rs0;
 
-            for (Int32 i = 0; i < recordCount; i++)
+            for (Int32 i = 0; i < result.Length; i++)
             {
                 // Substring throws ArgumentOutOfRangeException if the native call returned a
-                // shorter buffer than recordCount slices need.
+                // shorter buffer than these slices need.
                 result[i] = records.Substring(start, recordSize).TrimEnd('\0').Trim();
                 start += recordSize;
                 if (subRecordSize > 0)

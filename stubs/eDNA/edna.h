@@ -40,6 +40,9 @@ typedef struct {
     char type[16];
     char status[24];
     char desc[64];
+    uint32_t maxrecords;
+    int connected;
+    char refs[9][64];       /* security, alarm, history, config, config table, admin, syslog, aux1, aux2 */
 } service_t;
 
 typedef struct {
@@ -62,6 +65,11 @@ typedef struct {
     char longid[64];
     char extid[130];
     char history[64];       /* the history service that keeps its samples */
+    char extdesc[230];
+    char refs[10][252];     /* reference fields */
+    uint8_t cmheader[144];  /* the CM records as last written */
+    uint8_t cm2a[908];
+    int hascm;
     sample_t *samples;      /* in time order */
     int nsamples, capsamples;
     int cached;             /* in the EzSvc cache */
@@ -73,11 +81,24 @@ typedef struct {
     char text[64];
 } statusmap_t;
 
+/* A row of up to four text cells, for the security and other plain tables. */
+typedef struct {
+    char c[4][72];
+} row_t;
+
+typedef struct {
+    row_t *rows;
+    int n;
+} table_t;
+
 typedef struct {
     service_t *services; int nservices;
     point_t *points; int npoints;
     statusmap_t *statusmaps; int nstatusmaps;
     char clientuser[64];
+    char svcdir[64];
+    char appfolder[1024];
+    table_t users, secapps, secappusers, secevents, seceventusers, secadmins;
 } model_t;
 
 extern model_t M;
@@ -94,6 +115,30 @@ void add_sample(point_t *p, int32_t secs, int32_t ms, double value, uint16_t sta
 point_t *make_point(const char *id);
 /* The typed value (UberDataTypeEnum and 16 bytes) of a value of a point's kind. */
 void typed_value(char kind, double number, const char *text, uint8_t *type, uint8_t *bytes, int len);
+
+/* The row whose first keys cells equal these (case-insensitively), or NULL. */
+row_t *table_find(table_t *t, int keys, const char **values);
+/* Adds the row, or updates the one with the same first keys cells. */
+row_t *table_put(table_t *t, int keys, const char **values, int cells);
+/* Deletes the rows whose first keys cells equal these; returns how many. */
+int table_delete(table_t *t, int keys, const char **values);
+/* Rows whose first match cells equal these and whose next cell is at or after start, sorted on that cell. */
+int table_select(table_t *t, int match, const char **values, const char *start, row_t ***out);
+
+/* Result sets of text rows under keys from one key space, read by record or in turn. */
+int rs_new(int cols);
+void rs_add(int key, const char **cells);
+int rs_rows(int key);
+const char *rs_cell(int key, int row, int col);
+/* The next row's index, advancing, or -1 at the end or for an unknown key. */
+int rs_next(int key);
+int rs_free(int key);
+
+/* Case-insensitive match with '*' and '?'; an empty or NULL pattern matches anything. */
+int matches(const char *pattern, const char *text);
+/* The "site.service" part of a point id. */
+void service_of(const char *id, char *buf, int size);
+void remove_point(point_t *p);
 
 /* Copies src into a buffer of len bytes (terminator counted), truncating. */
 void put(char *dst, int len, const char *src);

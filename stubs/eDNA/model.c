@@ -1,16 +1,27 @@
 /* Stand-in for the eDNA system behind the native client libraries: the in-memory model and the
  * data file it is loaded from. Records, one a line, fields separated by '|', '#' starts a comment:
- *   service|site.service|type|status|description
- *   point|site.service.id|kind|value|time|status|units|description|long id|extended id
+ *   service|site.service|type|status|description|maximum records
+ *   refs|site.service|security|alarm|history|config|config table|admin|syslog|aux1|aux2
+ *   point|site.service.id|kind|value|time|status|units|description|long id|extended id|extended description
  *     kind: A double, F float, I int64, S string (value is the text), D digital ("code label")
  *     time: UTC seconds, with milliseconds as a fraction (1717236000.250)
  *   sample|site.service.id|time|value|status          (a history sample, time as above)
  *   history|site.service|site.service.id              (the history service that keeps a point)
  *   statusmap|site.service|code|text                  (a service's custom status text)
- *   clientuser|name                                   (the client's user id) */
+ *   clientuser|name                                   (the client's user id)
+ *   svcdir|site.service                               (the service directory)
+ *   user|name|password                                (users the client may change to)
+ *   secapp|application|description                    (security applications, their users, events,
+ *   secappuser|application|user|access                 event users and administrator logins)
+ *   secevent|application|event|description
+ *   seceventuser|application|event|user|access
+ *   secadmin|user|password
+ *   appserv|folder                                    (the AppServ file store: folder/service/app/file) */
 #define _GNU_SOURCE
 #include "edna.h"
 #include <ctype.h>
+#include <fnmatch.h>
+#include <stddef.h>
 #include <math.h>
 #include <stdio.h>
 #include <stdlib.h>
@@ -32,6 +43,9 @@ static void clear_model(void)
     free(M.points);
     free(M.services);
     free(M.statusmaps);
+    table_t *tables[] = { &M.users, &M.secapps, &M.secappusers, &M.secevents, &M.seceventusers, &M.secadmins };
+    for (int i = 0; i < 6; i++)
+        free(tables[i]->rows);
     memset(&M, 0, sizeof M);
 }
 
@@ -64,6 +78,11 @@ static void load_line(char *line)
         put(s->type, sizeof s->type, f[2]);
         put(s->status, sizeof s->status, f[3]);
         put(s->desc, sizeof s->desc, f[4]);
+        s->maxrecords = f[5][0] ? (uint32_t)strtoul(f[5], NULL, 0) : 10000;
+    } else if (!strcmp(f[0], "refs")) {
+        service_t *s = find_service(f[1]);
+        for (int i = 0; s && i < 9; i++)
+            put(s->refs[i], sizeof s->refs[i], f[i + 2]);
     } else if (!strcmp(f[0], "point")) {
         point_t *p = GROW(M.points, M.npoints);
         put(p->id, sizeof p->id, f[1]);
@@ -82,6 +101,7 @@ static void load_line(char *line)
         put(p->desc, sizeof p->desc, f[7]);
         put(p->longid, sizeof p->longid, f[8]);
         put(p->extid, sizeof p->extid, f[9]);
+        put(p->extdesc, sizeof p->extdesc, f[10]);
     } else if (!strcmp(f[0], "sample")) {
         point_t *p = find_point(f[1]);
         int32_t secs, ms;
@@ -98,6 +118,19 @@ static void load_line(char *line)
         put(m->text, sizeof m->text, f[3]);
     } else if (!strcmp(f[0], "clientuser")) {
         put(M.clientuser, sizeof M.clientuser, f[1]);
+    } else if (!strcmp(f[0], "svcdir")) {
+        put(M.svcdir, sizeof M.svcdir, f[1]);
+    } else if (!strcmp(f[0], "appserv")) {
+        put(M.appfolder, sizeof M.appfolder, f[1]);
+    } else {
+        static const struct { const char *name; int keys, cells; size_t offset; } tables[] = {
+            { "user", 1, 2, offsetof(model_t, users) }, { "secapp", 1, 2, offsetof(model_t, secapps) },
+            { "secappuser", 2, 3, offsetof(model_t, secappusers) }, { "secevent", 2, 3, offsetof(model_t, secevents) },
+            { "seceventuser", 3, 4, offsetof(model_t, seceventusers) }, { "secadmin", 1, 2, offsetof(model_t, secadmins) },
+        };
+        for (size_t i = 0; i < sizeof tables / sizeof *tables; i++)
+            if (!strcmp(f[0], tables[i].name))
+                table_put((table_t *)((char *)&M + tables[i].offset), tables[i].keys, (const char **)&f[1], tables[i].cells);
     }
 }
 
@@ -325,4 +358,145 @@ void typed_value(char kind, double number, const char *text, uint8_t *type, uint
     }
     if (bytes)
         memcpy(bytes, value, len < 16 ? len : 16);
+}
+
+row_t *table_find(table_t *t, int keys, const char **values)
+{
+    for (int i = 0; i < t->n; i++) {
+        int k = 0;
+        while (k < keys && !strcasecmp(t->rows[i].c[k], values[k] ? values[k] : ""))
+            k++;
+        if (k == keys)
+            return &t->rows[i];
+    }
+    return NULL;
+}
+
+row_t *table_put(table_t *t, int keys, const char **values, int cells)
+{
+    row_t *r = table_find(t, keys, values);
+    if (!r)
+        r = GROW(t->rows, t->n);
+    for (int i = 0; i < cells; i++)
+        put(r->c[i], sizeof r->c[i], values[i]);
+    return r;
+}
+
+int table_delete(table_t *t, int keys, const char **values)
+{
+    int removed = 0;
+    row_t *r;
+    while ((r = table_find(t, keys, values))) {
+        memmove(r, r + 1, sizeof *r * (size_t)(t->n - (r - t->rows) - 1));
+        t->n--;
+        removed++;
+    }
+    return removed;
+}
+
+static int selected_on;
+
+static int by_cell(const void *a, const void *b)
+{
+    return strcasecmp((*(row_t *const *)a)->c[selected_on], (*(row_t *const *)b)->c[selected_on]);
+}
+
+int table_select(table_t *t, int match, const char **values, const char *start, row_t ***out)
+{
+    int n = 0;
+    *out = malloc(sizeof **out * (size_t)(t->n + 1));
+    for (int i = 0; i < t->n; i++) {
+        int k = 0;
+        while (k < match && !strcasecmp(t->rows[i].c[k], values[k] ? values[k] : ""))
+            k++;
+        if (k == match && strcasecmp(t->rows[i].c[match], start ? start : "") >= 0)
+            (*out)[n++] = &t->rows[i];
+    }
+    selected_on = match;
+    qsort(*out, (size_t)n, sizeof **out, by_cell);
+    return n;
+}
+
+typedef struct {
+    int used, cols, rows, next;
+    char **cells;
+} rowset_t;
+
+static rowset_t *rowsets;
+static int nrowsets;
+
+int rs_new(int cols)
+{
+    int k = 1;
+    while (k < nrowsets && rowsets[k].used)
+        k++;
+    if (k >= nrowsets) {
+        rowsets = realloc(rowsets, sizeof *rowsets * (size_t)(k + 1));
+        memset(&rowsets[nrowsets], 0, sizeof *rowsets * (size_t)(k + 1 - nrowsets));
+        nrowsets = k + 1;
+    }
+    rowsets[k] = (rowset_t){ 1, cols, 0, 0, NULL };
+    return k;
+}
+
+static rowset_t *rowset(int key)
+{
+    return key > 0 && key < nrowsets && rowsets[key].used ? &rowsets[key] : NULL;
+}
+
+void rs_add(int key, const char **cells)
+{
+    rowset_t *r = rowset(key);
+    r->cells = realloc(r->cells, sizeof *r->cells * (size_t)((r->rows + 1) * r->cols));
+    for (int i = 0; i < r->cols; i++)
+        r->cells[r->rows * r->cols + i] = strdup(cells[i] ? cells[i] : "");
+    r->rows++;
+}
+
+int rs_rows(int key)
+{
+    rowset_t *r = rowset(key);
+    return r ? r->rows : -1;
+}
+
+const char *rs_cell(int key, int row, int col)
+{
+    rowset_t *r = rowset(key);
+    return r && row >= 0 && row < r->rows && col < r->cols ? r->cells[row * r->cols + col] : NULL;
+}
+
+int rs_next(int key)
+{
+    rowset_t *r = rowset(key);
+    return r && r->next < r->rows ? r->next++ : -1;
+}
+
+int rs_free(int key)
+{
+    rowset_t *r = rowset(key);
+    if (!r) return -1;
+    for (int i = 0; i < r->rows * r->cols; i++)
+        free(r->cells[i]);
+    free(r->cells);
+    memset(r, 0, sizeof *r);
+    return 0;
+}
+
+int matches(const char *pattern, const char *text)
+{
+    return !pattern || !*pattern || !fnmatch(pattern, text ? text : "", FNM_CASEFOLD);
+}
+
+void service_of(const char *id, char *buf, int size)
+{
+    put(buf, size, id);
+    char *dot = strrchr(buf, '.');
+    if (dot) *dot = 0;
+}
+
+void remove_point(point_t *p)
+{
+    free(p->samples);
+    memmove(p, p + 1, sizeof *p * (size_t)(M.npoints - (p - M.points) - 1));
+    M.npoints--;
 }

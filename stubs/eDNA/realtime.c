@@ -6,18 +6,11 @@
 
 static int svc_loaded;
 
-static void service_of(const point_t *p, char *buf, int size)
-{
-    put(buf, size, p->id);
-    char *dot = strrchr(buf, '.');
-    if (dot) *dot = 0;
-}
-
 /* The point's status text, as the service's custom map or the status bits give it. */
 static void point_status(const point_t *p, char *buf, int size)
 {
     char service[64];
-    service_of(p, service, sizeof service);
+    service_of(p->id, service, sizeof service);
     status_text(p->status, service, buf, size);
 }
 

@@ -202,8 +202,7 @@ EXPORT int DnaGetTimedValue(const char *point, double *value, char *valueStr, ui
     snprintf(text, sizeof text, "%.3f", *value); put(valueStr, lenValue, text);
     format_time(*when, text, sizeof text); put(timeStr, lenTime, text);
     char service[64];
-    put(service, sizeof service, p->id);
-    if (strrchr(service, '.')) *strrchr(service, '.') = 0;
+    service_of(p->id, service, sizeof service);
     status_text(*status, service, statusStr, lenStatus);
     leave();
     return 0;
