@@ -19,11 +19,9 @@ namespace CybeDex.eDNA.EzDNAApiNet
         public static extern int DnaGetDoubleExpression(string szExp, out double dResult);
 
         /// <summary>
-        /// This binds to the same native export, DnaGetStringExpression, but with an extra out
-        /// double placed before the buffer. The C# name differs only so that both signatures can be
-        /// declared side by side; the native function is the same one.
+        /// Evaluates code to both a double and its text, through its own native export.
         /// </summary>
-        [DllImport("ezDNAapi.dll", EntryPoint = "DnaGetStringExpression")]
+        [DllImport("ezDNAapi.dll")]
         private static extern int DnaGetCodeExpression(string szCode, out double dResult, StringBuilder sbResult, int count);
 
         [DllImport("ezDNAapi.dll")]

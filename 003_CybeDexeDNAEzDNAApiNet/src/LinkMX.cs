@@ -98,7 +98,7 @@ namespace CybeDex.eDNA.EzDNAApiNet
         /// through the overload below, which keeps the count and the array length equal.
         /// </summary>
         [DllImport(NativeDllImportNames.EzDNAServAPI, EntryPoint = "eDnaMxGetPerformanceInformation")]
-        private static extern int eDnaMxGetPerformanceInformation(uint Key, [In, Out, MarshalAs(UnmanagedType.LPStruct)] PERFORMANCE_REC[] PerformanceRecords, ref int PerformanceRecordCount);
+        private static extern int eDnaMxGetPerformanceInformation(uint Key, [In, Out, MarshalAs(UnmanagedType.LPArray)] PERFORMANCE_REC[] PerformanceRecords, ref int PerformanceRecordCount);
 
 
         /// <summary>

@@ -139,6 +139,15 @@ int matches(const char *pattern, const char *text);
 /* The "site.service" part of a point id. */
 void service_of(const char *id, char *buf, int size);
 void remove_point(point_t *p);
+/* Writes a reading to a point: its current value and, when it has a history, a history sample. */
+void apply_reading(point_t *p, int32_t secs, int32_t ms, double value, uint16_t status, const char *text);
+/* The point of an id: a full id, or the id part of one point's full id. */
+point_t *find_short(const char *id);
+point_t *find_by(size_t field, const char *id);
+/* Evaluates an expression of numbers, point ids and + - * / ^ ( ) at a time (0: now). */
+int evaluate(const char *expression, int32_t at, double *result);
+/* Writes alarm limits into a CM 2A group as text. */
+void cm_limits(point_t *p, const int *enabled, const double *values);
 
 /* Copies src into a buffer of len bytes (terminator counted), truncating. */
 void put(char *dst, int len, const char *src);

@@ -120,6 +120,21 @@ static double period_total(const point_t *p, double t0, double t1)
     return total + value * (t1 - from);
 }
 
+/* Keeps a request under the first free key. */
+static int store(request_t r)
+{
+    int k = 1;
+    while (k < nrequests && requests[k].used)
+        k++;
+    if (k >= nrequests) {
+        requests = realloc(requests, sizeof *requests * (k + 1));
+        if (nrequests == 0) memset(&requests[0], 0, sizeof *requests);
+        nrequests = k + 1;
+    }
+    requests[k] = r;
+    return k;
+}
+
 static int open_request(const char *history, const char *point, int method, double start, double end, double period, uint32_t *key)
 {
     enter();
@@ -150,17 +165,27 @@ static int open_request(const char *history, const char *point, int method, doub
         }
     }
 
-    int k = 1;
-    while (k < nrequests && requests[k].used)
-        k++;
-    if (k >= nrequests) {
-        requests = realloc(requests, sizeof *requests * (k + 1));
-        if (nrequests == 0) memset(&requests[0], 0, sizeof *requests);
-        nrequests = k + 1;
-    }
-    requests[k] = r;
-    *key = (uint32_t)k;
+    *key = (uint32_t)store(r);
     leave();
+    return 0;
+}
+
+/* The expression's value at each period from start until end. */
+EXPORT int DnaGetHistExpressionUTC(const char *expression, int32_t start, int32_t end, int32_t period, uint32_t *key)
+{
+    double value;
+    if (period <= 0 || end < start) return HIST_INVALID_REQ_DATA;
+    int rc = evaluate(expression, start, &value);
+    if (rc) return rc;
+    enter();
+    request_t r = { 1, 'A', 0, malloc(sizeof(rec_t) * (size_t)((end - start) / period + 1)), NULL, 0, 0 };
+    for (int32_t t = start; t < end; t += period) {
+        evaluate(expression, t, &value);
+        r.recs[r.n++] = rec(t, value, RTSTAT_INITED | 2);
+    }
+    int k = store(r);
+    leave();
+    *key = (uint32_t)k;
     return 0;
 }
 

@@ -500,3 +500,54 @@ void remove_point(point_t *p)
     memmove(p, p + 1, sizeof *p * (size_t)(M.npoints - (p - M.points) - 1));
     M.npoints--;
 }
+
+void apply_reading(point_t *p, int32_t secs, int32_t ms, double value, uint16_t status, const char *text)
+{
+    p->secs = secs;
+    p->ms = ms;
+    p->value = value;
+    p->status = status;
+    if (text && *text)
+        put(p->text, sizeof p->text, text);
+    if (p->history[0])
+        add_sample(p, secs, ms, value, status);
+}
+
+point_t *find_short(const char *id)
+{
+    point_t *p = find_point(id), *found = NULL;
+    for (int i = 0; !p && id && i < M.npoints; i++) {
+        const char *dot = strrchr(M.points[i].id, '.');
+        if (dot && !strcasecmp(dot + 1, id)) {
+            if (found) return NULL;
+            found = &M.points[i];
+        }
+    }
+    return p ? p : found;
+}
+
+point_t *find_by(size_t field, const char *id)
+{
+    for (int i = 0; id && *id && i < M.npoints; i++)
+        if (!strcasecmp((char *)&M.points[i] + field, id))
+            return &M.points[i];
+    return NULL;
+}
+
+/* The 2A group's alarm-limit fields: high OOR, high alarm, high warning, low warning, low alarm,
+ * low OOR, each an enabled flag (Y or N) and a value. */
+void cm_limits(point_t *p, const int *enabled, const double *values)
+{
+    static const int offsets[] = { 43, 60, 77, 94, 111, 128 };
+    if (!p->hascm) {
+        memset(p->cmheader, 0, sizeof p->cmheader);
+        memset(p->cm2a, ' ', sizeof p->cm2a);
+        p->hascm = 1;
+    }
+    for (int i = 0; i < 6; i++) {
+        char text[32];
+        p->cm2a[offsets[i]] = enabled[i] ? 'Y' : 'N';
+        snprintf(text, sizeof text, "%-16.10g", values[i]);
+        memcpy(p->cm2a + offsets[i] + 1, text, 16);
+    }
+}
