@@ -14,18 +14,6 @@
 static char listed[1024][129];
 static int nlisted;
 
-static int copy(const char *from, const char *to)
-{
-    FILE *in = fopen(from, "rb"), *out = in ? fopen(to, "wb") : NULL;
-    char buf[8192];
-    size_t n;
-    while (out && (n = fread(buf, 1, sizeof buf, in)) > 0)
-        fwrite(buf, 1, n, out);
-    if (in) fclose(in);
-    if (out) fclose(out);
-    return in && out ? 0 : -1;
-}
-
 static int by_name(const void *a, const void *b) { return strcmp((const char *)a, (const char *)b); }
 
 /* Lists the entries of folder/service[/app] of one kind (directories or files) into listed. */
@@ -90,7 +78,7 @@ EXPORT int AppServReadFileToPath(const char *service, const char *app, const cha
     enter();
     snprintf(from, sizeof from, "%s/%s/%s/%s", M.appfolder, service, app, name);
     snprintf(to, sizeof to, !stat(path, &st) && S_ISDIR(st.st_mode) ? "%s/%s" : "%s", path, name);
-    int rc = M.appfolder[0] && !copy(from, to) ? 0 : DNACLIENT_NONAME;
+    int rc = M.appfolder[0] && !copy_file(from, to) ? 0 : DNACLIENT_NONAME;
     leave();
     return rc;
 }
@@ -104,7 +92,7 @@ EXPORT int AppServWriteFileFromPath(const char *service, const char *app, const 
     snprintf(to + strlen(to), sizeof to - strlen(to), "/%s", app);
     mkdir(to, 0777);
     snprintf(to + strlen(to), sizeof to - strlen(to), "/%s", name);
-    int rc = M.appfolder[0] && !copy(path, to) ? 0 : DNACLIENT_FAILED;
+    int rc = M.appfolder[0] && !copy_file(path, to) ? 0 : DNACLIENT_FAILED;
     leave();
     return rc;
 }

@@ -565,12 +565,13 @@ EXPORT int DclCall(const char *service, const uint8_t *send, uint16_t lsend, uin
 }
 
 /* Point searches: each filter a pattern ('*', '?'), empty for any. */
-static int find(const char *site, const char *service, const char *shortid, const char *longid, const char *extid, const char *desc,
-    const char *extdesc, const char *type, const char *units, const char **refs, int32_t number, int32_t *key)
+int find_points(const char *site, const char *service, const char *shortid, const char *longid, const char *extid, const char *desc,
+    const char *extdesc, const char *type, const char *units, const char **refs, int32_t number, int start, int max, int32_t *key)
 {
+    int found = 0;
     enter();
     *key = rs_new(20);
-    for (int i = 0; i < M.npoints; i++) {
+    for (int i = 0; i < M.npoints && (max <= 0 || rs_rows(*key) < max); i++) {
         point_t *p = &M.points[i];
         char s[64], v[64], id[64], n[16];
         split(p->id, s, sizeof s, v, sizeof v, id, sizeof id);
@@ -579,7 +580,7 @@ static int find(const char *site, const char *service, const char *shortid, cons
             && (number <= 0 || number == i + 1);
         for (int r = 0; refs && r < 10; r++)
             ok = ok && matches(refs[r], p->refs[r]);
-        if (!ok)
+        if (!ok || found++ < start)
             continue;
         snprintf(n, sizeof n, "%d", i + 1);
         const char *cells[] = { s, v, id, p->longid, p->extid, p->desc, p->extdesc, point_type(p), p->units,
@@ -593,7 +594,7 @@ static int find(const char *site, const char *service, const char *shortid, cons
 EXPORT int EzFindPoints(const char *site, const char *service, const char *shortid, const char *longid, const char *extid, const char *desc,
     const char *extdesc, const char *type, const char *units, int32_t *key)
 {
-    return find(site, service, shortid, longid, extid, desc, extdesc, type, units, NULL, 0, key);
+    return find_points(site, service, shortid, longid, extid, desc, extdesc, type, units, NULL, 0, 0, 0, key);
 }
 
 EXPORT int EzSimpleFindPoints(const char *site, const char *service, const char *shortid, const char *longid, const char *extid, const char *desc,
@@ -601,7 +602,7 @@ EXPORT int EzSimpleFindPoints(const char *site, const char *service, const char 
     const char *r6, const char *r7, const char *r8, const char *r9, const char *r10, int32_t number, int32_t *key)
 {
     const char *refs[] = { r1, r2, r3, r4, r5, r6, r7, r8, r9, r10 };
-    return find(site, service, shortid, longid, extid, desc, extdesc, type, units, refs, number, key);
+    return find_points(site, service, shortid, longid, extid, desc, extdesc, type, units, refs, number, 0, 0, key);
 }
 
 static int find_size(int32_t key)
@@ -618,7 +619,7 @@ EXPORT int EzFindPointsSize(int32_t key) { return find_size(key); }
 EXPORT int EzSimpleFindPointsSize(int32_t key) { return find_size(key); }
 
 /* Copies a found record's cells into the (buffer, length) pairs that follow. */
-static int find_record(int32_t key, int32_t record, int cells, char **bufs, const int32_t *lens, int32_t *number)
+int find_record(int32_t key, int32_t record, int cells, char **bufs, const int32_t *lens, int32_t *number)
 {
     enter();
     if (!rs_cell(key, record, 0)) {

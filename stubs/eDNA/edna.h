@@ -98,6 +98,7 @@ typedef struct {
     char clientuser[64];
     char svcdir[64];
     char appfolder[1024];
+    char chadserver[256], aliasserver[256];
     table_t users, secapps, secappusers, secevents, seceventusers, secadmins;
 } model_t;
 
@@ -146,6 +147,29 @@ point_t *find_short(const char *id);
 point_t *find_by(size_t field, const char *id);
 /* Evaluates an expression of numbers, point ids and + - * / ^ ( ) at a time (0: now). */
 int evaluate(const char *expression, int32_t at, double *result);
+/* Point searches (config.c): a result set of 20 cells a row (site, service, id, long id, extended id,
+ * description, extended description, type, units, ten reference fields, number), from the start-th
+ * match, at most max rows (0: all); and a row's first cells copied out. */
+int find_points(const char *site, const char *service, const char *shortid, const char *longid, const char *extid, const char *desc,
+    const char *extdesc, const char *type, const char *units, const char **refs, int32_t number, int start, int max, int32_t *key);
+int find_record(int32_t key, int32_t record, int cells, char **bufs, const int32_t *lens, int32_t *number);
+/* A server's address, recorded and never called, and whether it is loaded. */
+typedef struct {
+    char url[256];
+    int loaded;
+} server_t;
+
+int server_url(server_t *s, const char *text);
+int server_url_ip(server_t *s, const char *address, uint16_t port);
+int server_get(server_t *s, char *buf, int len);
+/* Loads (on) or unloads the server; loading needs an address. */
+int server_load(server_t *s, int on);
+
+/* Clears the CHaD and alias stores when the model is loaded anew. */
+void chad_reset(void);
+void alias_reset(void);
+/* Copies a file; 0 or -1. */
+int copy_file(const char *from, const char *to);
 /* Writes alarm limits into a CM 2A group as text. */
 void cm_limits(point_t *p, const int *enabled, const double *values);
 

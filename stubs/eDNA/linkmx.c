@@ -400,14 +400,7 @@ EXPORT int eDnaMxCopyCacheFiles(uint32_t key, const char *path)
     snprintf(from, sizeof from, "%s/%s", c->cachedir, c->cachefile);
     snprintf(to, sizeof to, "%s/%s", path, c->cachefile);
     leave();
-    FILE *in = fopen(from, "rb"), *out = in ? fopen(to, "wb") : NULL;
-    char buf[8192];
-    size_t n;
-    while (out && (n = fread(buf, 1, sizeof buf, in)) > 0)
-        fwrite(buf, 1, n, out);
-    if (in) fclose(in);
-    if (out) fclose(out);
-    return in && out ? 0 : ERROR_COPY_CACHE_FILE;
+    return copy_file(from, to) ? ERROR_COPY_CACHE_FILE : 0;
 }
 
 EXPORT int eDnaMxDeleteCacheFiles(uint32_t key)

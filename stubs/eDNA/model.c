@@ -16,7 +16,8 @@
  *   secevent|application|event|description
  *   seceventuser|application|event|user|access
  *   secadmin|user|password
- *   appserv|folder                                    (the AppServ file store: folder/service/app/file) */
+ *   appserv|folder                                    (the AppServ file store: folder/service/app/file)
+ *   chadserver|url, aliasserver|url                   (the servers' configured addresses; never called) */
 #define _GNU_SOURCE
 #include "edna.h"
 #include <ctype.h>
@@ -46,6 +47,8 @@ static void clear_model(void)
     table_t *tables[] = { &M.users, &M.secapps, &M.secappusers, &M.secevents, &M.seceventusers, &M.secadmins };
     for (int i = 0; i < 6; i++)
         free(tables[i]->rows);
+    chad_reset();
+    alias_reset();
     memset(&M, 0, sizeof M);
 }
 
@@ -122,6 +125,10 @@ static void load_line(char *line)
         put(M.svcdir, sizeof M.svcdir, f[1]);
     } else if (!strcmp(f[0], "appserv")) {
         put(M.appfolder, sizeof M.appfolder, f[1]);
+    } else if (!strcmp(f[0], "chadserver")) {
+        put(M.chadserver, sizeof M.chadserver, f[1]);
+    } else if (!strcmp(f[0], "aliasserver")) {
+        put(M.aliasserver, sizeof M.aliasserver, f[1]);
     } else {
         static const struct { const char *name; int keys, cells; size_t offset; } tables[] = {
             { "user", 1, 2, offsetof(model_t, users) }, { "secapp", 1, 2, offsetof(model_t, secapps) },
@@ -550,4 +557,47 @@ void cm_limits(point_t *p, const int *enabled, const double *values)
         snprintf(text, sizeof text, "%-16.10g", values[i]);
         memcpy(p->cm2a + offsets[i] + 1, text, 16);
     }
+}
+
+int copy_file(const char *from, const char *to)
+{
+    FILE *in = fopen(from, "rb"), *out = in ? fopen(to, "wb") : NULL;
+    char buf[8192];
+    size_t n;
+    while (out && (n = fread(buf, 1, sizeof buf, in)) > 0)
+        fwrite(buf, 1, n, out);
+    if (in) fclose(in);
+    if (out) fclose(out);
+    return in && out ? 0 : -1;
+}
+
+int server_url(server_t *s, const char *text)
+{
+    enter();
+    put(s->url, sizeof s->url, text);
+    leave();
+    return text && *text ? 0 : -1;
+}
+
+int server_url_ip(server_t *s, const char *address, uint16_t port)
+{
+    char text[256];
+    snprintf(text, sizeof text, "http://%s:%u/", address ? address : "", port);
+    return address && *address ? server_url(s, text) : -1;
+}
+
+int server_get(server_t *s, char *buf, int len)
+{
+    enter();
+    put(buf, len, s->url);
+    leave();
+    return s->url[0] ? 0 : -1;
+}
+
+int server_load(server_t *s, int on)
+{
+    enter();
+    s->loaded = on && s->url[0];
+    leave();
+    return !on || s->loaded ? 0 : -1;
 }
