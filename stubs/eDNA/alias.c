@@ -194,11 +194,7 @@ EXPORT int GetAliasHistoryVBRec(int32_t key, int32_t row, char *server, int ls, 
     return copy_cells(key, row, 10, texts, lens, ints);
 }
 
-static int size_of(int32_t key) { enter(); int n = rs_rows(key); leave(); return n; }
-
-static int remove_key(int32_t key) { enter(); int rc = rs_free(key); leave(); return rc; }
-
-EXPORT int GetAliasVBSize(int32_t key) { return size_of(key); }
-EXPORT int GetAliasHistoryVBSize(int32_t key) { return size_of(key); }
-EXPORT int GetAliasVBRemoveKey(int32_t key) { return remove_key(key); }
-EXPORT int GetAliasHistoryVBRemoveKey(int32_t key) { return remove_key(key); }
+EXPORT int GetAliasVBSize(int32_t key) { return rs_size(key); }
+EXPORT int GetAliasHistoryVBSize(int32_t key) { return rs_size(key); }
+EXPORT int GetAliasVBRemoveKey(int32_t key) { return rs_remove(key); }
+EXPORT int GetAliasHistoryVBRemoveKey(int32_t key) { return rs_remove(key); }

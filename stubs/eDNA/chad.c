@@ -248,20 +248,16 @@ static int record(int32_t key, int32_t row, const char *layout, ...)
     return 0;
 }
 
-static int size_of(int32_t key) { enter(); int n = rs_rows(key); leave(); return n; }
-
-static int remove_key(int32_t key) { enter(); int rc = rs_free(key); leave(); return rc; }
-
 #define INSTANCE_REC(Name) \
     EXPORT int Name(int32_t key, int32_t row, char *s, int ls, char *p, int lp, int32_t *pid, char *c, int lc, int32_t *cid, char *pa, int lpa, char *n, int ln, int32_t *id) \
     { return record(key, row, "ssisissi", s, ls, p, lp, pid, c, lc, cid, pa, lpa, n, ln, id); }
 
 INSTANCE_REC(EzChadGetInstanceRec) INSTANCE_REC(GetChadInstanceVBRec)
 
-EXPORT int EzChadGetInstanceSize(int32_t key) { return size_of(key); }
-EXPORT int GetChadInstanceVBSize(int32_t key) { return size_of(key); }
-EXPORT int EzChadGetInstanceRemoveKey(int32_t key) { return remove_key(key); }
-EXPORT int GetChadInstanceVBRemoveKey(int32_t key) { return remove_key(key); }
+EXPORT int EzChadGetInstanceSize(int32_t key) { return rs_size(key); }
+EXPORT int GetChadInstanceVBSize(int32_t key) { return rs_size(key); }
+EXPORT int EzChadGetInstanceRemoveKey(int32_t key) { return rs_remove(key); }
+EXPORT int GetChadInstanceVBRemoveKey(int32_t key) { return rs_remove(key); }
 
 /* Attributes of an instance (its class's and the inherited ones), with each value and, when the
  * value names an eDNA point, that point's current reading. Rows: server, parent, parent id,
@@ -363,10 +359,10 @@ EXPORT int GetChadInstAttributeVBRecPtData(int32_t key, int32_t row, char *vs, i
     int32_t *status, char *d, int ld, char *u, int lu, int32_t *result)
 { return point_data(key, row, vs, lvs, val, ts, lts, time, ss, lss, status, 1, d, ld, u, lu, result); }
 
-EXPORT int EzChadGetInstAttributeSize(int32_t key) { return size_of(key); }
-EXPORT int GetChadInstAttributeVBSize(int32_t key) { return size_of(key); }
-EXPORT int EzChadGetInstAttributeRemoveKey(int32_t key) { return remove_key(key); }
-EXPORT int GetChadInstAttributeVBRemoveKey(int32_t key) { return remove_key(key); }
+EXPORT int EzChadGetInstAttributeSize(int32_t key) { return rs_size(key); }
+EXPORT int GetChadInstAttributeVBSize(int32_t key) { return rs_size(key); }
+EXPORT int EzChadGetInstAttributeRemoveKey(int32_t key) { return rs_remove(key); }
+EXPORT int GetChadInstAttributeVBRemoveKey(int32_t key) { return rs_remove(key); }
 
 /* Data point queries: by instance (0), point (1), description (2), attribute (3) or class (4),
  * names as patterns. Rows: server, point, description, point id, class, class id, attribute,
@@ -427,12 +423,12 @@ EXPORT int EzGetChadPointExRec(int32_t key, int32_t row, POINT_ARGS, char *st, i
 EXPORT int GetChadPointExVBRec(int32_t key, int32_t row, POINT_ARGS, char *st, int lst) { return record(key, row, "sssisisiss" "s", POINT_VALUES, st, lst); }
 EXPORT int GetChadPointVBRec(int32_t key, int32_t row, POINT_ARGS) { return record(key, row, "sssisisiss", POINT_VALUES); }
 
-EXPORT int EzGetChadPointExSize(int32_t key) { return size_of(key); }
-EXPORT int GetChadPointVBSize(int32_t key) { return size_of(key); }
-EXPORT int GetChadPointExVBSize(int32_t key) { return size_of(key); }
-EXPORT int EzGetChadPointExRemoveKey(int32_t key) { return remove_key(key); }
-EXPORT int GetChadPointVBRemoveKey(int32_t key) { return remove_key(key); }
-EXPORT int GetChadPointExVBRemoveKey(int32_t key) { return remove_key(key); }
+EXPORT int EzGetChadPointExSize(int32_t key) { return rs_size(key); }
+EXPORT int GetChadPointVBSize(int32_t key) { return rs_size(key); }
+EXPORT int GetChadPointExVBSize(int32_t key) { return rs_size(key); }
+EXPORT int EzGetChadPointExRemoveKey(int32_t key) { return rs_remove(key); }
+EXPORT int GetChadPointVBRemoveKey(int32_t key) { return rs_remove(key); }
+EXPORT int GetChadPointExVBRemoveKey(int32_t key) { return rs_remove(key); }
 
 /* Classes: under a parent class (0), or one by name or id (1). Rows: server, parent, parent id,
  * class, class id. */
@@ -460,8 +456,8 @@ EXPORT int GetChadClassVB(const char *server_url, int type, const char *server, 
 
 EXPORT int GetChadClassVBRec(int32_t key, int32_t row, char *s, int ls, char *p, int lp, int32_t *pid, char *c, int lc, int32_t *cid)
 { return record(key, row, "ssisi", s, ls, p, lp, pid, c, lc, cid); }
-EXPORT int GetChadClassVBSize(int32_t key) { return size_of(key); }
-EXPORT int GetChadClassVBRemoveKey(int32_t key) { return remove_key(key); }
+EXPORT int GetChadClassVBSize(int32_t key) { return rs_size(key); }
+EXPORT int GetChadClassVBRemoveKey(int32_t key) { return rs_remove(key); }
 
 /* A class's attributes, its own and inherited. Rows: server, class, class id, attribute, attribute
  * id, type, inherited, array flag, maximum array length, array qualifier. */
@@ -493,8 +489,8 @@ EXPORT int GetChadClassAttributeVB(const char *server_url, const char *server, c
 EXPORT int GetChadClassAttributeVBRec(int32_t key, int32_t row, char *s, int ls, char *c, int lc, int32_t *cid, char *a, int la, int32_t *aid,
     char *t, int lt, int32_t *inherited, int32_t *array, int32_t *max, char *q, int lq)
 { return record(key, row, "ssisisiiis", s, ls, c, lc, cid, a, la, aid, t, lt, inherited, array, max, q, lq); }
-EXPORT int GetChadClassAttributeVBSize(int32_t key) { return size_of(key); }
-EXPORT int GetChadClassAttributeVBRemoveKey(int32_t key) { return remove_key(key); }
+EXPORT int GetChadClassAttributeVBSize(int32_t key) { return rs_size(key); }
+EXPORT int GetChadClassAttributeVBRemoveKey(int32_t key) { return rs_remove(key); }
 
 /* Edits: each Add returns its new id. */
 EXPORT int AddChadClassVB(const char *server_url, const char *server, const char *parent, int parentId, const char *name, int32_t *id)
@@ -717,8 +713,8 @@ EXPORT int SearchDnaPointVB(const char *server_url, DNA_FILTERS, int32_t *total)
     int32_t key;
     (void)server_url;
     find_points(site, service, shortid, longid, extid, desc, extdesc, type, unit, refs, id, 0, 0, &key);
-    *total = size_of(key);
-    remove_key(key);
+    *total = rs_size(key);
+    rs_remove(key);
     return 0;
 }
 
@@ -731,5 +727,5 @@ EXPORT int GetDnaPointsVBRec(int32_t key, int32_t row, char *b1, int l1, char *b
     return find_record(key, row, 19, bufs, lens, id);
 }
 
-EXPORT int GetDnaPointsVBSize(int32_t key) { return size_of(key); }
-EXPORT int GetDnaPointsVBRemoveKey(int32_t key) { return remove_key(key); }
+EXPORT int GetDnaPointsVBSize(int32_t key) { return rs_size(key); }
+EXPORT int GetDnaPointsVBRemoveKey(int32_t key) { return rs_remove(key); }

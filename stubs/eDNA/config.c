@@ -453,8 +453,8 @@ EXPORT int DnaGetPointListEx(uint16_t count, const char *service, uint32_t index
     return 0;
 }
 
-/* Fixed-width records, space padded: one field of width, or two (main and sub) for the extended
- * ids, sorted on the first field when asked. */
+/* Fixed-width records, space padded: a field of width, followed (when sub) by the point's id part
+ * in sub characters, sorted on the first field when asked. */
 static int records(const char *service, char *buf, uint32_t len, uint16_t *count, size_t first, int width, int sub, int sorted)
 {
     enter();
@@ -484,26 +484,8 @@ static int records(const char *service, char *buf, uint32_t len, uint16_t *count
     return 0;
 }
 
-/* The short ids: the id part of each point. */
-EXPORT int DNAGetRTIds(const char *service, char *buf, uint32_t len, uint16_t *count)
-{
-    enter();
-    if (!find_service(service)) { leave(); return DNACLIENT_NONAME; }
-    char *out = buf;
-    int n = 0;
-    for (int i = 0; i < M.npoints; i++) {
-        char site[16], svc[16], id[16];
-        if (!in_service(&M.points[i], service) || (uint32_t)((n + 1) * 9) > len)
-            continue;
-        split(M.points[i].id, site, sizeof site, svc, sizeof svc, id, sizeof id);
-        out += sprintf(out, "%-9.9s", id);
-        n++;
-    }
-    *out = 0;
-    *count = (uint16_t)n;
-    leave();
-    return 0;
-}
+/* The short ids: no main field, the id part of each point as the sub field. */
+EXPORT int DNAGetRTIds(const char *service, char *buf, uint32_t len, uint16_t *count) { return records(service, buf, len, count, offsetof(point_t, id), 0, 9, 0); }
 
 EXPORT int DNAGetRTDescriptions(const char *service, char *buf, uint32_t len, uint16_t *count) { return records(service, buf, len, count, offsetof(point_t, desc), 25, 0, 0); }
 

@@ -134,6 +134,9 @@ const char *rs_cell(int key, int row, int col);
 /* The next row's index, advancing, or -1 at the end or for an unknown key. */
 int rs_next(int key);
 int rs_free(int key);
+/* rs_rows and rs_free for callers that do not hold the model. */
+int rs_size(int key);
+int rs_remove(int key);
 
 /* Case-insensitive match with '*' and '?'; an empty or NULL pattern matches anything. */
 int matches(const char *pattern, const char *text);

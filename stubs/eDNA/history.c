@@ -313,27 +313,35 @@ EXPORT int EzGetHistDirect(const char *history, const char *point, int64_t start
     return open_request(history, point, method, start + sns / 1e9, end + ens / 1e9, period + pns / 1e9, key);
 }
 
-EXPORT int DnaGetNextHistUTC(uint32_t key, double *value, int32_t *time, char *status, uint16_t len)
+/* The next record's value, time as seconds (and milliseconds when ms) and status text. */
+static int next_utc(uint32_t key, double *value, int32_t *time, uint16_t *ms, char *status, uint16_t len)
 {
     rec_t r;
     int rc = next_record(key, &r, NULL, NULL);
     if (rc) return rc;
     *value = r.value;
     *time = secs_of(r.t);
+    if (ms) *ms = (uint16_t)ms_of(r.t);
     put_status(status, len, r.status);
     return 0;
 }
 
-EXPORT int DnaGetNextHist(uint32_t key, double *value, char *time, uint16_t lenTime, char *status, uint16_t lenStatus)
+/* The next record's value, time text (with milliseconds when hs) and status text. */
+static int next_text(uint32_t key, double *value, char *time, uint16_t lenTime, char *status, uint16_t lenStatus, int hs)
 {
     rec_t r;
     int rc = next_record(key, &r, NULL, NULL);
     if (rc) return rc;
     *value = r.value;
-    put_time(time, lenTime, r.t, 0);
+    put_time(time, lenTime, r.t, hs);
     put_status(status, lenStatus, r.status);
     return 0;
 }
+
+EXPORT int DnaGetNextHistUTC(uint32_t key, double *value, int32_t *time, char *status, uint16_t len) { return next_utc(key, value, time, NULL, status, len); }
+
+EXPORT int DnaGetNextHist(uint32_t key, double *value, char *time, uint16_t lenTime, char *status, uint16_t lenStatus)
+{ return next_text(key, value, time, lenTime, status, lenStatus, 0); }
 
 EXPORT int DnaGetNextHistSmallUTC(uint32_t key, double *value, int32_t *time, uint16_t *status)
 {
@@ -413,28 +421,10 @@ EXPORT int EzGetNextHist(uint32_t key, int64_t *time, uint32_t *nanos, char *tim
     return 0;
 }
 
-EXPORT int DnaGetNextHSHistUTC(uint32_t key, double *value, int32_t *time, uint16_t *ms, char *status, uint16_t len)
-{
-    rec_t r;
-    int rc = next_record(key, &r, NULL, NULL);
-    if (rc) return rc;
-    *value = r.value;
-    *time = secs_of(r.t);
-    *ms = (uint16_t)ms_of(r.t);
-    put_status(status, len, r.status);
-    return 0;
-}
+EXPORT int DnaGetNextHSHistUTC(uint32_t key, double *value, int32_t *time, uint16_t *ms, char *status, uint16_t len) { return next_utc(key, value, time, ms, status, len); }
 
 EXPORT int DnaGetNextHSHist(uint32_t key, double *value, char *time, uint16_t lenTime, char *status, uint16_t lenStatus)
-{
-    rec_t r;
-    int rc = next_record(key, &r, NULL, NULL);
-    if (rc) return rc;
-    *value = r.value;
-    put_time(time, lenTime, r.t, 1);
-    put_status(status, lenStatus, r.status);
-    return 0;
-}
+{ return next_text(key, value, time, lenTime, status, lenStatus, 1); }
 
 EXPORT int DnaGetNextHSHistFull(uint32_t key, double *value, char *valueStr, uint16_t lenValue, int32_t *time, uint16_t *ms, char *timeStr, uint16_t lenTime,
     uint16_t *status, char *statusStr, uint16_t lenStatus)

@@ -62,8 +62,6 @@ EXPORT int eDnaMxUniversalInitialize(uint32_t *key, int ack, int queue, int cach
     return 0;
 }
 
-static int send_record(mxconn_t *c, mxrec_t *r);
-
 static int connect_to(uint32_t key, const char *address, uint16_t port, const char *alt, uint16_t altport)
 {
     enter();

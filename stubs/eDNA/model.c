@@ -489,6 +489,10 @@ int rs_free(int key)
     return 0;
 }
 
+int rs_size(int key) { enter(); int n = rs_rows(key); leave(); return n; }
+
+int rs_remove(int key) { enter(); int rc = rs_free(key); leave(); return rc; }
+
 int matches(const char *pattern, const char *text)
 {
     return !pattern || !*pattern || !fnmatch(pattern, text ? text : "", FNM_CASEFOLD);
