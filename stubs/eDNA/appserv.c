@@ -11,8 +11,8 @@
 #include <string.h>
 #include <sys/stat.h>
 
-static char listed[1024][129];
-static int nlisted;
+static char listed[1024][129], files[1024][129];
+static int nlisted, nfiles;
 
 static int by_name(const void *a, const void *b) { return strcmp((const char *)a, (const char *)b); }
 
@@ -52,19 +52,21 @@ EXPORT int AppServGetFileName(const char *service, const char *app, int index, i
 {
     enter();
     int rc = list(service, app, 0);
-    *total = rc ? 0 : nlisted;
+    memcpy(files, listed, sizeof *files * (size_t)nlisted);
+    nfiles = rc ? 0 : nlisted;
+    *total = nfiles;
     rc = rc ? rc : index >= 0 && index < nlisted ? 0 : DNACLIENT_NONAME;
     if (!rc) put(file, len, listed[index]);
     leave();
     return rc;
 }
 
-/* A file of the listing that the last AppServGetFileName made. */
+/* A file of the listing that the last AppServGetFileName made, kept apart from other listings. */
 EXPORT int AppServGetNextFileName(int index, char *file, int len)
 {
     enter();
-    int rc = index >= 0 && index < nlisted ? 0 : DNACLIENT_NONAME;
-    if (!rc) put(file, len, listed[index]);
+    int rc = index >= 0 && index < nfiles ? 0 : DNACLIENT_NONAME;
+    if (!rc) put(file, len, files[index]);
     leave();
     return rc;
 }
@@ -77,8 +79,9 @@ EXPORT int AppServReadFileToPath(const char *service, const char *app, const cha
     (void)silent;
     enter();
     snprintf(from, sizeof from, "%s/%s/%s/%s", M.appfolder, service, app, name);
+    int stored = !stat(from, &st) && S_ISREG(st.st_mode);
     snprintf(to, sizeof to, !stat(path, &st) && S_ISDIR(st.st_mode) ? "%s/%s" : "%s", path, name);
-    int rc = M.appfolder[0] && !copy_file(from, to) ? 0 : DNACLIENT_NONAME;
+    int rc = M.appfolder[0] && stored && !copy_file(from, to) ? 0 : DNACLIENT_NONAME;
     leave();
     return rc;
 }
@@ -86,13 +89,15 @@ EXPORT int AppServReadFileToPath(const char *service, const char *app, const cha
 EXPORT int AppServWriteFileFromPath(const char *service, const char *app, const char *name, const char *path)
 {
     char to[2048];
+    struct stat st;
     enter();
+    if (!M.appfolder[0] || stat(path, &st) || !S_ISREG(st.st_mode)) { leave(); return DNACLIENT_FAILED; }
     snprintf(to, sizeof to, "%s/%s", M.appfolder, service);
     mkdir(to, 0777);
     snprintf(to + strlen(to), sizeof to - strlen(to), "/%s", app);
     mkdir(to, 0777);
     snprintf(to + strlen(to), sizeof to - strlen(to), "/%s", name);
-    int rc = M.appfolder[0] && !copy_file(path, to) ? 0 : DNACLIENT_FAILED;
+    int rc = !copy_file(path, to) ? 0 : DNACLIENT_FAILED;
     leave();
     return rc;
 }

@@ -538,8 +538,10 @@ EXPORT int AddChadInstanceVB(const char *server_url, const char *server, const c
     chclass_t *c = class_of(cls, classId);
     if (((parent && *parent) || parentId > 0) && !up) return fail("No such parent instance");
     if (!c) return fail("No such class");
-    if (!name || !*name) return fail("An instance needs a name");
     int parentInstance = up ? up->id : 0;
+    for (int i = 0; name && i < ninsts; i++)
+        if (insts[i].parent == parentInstance && same(insts[i].name, name)) return fail("An instance needs a new name under its parent");
+    if (!name || !*name) return fail("An instance needs a name");
     chinst_t *in = ADD(insts, ninsts);
     in->id = *id = next_id++;
     in->parent = parentInstance;

@@ -23,13 +23,20 @@ static void skip(parser_t *ps)
         ps->at++;
 }
 
-/* A point's value: the current one, or the one held at a time. */
-static double point_value(point_t *p, int32_t at)
+/* A point's value: the current one, or the one held at a time, the latest of its samples and
+ * current value at or before it; 0 when it holds none then. */
+static int point_value(point_t *p, int32_t at, double *value)
 {
-    double value = p->value;
+    int found = !at || p->secs <= at;
+    int32_t latest = p->secs;
+    *value = p->value;
     for (int i = 0; at && i < p->nsamples && p->samples[i].secs <= at; i++)
-        value = p->samples[i].value;
-    return value;
+        if (!found || p->samples[i].secs >= latest) {
+            *value = p->samples[i].value;
+            latest = p->samples[i].secs;
+            found = 1;
+        }
+    return found;
 }
 
 static double primary(parser_t *ps)
@@ -65,11 +72,12 @@ static double primary(parser_t *ps)
     }
     id[n] = 0;
     point_t *p = n ? find_point(id) : NULL;
-    if (!p) {
+    double value = 0;
+    if (!p || !point_value(p, ps->time, &value)) {
         if (!ps->error) ps->error = n ? DNACLIENT_NONAME : -1;
         return 0;
     }
-    return point_value(p, ps->time);
+    return value;
 }
 
 static double power(parser_t *ps)
@@ -281,7 +289,7 @@ EXPORT double DnaTagVal(const char *id, const char *time)
     if (time && *time && parse_time(time, &at, NULL)) return 0;
     enter();
     point_t *p = find_point(id);
-    if (p) v = point_value(p, at);
+    if (p && !point_value(p, at, &v)) v = 0;
     leave();
     return v;
 }
