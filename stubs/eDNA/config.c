@@ -24,14 +24,6 @@ static void split(const char *id, char *site, int lsite, char *service, int lser
     put(point, lpoint, last + 1);
 }
 
-static int parts(const char *id)
-{
-    int dots = 0;
-    for (const char *c = id ? id : ""; *c; c++)
-        dots += *c == '.';
-    return dots == 2;
-}
-
 static int in_service(const point_t *p, const char *service)
 {
     char own[64];
@@ -126,7 +118,7 @@ EXPORT int GetCMRecCnts(const char *service, char *type, uint16_t len, int32_t *
 
 EXPORT int SplitPointNameEx(const char *full, char *site, int lsite, char *service, int lservice, char *point, int lpoint)
 {
-    if (!parts(full)) return -6;
+    if (!full_id(full)) return -6;
     split(full, site, lsite, service, lservice, point, lpoint);
     return 0;
 }
@@ -260,8 +252,10 @@ static int write_cm(const uint8_t *header, const uint8_t *group, int replace, in
     text_of(header + H_SERVICE, 8, service);
     text_of(header + H_POINT, 8, point);
     snprintf(id, sizeof id, "%s.%s.%s", site, service, point);
-    if (!site[0] || !service[0] || !point[0]) return -6;
+    if (!site[0] || !service[0] || !point[0] || !full_id(id)) return -6;
+    service_of(id, text, sizeof text);
     enter();
+    if (!find_service(text)) { leave(); return DNACLIENT_NONAME; }
     point_t *p = find_point(id);
     *existed = p != NULL;
     if (p && !replace) { leave(); return DNACLIENT_FAILED; }
@@ -559,12 +553,12 @@ int find_points(const char *site, const char *service, const char *shortid, cons
         split(p->id, s, sizeof s, v, sizeof v, id, sizeof id);
         int ok = matches(site, s) && matches(service, v) && matches(shortid, id) && matches(longid, p->longid) && matches(extid, p->extid)
             && matches(desc, p->desc) && matches(extdesc, p->extdesc) && matches(type, point_type(p)) && matches(units, p->units)
-            && (number <= 0 || number == i + 1);
+            && (number <= 0 || number == p->number);
         for (int r = 0; refs && r < 10; r++)
             ok = ok && matches(refs[r], p->refs[r]);
         if (!ok || found++ < start)
             continue;
-        snprintf(n, sizeof n, "%d", i + 1);
+        snprintf(n, sizeof n, "%d", p->number);
         const char *cells[] = { s, v, id, p->longid, p->extid, p->desc, p->extdesc, point_type(p), p->units,
             p->refs[0], p->refs[1], p->refs[2], p->refs[3], p->refs[4], p->refs[5], p->refs[6], p->refs[7], p->refs[8], p->refs[9], n };
         rs_add(*key, cells);

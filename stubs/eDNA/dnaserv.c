@@ -132,16 +132,14 @@ EXPORT int DnaSendConfigRecord(const char *point, const char *extid, const char 
     const char *s9, const char *s10, const char *s11, const char *s12, const char *s13, const char *s14, const char *s15, const char *s16,
     const char *s17, const char *s18, const char *s19, char *error, uint16_t len)
 {
-    (void)reportAlarms; (void)priority; (void)invert; (void)digitalAlarm; (void)digitalNorm; (void)reportHistory; (void)reportForce;
+    (void)reportAlarms; (void)priority; (void)invert; (void)digitalAlarm; (void)digitalNorm; (void)reportForce;
     (void)forcePeriod; (void)minimumPeriod; (void)expireDays; (void)deadBand; (void)systemNumber; (void)top; (void)bottom;
     (void)s1; (void)s2; (void)s3; (void)s4; (void)s5; (void)s6; (void)s7; (void)s8; (void)s9; (void)s10; (void)s11; (void)s12;
     (void)s13; (void)s14; (void)s15; (void)s16; (void)s17; (void)s18; (void)s19;
-    int dots = 0;
-    for (const char *c = point ? point : ""; *c; c++)
-        dots += *c == '.';
-    if (dots != 2) { put(error, len, "The point id must be site.service.id"); return -6; }
+    if (!full_id(point)) { put(error, len, "The point id must be site.service.id"); return -6; }
     enter();
     point_t *p = make_point(point);
+    if (reportHistory) keep_history(p);
     p->kind = analog ? (p->kind == 'D' ? 'A' : p->kind) : 'D';
     put(p->extid, sizeof p->extid, extid);
     put(p->extdesc, sizeof p->extdesc, extdesc);

@@ -73,6 +73,7 @@ typedef struct {
     sample_t *samples;      /* in time order */
     int nsamples, capsamples;
     int cached;             /* in the EzSvc cache */
+    int32_t number;         /* given when loaded or added, kept for the point's life */
 } point_t;
 
 typedef struct {
@@ -99,6 +100,7 @@ typedef struct {
     char svcdir[64];
     char appfolder[1024];
     char chadserver[256], aliasserver[256];
+    int32_t lastnumber;
     table_t users, secapps, secappusers, secevents, seceventusers, secadmins;
 } model_t;
 
@@ -112,8 +114,14 @@ void leave(void);
 point_t *find_point(const char *id);
 service_t *find_service(const char *name);
 void add_sample(point_t *p, int32_t secs, int32_t ms, double value, uint16_t status);
-/* Adds a point of kind A with no value, or returns the one of that id. */
+/* Adds a point of kind A with no value, or returns the one of that id; NULL for an id that is
+ * not site.service.id or too long to keep. */
 point_t *make_point(const char *id);
+/* Whether the id is site.service.id. */
+int full_id(const char *id);
+/* Has the point's later values kept by its service's history reference, else the first HISTORY
+ * service, when no history service keeps it yet. */
+void keep_history(point_t *p);
 /* The typed value (UberDataTypeEnum and 16 bytes) of a value of a point's kind. */
 void typed_value(char kind, double number, const char *text, uint8_t *type, uint8_t *bytes, int len);
 

@@ -50,6 +50,7 @@ typedef struct {
 static queued_t *queue;
 static int nqueue;
 static int mx_sessions[64];
+static char mx_services[64][64];
 
 static double at(const sample_t *s) { return s->secs + s->ms / 1000.0; }
 
@@ -139,7 +140,7 @@ static int open_request(const char *history, const char *point, int method, doub
 {
     enter();
     point_t *p = find_point(point);
-    if (!p || (history && strcasecmp(history, p->history))) { leave(); return NOT_HISTORY_POINT; }
+    if (!p || !p->history[0] || (history && strcasecmp(history, p->history))) { leave(); return NOT_HISTORY_POINT; }
     if (end < start || (method != RAW && period <= 0)) { leave(); return HIST_INVALID_REQ_DATA; }
 
     request_t r = { 1, p->kind, method == ALLSTATS, NULL, NULL, 0, 0 };
@@ -413,6 +414,8 @@ EXPORT int EzGetNextHist(uint32_t key, int64_t *time, uint32_t *nanos, char *tim
     *nanos = (uint32_t)ms_of(r.t) * 1000000u;
     put_time(timeStr, lenTime, r.t, 0);
     typed_value(kind, r.value, "", type, value, lenValue);
+    /* The history form of a multi-state value: its code as a double at bytes 0-7, its label in the value text. */
+    if (kind == 'D') memcpy(value, &r.value, lenValue < 8 ? lenValue : 8);
     put_value(valueStr, lenValueStr, r.value);
     *status = r.status;
     put_status(statusStr, lenStatus, r.status);
@@ -563,19 +566,26 @@ EXPORT int DnaHistDefinePoint(const char *history, const char *point, uint16_t d
     (void)days; (void)precision;
     enter();
     point_t *p = make_point(point);
-    put(p->history, sizeof p->history, history);
-    put(error, len, "");
+    if (p) put(p->history, sizeof p->history, history);
+    put(error, len, p ? "" : "The point id must be site.service.id");
     leave();
-    return 0;
+    return p ? 0 : -6;
+}
+
+/* The point, when the history service keeps it. */
+static point_t *kept(const char *history, const char *point)
+{
+    point_t *p = find_point(point);
+    return p && p->history[0] && !strcasecmp(p->history, history ? history : "") ? p : NULL;
 }
 
 /* Writes values to a point's samples: appends only after its last sample, update-inserts replace
  * the sample of the same time or insert one. */
-static int write_values(const char *point, int inserts, int count, const int32_t *times, const uint16_t *millis, const uint16_t *statuses,
+static int write_values(const char *history, const char *point, int inserts, int count, const int32_t *times, const uint16_t *millis, const uint16_t *statuses,
     const char **values, char *error, int len)
 {
     enter();
-    point_t *p = find_point(point);
+    point_t *p = kept(history, point);
     if (!p) { put(error, len, "Not a history point"); leave(); return NOT_HISTORY_POINT; }
     for (int i = 0; i < count; i++) {
         int32_t ms = millis ? millis[i] : 0;
@@ -600,16 +610,16 @@ static int write_values(const char *point, int inserts, int count, const int32_t
 }
 
 EXPORT int DnaHistAppendValues(const char *service, const char *point, uint16_t count, const int32_t *times, const uint16_t *statuses, const char **values, char *error, int len)
-{ (void)service; return write_values(point, 0, count, times, NULL, statuses, values, error, len); }
+{ return write_values(service, point, 0, count, times, NULL, statuses, values, error, len); }
 
 EXPORT int DnaHistUpdateInsertValues(const char *history, const char *point, uint16_t count, const int32_t *times, const uint16_t *statuses, const char **values, char *error, int len)
-{ (void)history; return write_values(point, 1, count, times, NULL, statuses, values, error, len); }
+{ return write_values(history, point, 1, count, times, NULL, statuses, values, error, len); }
 
 EXPORT int DnaHSHistAppendValues(const char *service, const char *point, uint16_t count, const int32_t *times, const uint16_t *millis, const uint16_t *statuses, const char **values, char *error, int len)
-{ (void)service; return write_values(point, 0, count, times, millis, statuses, values, error, len); }
+{ return write_values(service, point, 0, count, times, millis, statuses, values, error, len); }
 
 EXPORT int DnaHSHistUpdateInsertValues(const char *service, const char *point, uint16_t count, const int32_t *times, const uint16_t *millis, const uint16_t *statuses, const char **values, char *error, int len)
-{ (void)service; return write_values(point, 1, count, times, millis, statuses, values, error, len); }
+{ return write_values(service, point, 1, count, times, millis, statuses, values, error, len); }
 
 EXPORT int DnaHistDeleteValue(const char *history, const char *point, int32_t time, char *error, int len)
 {
@@ -654,10 +664,10 @@ EXPORT int DnaHistDeleteBlock(const char *history, uint16_t count, const char **
     return rc;
 }
 
-static int enqueue(const char *point, int inserts, int32_t time, uint16_t ms, uint16_t status, const char *value, char *error, int len)
+static int enqueue(const char *history, const char *point, int inserts, int32_t time, uint16_t ms, uint16_t status, const char *value, char *error, int len)
 {
     enter();
-    if (!find_point(point)) { put(error, len, "Not a history point"); leave(); return NOT_HISTORY_POINT; }
+    if (!kept(history, point)) { put(error, len, "Not a history point"); leave(); return NOT_HISTORY_POINT; }
     queue = realloc(queue, sizeof *queue * (nqueue + 1));
     queued_t *q = &queue[nqueue++];
     put(q->point, sizeof q->point, point);
@@ -672,7 +682,7 @@ static int enqueue(const char *point, int inserts, int32_t time, uint16_t ms, ui
 }
 
 /* Writes the point's queued values of that kind, in the order queued. */
-static int flush(const char *point, int inserts, char *error, int len)
+static int flush(const char *history, const char *point, int inserts, char *error, int len)
 {
     int rc = 0;
     enter();
@@ -683,7 +693,7 @@ static int flush(const char *point, int inserts, char *error, int len)
         const char *values[] = { value };
         snprintf(value, sizeof value, "%.17g", queue[i].value);
         uint16_t ms = (uint16_t)queue[i].ms;
-        int r = write_values(point, inserts, 1, &queue[i].secs, &ms, &queue[i].status, values, error, len);
+        int r = write_values(history, point, inserts, 1, &queue[i].secs, &ms, &queue[i].status, values, error, len);
         if (r && !rc) rc = r;
         memmove(&queue[i], &queue[i + 1], sizeof *queue * (nqueue - i - 1));
         nqueue--;
@@ -694,40 +704,50 @@ static int flush(const char *point, int inserts, char *error, int len)
 }
 
 EXPORT int DnaHistQueueAppendValue(const char *service, const char *point, int32_t time, uint16_t status, const char *value, char *error, int len)
-{ (void)service; return enqueue(point, 0, time, 0, status, value, error, len); }
+{ return enqueue(service, point, 0, time, 0, status, value, error, len); }
 
 EXPORT int DnaHistQueueUpdateInsertValue(const char *service, const char *point, int32_t time, uint16_t status, const char *value, char *error, int len)
-{ (void)service; return enqueue(point, 1, time, 0, status, value, error, len); }
+{ return enqueue(service, point, 1, time, 0, status, value, error, len); }
 
 EXPORT int DnaHSHistQueueAppendValue(const char *service, const char *point, int32_t time, uint16_t ms, uint16_t status, const char *value, char *error, int len)
-{ (void)service; return enqueue(point, 0, time, ms, status, value, error, len); }
+{ return enqueue(service, point, 0, time, ms, status, value, error, len); }
 
 EXPORT int DnaHSHistQueueUpdateInsertValue(const char *service, const char *point, int32_t time, uint16_t ms, uint16_t status, const char *value, char *error, int len)
-{ (void)service; return enqueue(point, 1, time, ms, status, value, error, len); }
+{ return enqueue(service, point, 1, time, ms, status, value, error, len); }
 
-EXPORT int DnaHistFlushAppendValues(const char *service, const char *point, char *error, int len) { (void)service; return flush(point, 0, error, len); }
+EXPORT int DnaHistFlushAppendValues(const char *service, const char *point, char *error, int len) { return flush(service, point, 0, error, len); }
 
-EXPORT int DnaHistFlushUpdateInsertValues(const char *service, const char *point, char *error, int len) { (void)service; return flush(point, 1, error, len); }
+EXPORT int DnaHistFlushUpdateInsertValues(const char *service, const char *point, char *error, int len) { return flush(service, point, 1, error, len); }
 
-EXPORT int DnaHSHistFlushAppendValues(const char *service, const char *point, char *error, int len) { (void)service; return flush(point, 0, error, len); }
+EXPORT int DnaHSHistFlushAppendValues(const char *service, const char *point, char *error, int len) { return flush(service, point, 0, error, len); }
 
-EXPORT int DnaHSHistFlushUpdateInsertValues(const char *service, const char *point, char *error, int len) { (void)service; return flush(point, 1, error, len); }
+EXPORT int DnaHSHistFlushUpdateInsertValues(const char *service, const char *point, char *error, int len) { return flush(service, point, 1, error, len); }
+
+/* Whether a history service exists: a service of the model, or one that keeps a point. */
+static int history_exists(const char *history)
+{
+    int found = find_service(history) != NULL;
+    for (int i = 0; !found && i < M.npoints; i++)
+        found = M.points[i].history[0] && !strcasecmp(M.points[i].history, history ? history : "");
+    return found;
+}
 
 /* Copies each source point's samples in [start, end] to its destination point in the destination
  * history: replacing samples of the same time only when asked, inserting before the destination's
  * last sample only when asked, and creating a missing destination point only when asked. */
-static int transfer(const char *destHistory, int count, const char **sources, const char **dests, const int32_t *starts, const uint16_t *startMs,
+static int transfer(const char *sourceHistory, const char *destHistory, int count, const char **sources, const char **dests, const int32_t *starts, const uint16_t *startMs,
     const int32_t *ends, const uint16_t *endMs, int replace, int inserts, int create, char *error, int len, int hs)
 {
     enter();
     for (int n = 0; n < count; n++) {
-        point_t *src = find_point(sources[n]);
+        point_t *src = kept(sourceHistory, sources[n]);
         point_t *dst = find_point(dests[n]);
-        if (!src) { put(error, len, "Not a history point"); leave(); return NOT_HISTORY_POINT; }
+        if (!src || (dst ? dst != kept(destHistory, dests[n]) : !history_exists(destHistory))) { put(error, len, "Not a history point"); leave(); return NOT_HISTORY_POINT; }
         if (!dst && !create) { put(error, len, "Destination point does not exist"); leave(); return NOT_HISTORY_POINT; }
         if (!dst) {
             int s = (int)(src - M.points);
             dst = make_point(dests[n]);
+            if (!dst) { put(error, len, "The point id must be site.service.id"); leave(); return -6; }
             src = &M.points[s];
             put(dst->history, sizeof dst->history, destHistory);
         }
@@ -752,22 +772,22 @@ static int transfer(const char *destHistory, int count, const char **sources, co
 
 EXPORT int HistoryToHistoryTransfer(const char *source, const char *dest, int count, const char **sources, const char **dests, const int32_t *starts,
     const uint16_t *startMs, const int32_t *ends, const uint16_t *endMs, int replace, int inserts, int create, char *error, int len, void *progress)
-{ (void)source; (void)progress; return transfer(dest, count, sources, dests, starts, startMs, ends, endMs, replace, inserts, create, error, len, 0); }
+{ (void)progress; return transfer(source, dest, count, sources, dests, starts, startMs, ends, endMs, replace, inserts, create, error, len, 0); }
 
 EXPORT int IntermediateHSTransferBlocks(const char *source, const char *dest, int count, const char **sources, const char **dests, const int32_t *starts,
     const uint16_t *startMs, const int32_t *ends, const uint16_t *endMs, int replace, int inserts, int create, char *error, int len, void *progress)
-{ (void)source; (void)progress; return transfer(dest, count, sources, dests, starts, startMs, ends, endMs, replace, inserts, create, error, len, 1); }
+{ (void)progress; return transfer(source, dest, count, sources, dests, starts, startMs, ends, endMs, replace, inserts, create, error, len, 1); }
 
 /* Typed values with nanoseconds: allowInserts chooses update-insert over append. */
 EXPORT int EzHistSetValues(const char *service, const char *point, int allowInserts, uint8_t type, uint16_t count, const int64_t *times,
     const uint32_t *nanos, const uint16_t *statuses, const uint64_t *rawStatuses, const char **values, char *error, int len)
 {
-    (void)service; (void)type; (void)rawStatuses;
+    (void)type; (void)rawStatuses;
     int rc = 0;
     for (int i = 0; i < count && !rc; i++) {
         int32_t t = (int32_t)times[i];
         uint16_t ms = (uint16_t)(nanos[i] / 1000000u);
-        rc = write_values(point, allowInserts, 1, &t, &ms, &statuses[i], &values[i], error, len);
+        rc = write_values(service, point, allowInserts, 1, &t, &ms, &statuses[i], &values[i], error, len);
     }
     return rc;
 }
@@ -775,13 +795,12 @@ EXPORT int EzHistSetValues(const char *service, const char *point, int allowInse
 /* HistoryMX: a session key for batched update-inserts. */
 EXPORT int eDnaHistMxInitialize(uint32_t *key, const char *service)
 {
-    (void)service;
     enter();
     int k = 1;
     while (k < 64 && mx_sessions[k])
         k++;
     int rc = k < 64 ? 0 : -1;
-    if (!rc) { mx_sessions[k] = 1; *key = (uint32_t)k; }
+    if (!rc) { mx_sessions[k] = 1; put(mx_services[k], sizeof mx_services[k], service); *key = (uint32_t)k; }
     leave();
     return rc;
 }
@@ -791,13 +810,13 @@ static int mx_open(uint32_t key) { return key > 0 && key < 64 && mx_sessions[key
 EXPORT int eDnaHistMxUpdateInsert(uint32_t key, const char *point, uint16_t count, const int32_t *times, const uint16_t *statuses, const char **values, char *error, int len)
 {
     if (!mx_open(key)) { put(error, len, "No such session"); return HIST_INVALID_REQ_DATA; }
-    return write_values(point, 1, count, times, NULL, statuses, values, error, len);
+    return write_values(mx_services[key], point, 1, count, times, NULL, statuses, values, error, len);
 }
 
 EXPORT int eDnaHistMxHSUpdateInsert(uint32_t key, const char *point, uint16_t count, const int32_t *times, const uint16_t *millis, const uint16_t *statuses, const char **values, char *error, int len)
 {
     if (!mx_open(key)) { put(error, len, "No such session"); return HIST_INVALID_REQ_DATA; }
-    return write_values(point, 1, count, times, millis, statuses, values, error, len);
+    return write_values(mx_services[key], point, 1, count, times, millis, statuses, values, error, len);
 }
 
 EXPORT int eDnaHistMxClose(uint32_t key)

@@ -279,14 +279,14 @@ EXPORT const char *GetVersionString(void) { return "eDNA LinkMX stand-in 1.0"; }
 
 /* Configuration records add or change the point the id names (a full id to add one). */
 static int configure(uint32_t key, const char *pointid, const char *longid, const char *desc, const char *units, const char *type,
-    const int *enabled, const double *values, const char *extid, const char *extdesc, const char **refs)
+    const int *enabled, const double *values, const char *extid, const char *extdesc, const char **refs, int history)
 {
     enter();
     mxconn_t *c = conn(key);
     if (!c || !c->connected) { leave(); return ERROR_CONNECTION_UNAVAILABLE; }
     point_t *p = find_short(pointid);
-    if (!p && !strchr(pointid ? pointid : "", '.')) { c->errors++; leave(); return ERROR_NO_POINT_ID; }
-    if (!p) p = make_point(pointid);
+    if (!p && !(p = make_point(pointid))) { c->errors++; leave(); return ERROR_NO_POINT_ID; }
+    if (history) keep_history(p);
     if (longid && *longid) put(p->longid, sizeof p->longid, longid);
     if (desc) put(p->desc, sizeof p->desc, desc);
     if (units) put(p->units, sizeof p->units, units);
@@ -312,15 +312,15 @@ static void joined(char *out, size_t size, const char **segments, int n)
 #define LIMITS int ra, int prio, const char *das, const char *dns, int hoorOn, double hoor, int haOn, double ha, int hwOn, double hw, \
     int lwOn, double lw, int laOn, double la, int loorOn, double loor, int rh, int rfh, int fp, int mp, int hed, double hdb, int32_t group
 #define LIMIT_VALUES int enabled[] = { hoorOn, haOn, hwOn, lwOn, laOn, loorOn }; double values[] = { hoor, ha, hw, lw, la, loor }; \
-    (void)ra; (void)prio; (void)das; (void)dns; (void)rh; (void)rfh; (void)fp; (void)mp; (void)hed; (void)hdb; (void)group;
+    (void)ra; (void)prio; (void)das; (void)dns; (void)rfh; (void)fp; (void)mp; (void)hed; (void)hdb; (void)group;
 
 EXPORT int eDnaMxAddConfigRec(uint32_t key, const char *id, const char *longid, const char *desc, const char *units, const char *type, LIMITS,
     const char *extid, const char *extdesc)
-{ LIMIT_VALUES return configure(key, id, longid, desc, units, type, enabled, values, extid, extdesc, NULL); }
+{ LIMIT_VALUES return configure(key, id, longid, desc, units, type, enabled, values, extid, extdesc, NULL, rh); }
 
 EXPORT int eDnaMxAddConfigRecChannelNum(uint32_t key, int32_t channel, const char *id, const char *longid, const char *desc, const char *units,
     const char *type, LIMITS, const char *extid, const char *extdesc)
-{ LIMIT_VALUES (void)channel; return configure(key, id, longid, desc, units, type, enabled, values, extid, extdesc, NULL); }
+{ LIMIT_VALUES (void)channel; return configure(key, id, longid, desc, units, type, enabled, values, extid, extdesc, NULL, rh); }
 
 #define SPARES9 const char *s1, const char *s2, const char *s3, const char *s4, const char *s5, const char *s6, const char *s7, const char *s8, const char *s9
 
@@ -329,7 +329,7 @@ EXPORT int eDnaMxAddConfigExtendedRec(uint32_t key, const char *id, const char *
 {
     LIMIT_VALUES
     (void)s1; (void)s2; (void)s3; (void)s4; (void)s5; (void)s6; (void)s7; (void)s8; (void)s9;
-    return configure(key, id, longid, desc, units, type, enabled, values, extid, extdesc, NULL);
+    return configure(key, id, longid, desc, units, type, enabled, values, extid, extdesc, NULL, rh);
 }
 
 EXPORT int eDnaMxAddConfigExtendedRecChannelNum(uint32_t key, int32_t channel, const char *id, const char *longid, const char *desc,
@@ -337,7 +337,7 @@ EXPORT int eDnaMxAddConfigExtendedRecChannelNum(uint32_t key, int32_t channel, c
 {
     LIMIT_VALUES
     (void)channel; (void)s1; (void)s2; (void)s3; (void)s4; (void)s5; (void)s6; (void)s7; (void)s8; (void)s9;
-    return configure(key, id, longid, desc, units, type, enabled, values, extid, extdesc, NULL);
+    return configure(key, id, longid, desc, units, type, enabled, values, extid, extdesc, NULL, rh);
 }
 
 /* Spares 10 to 13 carry the extended id, 14 to 20 the extended description, 32 characters each. */
@@ -353,7 +353,7 @@ EXPORT int eDnaMxAddConfigRecEx(uint32_t key, const char *id, const char *longid
     char extid[130], extdesc[230];
     joined(extid, sizeof extid, idparts, 4);
     joined(extdesc, sizeof extdesc, descparts, 7);
-    return configure(key, id, longid, desc, units, type, enabled, values, extid, extdesc, NULL);
+    return configure(key, id, longid, desc, units, type, enabled, values, extid, extdesc, NULL, rh);
 }
 
 EXPORT int eDnaMxAddConfigReferenceFields(uint32_t key, const char *id, const char *longid, const char *extid, const char *r1, const char *r2,
@@ -362,7 +362,7 @@ EXPORT int eDnaMxAddConfigReferenceFields(uint32_t key, const char *id, const ch
     const char *refs[] = { r1, r2, r3, r4, r5, r6, r7, r8, r9, r10 };
     enter();
     point_t *p = id && *id ? find_short(id) : longid && *longid ? find_by(offsetof(point_t, longid), longid) : find_by(offsetof(point_t, extid), extid);
-    int rc = p ? configure(key, p->id, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, refs) : ERROR_NO_POINT_ID;
+    int rc = p ? configure(key, p->id, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, refs, 0) : ERROR_NO_POINT_ID;
     leave();
     return rc;
 }

@@ -87,8 +87,8 @@ static void load_line(char *line)
         for (int i = 0; s && i < 9; i++)
             put(s->refs[i], sizeof s->refs[i], f[i + 2]);
     } else if (!strcmp(f[0], "point")) {
-        point_t *p = GROW(M.points, M.npoints);
-        put(p->id, sizeof p->id, f[1]);
+        point_t *p = make_point(f[1]);
+        if (!p) return;
         p->kind = f[2][0] ? (char)toupper((unsigned char)f[2][0]) : 'A';
         if (p->kind == 'S') {
             put(p->text, sizeof p->text, f[3]);
@@ -197,14 +197,34 @@ void add_sample(point_t *p, int32_t secs, int32_t ms, double value, uint16_t sta
     p->nsamples++;
 }
 
+int full_id(const char *id)
+{
+    int dots = 0;
+    for (const char *c = id ? id : ""; *c; c++)
+        dots += *c == '.';
+    return dots == 2;
+}
+
 point_t *make_point(const char *id)
 {
     point_t *p = find_point(id);
-    if (p) return p;
+    if (p || !full_id(id) || strlen(id) >= sizeof p->id) return p;
     p = GROW(M.points, M.npoints);
     put(p->id, sizeof p->id, id);
     p->kind = 'A';
+    p->number = ++M.lastnumber;
     return p;
+}
+
+void keep_history(point_t *p)
+{
+    char own[64];
+    service_of(p->id, own, sizeof own);
+    service_t *s = find_service(own);
+    const char *history = s ? s->refs[2] : "";
+    for (int i = 0; !*history && i < M.nservices; i++)
+        if (!strcasecmp(M.services[i].type, "HISTORY")) history = M.services[i].name;
+    if (!p->history[0]) put(p->history, sizeof p->history, history);
 }
 
 void put(char *dst, int len, const char *src)

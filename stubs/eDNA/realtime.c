@@ -178,7 +178,7 @@ EXPORT int EzSvcGetValue(const char *point, rtr_t *rtr, double *value, char *sta
     point_t *p = find_point(point);
     if (!svc_loaded || !p || !p->cached) { leave(); return !svc_loaded ? DNACLIENT_UNINITED : DNACLIENT_NONAME; }
     memset(rtr, 0, sizeof *rtr);
-    rtr->number = (uint16_t)(p - M.points);
+    rtr->number = (uint16_t)p->number;
     rtr->status = p->status;
     rtr->time = (uint32_t)p->secs;
     const char *dot = strrchr(p->id, '.');

@@ -14,6 +14,7 @@ namespace CybeDex.eDNA.EzDNAApiNet.Tests
         {
             StandIn.Load(StandIn.Site,
                 "service|PLANT.HISTORY|HISTORY|RUNNING|Plant history",
+                "service|PLANT.ARCHIVE|HISTORY|RUNNING|Plant archive",
                 "point|PLANT.PROCESS.TT101|A|40|1717236180|3|degC|Reactor temperature",
                 "point|PLANT.PROCESS.PT102|A|2|1717236120|3|bar|Reactor pressure",
                 "history|PLANT.HISTORY|PLANT.PROCESS.TT101",

@@ -19,6 +19,7 @@ namespace CybeDex.eDNA.EzDNAApiNet.Tests
             for (int p = 0; p < 12; p++)
             {
                 records.Add($"point|PLANT.PROCESS.P{p:00}|A|0|{T}|3||Point {p}");
+                records.Add($"history|PLANT.HISTORY|PLANT.PROCESS.P{p:00}");
                 int samples = p == 0 ? 40 : p == 1 ? 70 : 5;
                 for (int i = 0; i < samples; i++)
                     records.Add($"sample|PLANT.PROCESS.P{p:00}|{T + i}.{p * 10:000}|{i}|3");
