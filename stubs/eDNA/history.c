@@ -355,7 +355,9 @@ EXPORT int DnaGetNextHistSmallUTC(uint32_t key, double *value, int32_t *time, ui
     return 0;
 }
 
-EXPORT int DnaGetNextHistFull(uint32_t key, double *value, char *valueStr, uint16_t lenValue, int32_t *time, char *timeStr, uint16_t lenTime,
+/* The next record in full: value and its text, time (with milliseconds in ms and the text when ms
+ * is given) and its text, status and its text. */
+static int next_full(uint32_t key, double *value, char *valueStr, uint16_t lenValue, int32_t *time, uint16_t *ms, char *timeStr, uint16_t lenTime,
     uint16_t *status, char *statusStr, uint16_t lenStatus)
 {
     rec_t r;
@@ -364,11 +366,16 @@ EXPORT int DnaGetNextHistFull(uint32_t key, double *value, char *valueStr, uint1
     *value = r.value;
     put_value(valueStr, lenValue, r.value);
     *time = secs_of(r.t);
-    put_time(timeStr, lenTime, r.t, 0);
+    if (ms) *ms = (uint16_t)ms_of(r.t);
+    put_time(timeStr, lenTime, r.t, ms != NULL);
     *status = r.status;
     put_status(statusStr, lenStatus, r.status);
     return 0;
 }
+
+EXPORT int DnaGetNextHistFull(uint32_t key, double *value, char *valueStr, uint16_t lenValue, int32_t *time, char *timeStr, uint16_t lenTime,
+    uint16_t *status, char *statusStr, uint16_t lenStatus)
+{ return next_full(key, value, valueStr, lenValue, time, NULL, timeStr, lenTime, status, statusStr, lenStatus); }
 
 /* Up to maxCount records; 0 with the count while any remain, END_OF_HISTORY after. */
 EXPORT int DnaGetNextHistBlock(uint32_t key, uint32_t maxCount, uint32_t *count, double *values, char **times, uint16_t lenTime, char **statuses, uint16_t lenStatus)
@@ -431,19 +438,7 @@ EXPORT int DnaGetNextHSHist(uint32_t key, double *value, char *time, uint16_t le
 
 EXPORT int DnaGetNextHSHistFull(uint32_t key, double *value, char *valueStr, uint16_t lenValue, int32_t *time, uint16_t *ms, char *timeStr, uint16_t lenTime,
     uint16_t *status, char *statusStr, uint16_t lenStatus)
-{
-    rec_t r;
-    int rc = next_record(key, &r, NULL, NULL);
-    if (rc) return rc;
-    *value = r.value;
-    put_value(valueStr, lenValue, r.value);
-    *time = secs_of(r.t);
-    *ms = (uint16_t)ms_of(r.t);
-    put_time(timeStr, lenTime, r.t, 1);
-    *status = r.status;
-    put_status(statusStr, lenStatus, r.status);
-    return 0;
-}
+{ return next_full(key, value, valueStr, lenValue, time, ms, timeStr, lenTime, status, statusStr, lenStatus); }
 
 EXPORT int DnaCancelHistRequest(uint32_t key)
 {
