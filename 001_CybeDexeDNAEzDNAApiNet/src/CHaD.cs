@@ -883,6 +883,7 @@ namespace CybeDex.eDNA.EzDNAApiNet
                 {
                     Instances = null;
                 }
+                GetChadInstanceRemoveKey(num);
             }
             else
             {
@@ -901,8 +902,8 @@ namespace CybeDex.eDNA.EzDNAApiNet
         }
 
         /// <summary>
-        /// Fills Classes from each record in the same way as GetInstanceByParent: null on failure
-        /// or when the set is empty, and a null slot for each unread record.
+        /// Fills Classes with each record's instance name in the same way as GetInstanceByParent:
+        /// null on failure or when the set is empty, and a null slot for each unread record.
         /// </summary>
         public static int GetInstanceByClass(string HTTPServerURL, string Class, int ClassID, out string[] Classes)
         {
@@ -923,11 +924,11 @@ namespace CybeDex.eDNA.EzDNAApiNet
                     Classes = new string[num3];
                     for (int i = 0; i < num3; i++)
                     {
-                        // ClassID is reused as the out target, and str3 here receives the Class
+                        // ClassID is reused as the out target, and str4 here receives the Instance
                         // field of each record.
                         if ((num2 = GetChadInstanceRec(num, i, out str, out str2, out num4, out str3, out ClassID, out str5, out str4, out num5)) == 0)
                         {
-                            Classes[i] = str3;
+                            Classes[i] = str4;
                         }
                     }
                 }
@@ -935,6 +936,7 @@ namespace CybeDex.eDNA.EzDNAApiNet
                 {
                     Classes = null;
                 }
+                GetChadInstanceRemoveKey(num);
             }
             else
             {

@@ -1097,7 +1097,7 @@ namespace CybeDex.eDNA.EzDNAApiNet
 				return -1;
 
 			// Assume that the requested points are in our arrya of read points.
-			pointCount = (UInt16)PointList.Length;
+			pointCount = PointList.Length;
 
 			// Loop through the requested points and attempt to retrieve each one.
 			for ( int cycle = 0; cycle < pointCount; cycle++ )
@@ -1359,16 +1359,23 @@ namespace CybeDex.eDNA.EzDNAApiNet
 					//  A non-zero result either restarts the read or ends it.
 					if ( success != 0 )
 					{
+						// Before any value is read, the restart goes from the last value of an
+						// earlier call, or else from the requested start.
 						if ( dataValue.Seconds == 0 )
-							dataValue = currentValue;
-						
-						// On these codes, restart the read from the time of the last value
-						// read up to the requested end time.
-						if ( success == 31 || success == -77 /* end of data */ )
 						{
+							dataValue.Seconds = dataMatrix[index].LastSecs > 0 ? dataMatrix[index].LastSecs : inParams.startSecs;
+							dataValue.Millis = dataMatrix[index].LastSecs > 0 ? dataMatrix[index].LastMillis : inParams.startMillis;
+						}
+						
+						// On this code, restart the read from the time of the last value
+						// read up to the requested end time. The end of data (-77) ends the read.
+						if ( success == 31 )
+						{
+							History.DNACancelHistRequest( (UInt32)dataMatrix[index].Key );
 							success = DnaGetHSHistRawUTC( dataMatrix[index].PointId, (UInt32)dataValue.Seconds, dataValue.Millis,
 								(UInt32)inParams.endSecs, inParams.endMillis, out pointTag );
 							dataMatrix[index].Key = pointTag;
+							UInt32 rawTag = pointTag;
 							switch ( readMethod )
 							{
 								// Direct history file reads are not restarted here.
@@ -1424,6 +1431,10 @@ namespace CybeDex.eDNA.EzDNAApiNet
 									dataMatrix[index].Key = pointTag;
 									break;
 							}
+							// The raw request opened above is released when the read method
+							// opened its own in its place.
+							if ( dataMatrix[index].Key != rawTag )
+								History.DNACancelHistRequest( rawTag );
 							continue;
 						}
 
@@ -1449,7 +1460,7 @@ namespace CybeDex.eDNA.EzDNAApiNet
 					}
 				}
 
-				// Assign the time of the last good value into
+				// Assign the time of the last good value, or of a restart, into
 				// the global status structure.
 				if ( dataMatrix[index].Status == (UInt16)T_HSPointStatus.Success && dataValue.Seconds > 0 )
 				{

@@ -1227,9 +1227,7 @@ namespace CybeDex.eDNA.EzDNAApiNet
             if (ValueMatrix.LongLength == 0)
                 return -1;
 
-            // The count goes through UInt16, so a list longer than 65535 points wraps to a smaller
-            // count and the points past that are not read.
-            tPointCount = (UInt16)PointList.Length;
+            tPointCount = PointList.Length;
 
             for (int nLcv = 0; nLcv < tPointCount; nLcv++)
             {
@@ -1450,22 +1448,24 @@ namespace CybeDex.eDNA.EzDNAApiNet
                     dataPointStruct.Status = input2.ToString();
                     if (rc != (Int32)ResultCodes.S_OK)
                     {
-                        // If nothing has been read yet, the failed record's time is used as the
-                        // restart time.
+                        // If nothing has been read yet, the restart goes from the last value of an
+                        // earlier call, or else from the requested start.
                         if (lastDataValue.Seconds == 0)
-                            lastDataValue = dataPointStruct;
+                            lastDataValue.Seconds = dataMatrix[u].LastSecs > 0 ? dataMatrix[u].LastSecs : local.startSecs;
 
                         // For these two result codes the request is opened again, starting from
                         // the last good timestamp up to the end time. The read loop then goes on
                         // with the new key.
                         if (rc == (Int32)ResultCodes.S_ULWW_V1_AV_DATA_TS_DATA || rc == (Int32)ResultCodes.WARN_DUP_DATA_TIMES_REMOVED)
                         {
-                            // A raw request is always opened first, whatever the read method. For
-                            // any method other than raw, its key is replaced straight away by the
-                            // switch below.
+                            // The old request is cancelled, then a raw request is always opened
+                            // first, whatever the read method. When the switch below opens the
+                            // method's own request in its place, the raw one is cancelled.
+                            DNACancelHistRequest((UInt32)dataMatrix[u].Key);
                             rc = DnaGetHistRawUTC(dataMatrix[u].PointId, (int)lastDataValue.Seconds, (int)local.endSecs, out Key);
                             
                             dataMatrix[u].Key = Key;
+                            UInt32 rawKey = Key;
 
                             switch (makeVar)
                             {
@@ -1500,6 +1500,8 @@ namespace CybeDex.eDNA.EzDNAApiNet
                                 default:
                                     break;
                             }
+                            if (dataMatrix[u].Key != rawKey)
+                                DNACancelHistRequest(rawKey);
                             // continue goes back to the loop test with the new rc, so a failed
                             // reopen ends this point's loop.
                             continue;
@@ -1529,8 +1531,8 @@ namespace CybeDex.eDNA.EzDNAApiNet
                     }
                 }
 
-                // LastSecs is recorded only for points still in KEY_OK, and only when at least one
-                // value was seen.
+                // LastSecs is recorded only for points still in KEY_OK, and only when a value was
+                // seen or a restart time was set.
                 if (dataMatrix[u].Status == T_DataPointValueList.KEY_OK)
                 {
                     if (lastDataValue.Seconds > 0)

@@ -51,8 +51,8 @@ namespace CybeDex.eDNA.EzDNAApiNet
         /// </summary>
         public static int eDnaHistMxHSUpdateInsert(uint Key, string PointID, int[] TimeList, ushort[] MilliList, ushort[] StatusList, string[] ValueList, out string Error)
         {
-            if (TimeList.Length != StatusList.Length || StatusList.Length != ValueList.Length)
-                throw new EzDNAApiNetException("TimeList, StatusList, and ValueList contain a different number of elements.");
+            if (TimeList.Length != MilliList.Length || TimeList.Length != StatusList.Length || StatusList.Length != ValueList.Length)
+                throw new EzDNAApiNetException("TimeList, MilliList, StatusList, and ValueList contain a different number of elements.");
 
             var err = new StringBuilder(1024);
 

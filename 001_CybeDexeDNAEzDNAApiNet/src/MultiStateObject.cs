@@ -25,7 +25,7 @@ namespace CybeDex.eDNA.EzDNAApiNet
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return usValue ^ (strValue == null ? 0 : strValue.GetHashCode());
         }
 
         public override string ToString()

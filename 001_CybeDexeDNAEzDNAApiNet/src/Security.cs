@@ -391,7 +391,7 @@ namespace CybeDex.eDNA.EzDNAApiNet
             {
                 User[i] = new string((char)0, 65);
             }
-            // The same 32 buffers are reused for every page. The native call overwrites them, and
+            // The same 32 slots are reused for every page. The native call overwrites them, and
             // Count is reset from its out value on each call.
             while ((ret = DNAGetSecurityAdminUserListByIndex(Service, Key, out Count, User, 65)) == 0)
             {
@@ -413,6 +413,12 @@ namespace CybeDex.eDNA.EzDNAApiNet
                 if ((Int32)Count < 32)
                 {
                     break;
+                }
+                // Each slot comes back cut to the text it got, so it is made 65 characters again
+                // before the next page is written into it.
+                for (int i = 0; i < 32; i++)
+                {
+                    User[i] = new string((char)0, 65);
                 }
             }
             UserList.TrimExcess();

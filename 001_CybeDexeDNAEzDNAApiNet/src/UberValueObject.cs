@@ -87,7 +87,22 @@ namespace CybeDex.eDNA.EzDNAApiNet
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Built from the same field that Equals compares for the data type.
+            switch (this.uberDataTypeEnum)
+            {
+                case UberDataTypeEnum.UDR_DATA_TYPE_STRING:
+                    return this.strValue == null ? 0 : this.strValue.GetHashCode();
+                case UberDataTypeEnum.UDR_DATA_TYPE_DOUBLE:
+                    return this.dValue.GetHashCode();
+                case UberDataTypeEnum.UDR_DATA_TYPE_FLOAT:
+                    return this.fValue.GetHashCode();
+                case UberDataTypeEnum.UDR_DATA_TYPE_INT64:
+                    return this.i64Value.GetHashCode();
+                case UberDataTypeEnum.UDR_DATA_TYPE_MULTI_STATE:
+                    return this.multiStateObject.GetHashCode();
+            }
+
+            return 0;
         }
         /// <summary>
         /// get the string of whatever data value this UberValueObject is.  The data type can be queried from
@@ -126,8 +141,9 @@ namespace CybeDex.eDNA.EzDNAApiNet
             {
                 case UberDataTypeEnum.UDR_DATA_TYPE_STRING:
                     strValue = Encoding.Default.GetString(inValueByte).TrimEnd('\0');
-                    dValue = (double)BitConverter.ToDouble(inValueByte, 0);
-                    fValue = (float)BitConverter.ToSingle(inValueByte, 0);
+                    // Text shorter than a number's width leaves that number at 0.
+                    dValue = inValueByte.Length < 8 ? 0 : (double)BitConverter.ToDouble(inValueByte, 0);
+                    fValue = inValueByte.Length < 4 ? 0 : (float)BitConverter.ToSingle(inValueByte, 0);
                     break;
                 case UberDataTypeEnum.UDR_DATA_TYPE_DOUBLE:
                     // BitConverter reads in the machine's byte order starting at offset 0. It

@@ -54,9 +54,15 @@ namespace CybeDex.eDNA.EzDNAApiNet.Tests
             Assert.Equal(0, CHaD.GetLastChadError(out string error));
             Assert.Equal("No such parent instance", error);
 
+            Assert.Equal(0, CHaD.GetInstanceByClass(Url, "Reactor", reactor, out int first));
+            Assert.Equal(0, CHaD.GetChadInstanceRemoveKey(first));
             Assert.Equal(0, CHaD.GetInstanceByParent(Url, "Plant", plant, out string[] instances));
             Assert.Equal(new[] { "Reactor1", "Reactor2" }, instances);
+            Assert.Equal(0, CHaD.GetInstanceByClass(Url, "Reactor", reactor, out instances));
+            Assert.Equal(new[] { "Reactor1", "Reactor2" }, instances);
+            // The array forms release their result sets, so the next query is given the same key.
             Assert.Equal(0, CHaD.GetInstanceByClass(Url, "Reactor", reactor, out int key));
+            Assert.Equal(first, key);
             Assert.Equal(2, CHaD.GetChadInstanceSize(key));
             Assert.Equal(0, CHaD.GetChadInstanceRec(key, 1, out _, out string parent, out _, out string cls, out _, out string path, out string name, out int id));
             Assert.Equal(("Plant", "Reactor", "Plant/Reactor2", "Reactor2", reactor2), (parent, cls, path, name, id));

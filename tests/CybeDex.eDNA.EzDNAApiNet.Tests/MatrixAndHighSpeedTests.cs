@@ -107,6 +107,7 @@ namespace CybeDex.eDNA.EzDNAApiNet.Tests
             Assert.Equal(0, HistoryMX.eDnaHistMxInitialize(out uint session, "PLANT.HISTORY"));
             Assert.Equal(0, HistoryMX.eDnaHistMxUpdateInsert(session, "PLANT.PROCESS.P03", new[] { T + 1, T + 20 }, new ushort[] { 3, 3 }, new[] { "100", "200" }, out string error));
             Assert.Equal(0, HistoryMX.eDnaHistMxHSUpdateInsert(session, "PLANT.PROCESS.P03", new[] { T + 21 }, new ushort[] { 750 }, new ushort[] { 3 }, new[] { "300" }, out error));
+            Assert.Throws<EzDNAApiNetException>(() => HistoryMX.eDnaHistMxHSUpdateInsert(session, "PLANT.PROCESS.P03", new[] { T + 22, T + 23 }, new ushort[] { 5 }, new ushort[] { 3, 3 }, new[] { "400", "500" }, out _));
             Assert.Equal(0, HistoryMX.eDnaHistMxClose(session));
             Assert.NotEqual(0, HistoryMX.eDnaHistMxUpdateInsert(session, "PLANT.PROCESS.P03", new[] { T }, new ushort[] { 3 }, new[] { "1" }, out error));
 

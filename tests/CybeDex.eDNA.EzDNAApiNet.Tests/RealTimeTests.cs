@@ -75,6 +75,8 @@ namespace CybeDex.eDNA.EzDNAApiNet.Tests
             Assert.Equal((ushort)1, state.multiStateObject.usValue);
             Assert.Equal("OPEN", state.multiStateObject.strValue);
             Assert.Equal(state, Typed("PLANT.PROCESS.XV103"));
+            Assert.Single(new System.Collections.Generic.HashSet<UberValueObject> { state, Typed("PLANT.PROCESS.XV103") });
+            Assert.Equal("ON", new UberValueObject((byte)UberDataTypeEnum.UDR_DATA_TYPE_STRING, System.Text.Encoding.ASCII.GetBytes("ON")).strValue);
 
             Assert.Equal(0.1f, Typed("PLANT.PROCESS.FT104").fValue);
             Assert.Equal(123456789012L, Typed("PLANT.PROCESS.CNT105").i64Value);

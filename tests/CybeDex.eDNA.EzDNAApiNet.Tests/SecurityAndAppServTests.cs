@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using Xunit;
 
 namespace CybeDex.eDNA.EzDNAApiNet.Tests
@@ -61,6 +62,12 @@ namespace CybeDex.eDNA.EzDNAApiNet.Tests
             Assert.Equal(0, Security.DNAGetSecurityAdminUserList("PLANT.SECURITY", out string[] admins));
             Assert.Equal(new[] { "admin", "root" }, admins);
             Assert.Equal(0, Security.DNADeleteSecurityAdministratorLoginList("PLANT.SECURITY", "root"));
+            // The second page of 32 goes into the same slots after the short names of the first.
+            string[] many = Enumerable.Range(0, 40).Select(i => (i < 31 ? "a" : "plant.operations.administrator.account.") + i.ToString("00")).ToArray();
+            foreach (string name in many)
+                Security.DNAAddUpdateSecurityAdministratorLoginList("PLANT.SECURITY", name, "p");
+            Assert.Equal(0, Security.DNAGetSecurityAdminUserList("PLANT.SECURITY", out admins));
+            Assert.Equal(41, admins.Distinct().Count());
 
             Assert.Equal(0, Security.DNADeleteSecurityApplication("PLANT.SECURITY", "REPORTS"));
             Assert.NotEqual(0, Security.DNACheckSecurity("PLANT.SECURITY", "REPORTS", "EDIT", 'W', "engineer", false));
