@@ -37,9 +37,9 @@ namespace CybeDex.eDNA.EzDNAApiNet
             }
             set
             {
-                // ASCII encoding turns every non-ASCII character into '?', and the byte count
-                // equals the string length.
-                _PerfPointId = Encoding.ASCII.GetBytes(value);
+                // ASCII encoding turns every non-ASCII character into '?'. The text is padded
+                // with spaces or cut to the field's 25 bytes.
+                _PerfPointId = Encoding.ASCII.GetBytes(value.PadRight(25).Substring(0, 25));
             }
         }
 
@@ -54,7 +54,7 @@ namespace CybeDex.eDNA.EzDNAApiNet
             }
             set
             {
-                _PerfPointDesc = Encoding.ASCII.GetBytes(value);
+                _PerfPointDesc = Encoding.ASCII.GetBytes(value.PadRight(50).Substring(0, 50));
             }
         }
 
@@ -76,7 +76,7 @@ namespace CybeDex.eDNA.EzDNAApiNet
             }
             set
             {
-                _Data = Encoding.ASCII.GetBytes(value);
+                _Data = Encoding.ASCII.GetBytes(value.PadRight(20).Substring(0, 20));
             }
         }
     }

@@ -152,6 +152,8 @@ namespace CybeDex.eDNA.EzDNAApiNet.Tests
             Assert.Equal(13, performance.Length);
             Assert.Equal(("SEND_COUNT", 5), (performance[0].PerfPointId, performance[0].iData));
             Assert.Equal(("SEND_ERROR_COUNT", 1), (performance[3].PerfPointId, performance[3].iData));
+            var record = new PERFORMANCE_REC { PerfPointId = "SEND_COUNT", PerfPointDesc = "Records sent", Data = "5" };
+            Assert.Equal((performance[0].PerfPointId, performance[0].PerfPointDesc, performance[0].Data), (record.PerfPointId, record.PerfPointDesc, record.Data));
 
             Assert.Equal(0, LinkMX.SetEncryption(key, 1));
             Assert.Equal(1, LinkMX.GetEncryption(key));
