@@ -256,7 +256,7 @@ namespace LSCVSReport.Controllers
             // Local events carry no outage cause, so this filter compares the constant 'N/A'
             // instead of a column. escapeField is false so the literal is not wrapped in brackets.
             results.AddRange(filters.Where(item => item.FieldName == "ITOACause").Select(item => ProcessStringQuery(item.SearchText, "'N/A'", item.Operator, false)));
-            results.AddRange(filters.Where(item => item.FieldName == "Voltage").Select(item => $"[Voltage] {CheckOperator(item.Operator)} {CheckNumber(item.SearchText)}"));
+            results.AddRange(filters.Where(item => item.FieldName == "Voltage" && !string.IsNullOrWhiteSpace(item.SearchText)).Select(item => $"[Voltage] {CheckOperator(item.Operator)} {CheckNumber(item.SearchText)}"));
             results.AddRange(ProcessDateTimeFilters(filters.Where(item => item.FieldName == "StartDate" || item.FieldName == "StartTime"), "StartDate"));
             
             
@@ -350,7 +350,7 @@ namespace LSCVSReport.Controllers
             // Outage events have no Owner column, so Owner filters compare a fixed literal rather
             // than a field.
             results.AddRange(filters.Where(item => item.FieldName == "Owner").Select(item => ProcessStringQuery(item.SearchText, "'CYREVO'", item.Operator, false)));
-            results.AddRange(filters.Where(item => item.FieldName == "Voltage").Select(item => $"[VOLTAGE_LEVEL] {CheckOperator(item.Operator)} {CheckNumber(item.SearchText)}"));
+            results.AddRange(filters.Where(item => item.FieldName == "Voltage" && !string.IsNullOrWhiteSpace(item.SearchText)).Select(item => $"[VOLTAGE_LEVEL] {CheckOperator(item.Operator)} {CheckNumber(item.SearchText)}"));
             results.AddRange(ProcessDateTimeFilters(filters.Where(item => item.FieldName == "StartDate" || item.FieldName == "StartTime"), "SCHED_START_DATE"));
             
 
@@ -411,7 +411,7 @@ namespace LSCVSReport.Controllers
             {
                 string value = item.SearchText;
 
-                string date = DateTime.Today.ToString("dd-MM-yyyy");
+                string date = DateTime.Today.ToString("yyyy-MM-dd");
 
                 results.Add($"[{FieldName}] {CheckOperator(item.Operator)} '{date} {EscapeText(value)}'");
             }
@@ -464,7 +464,8 @@ namespace LSCVSReport.Controllers
 
             }
 
-            SearchText = $"({string.Join(",", pks)})";
+            // With no matching cause the list holds -1, an ID that no record has, so it is not empty.
+            SearchText = $"({(pks.Count > 0 ? string.Join(",", pks) : "-1")})";
 
             return $"[APP_ID] {CheckOperator(Operator)} {SearchText}";
         }

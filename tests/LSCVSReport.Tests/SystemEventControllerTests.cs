@@ -69,6 +69,10 @@ namespace LSCVSReport.Tests
 
             JArray owner = Search("StartTime", false, new { FieldName = "Owner", SearchText = "CYREVO", Operator = "=" });
             Assert.Equal(new[] { 103, 102, 101 }, owner.Select(item => item.Value<int>("ID")));
+
+            AddManual("Switching today", 69, DateTime.Today.AddHours(12).ToString("s"));
+            JArray today = Search("StartTime", true, new { FieldName = "StartTime", SearchText = "00:00", Operator = ">=" });
+            Assert.Equal(new[] { "Switching today" }, today.Select(item => item.Value<string>("Description")));
         }
 
         [Fact]
