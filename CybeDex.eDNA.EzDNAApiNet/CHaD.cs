@@ -46,11 +46,11 @@ namespace CybeDex.eDNA.EzDNAApiNet
             GetValue
         }
 
-        [System.Runtime.InteropServices.DllImport("ezdnaapi.dll", EntryPoint="EzChadResolveServerUrl")]
+        [DllImport("ezdnaapi.dll", EntryPoint="EzChadResolveServerUrl")]
         public static extern int EzChadResolveServerUrl();
-        [System.Runtime.InteropServices.DllImport("ezdnaapi.dll", EntryPoint="EzChadSetServerUrl")]
+        [DllImport("ezdnaapi.dll", EntryPoint="EzChadSetServerUrl")]
         public static extern int EzChadSetServerUrl(string CHaDServerURL);
-        [System.Runtime.InteropServices.DllImport("ezdnaapi.dll", EntryPoint="EzChadSetServerUrlIpPort")]
+        [DllImport("ezdnaapi.dll", EntryPoint="EzChadSetServerUrlIpPort")]
         private static extern int EzChadSetServerUrlIpPort(string IP_Address, ushort Port);
         /// <summary>
         /// Checks the port text before narrowing it to the ushort the native call expects, and
@@ -85,11 +85,11 @@ namespace CybeDex.eDNA.EzDNAApiNet
             return EzChadSetServerUrlIpPort(IP_Address, Convert.ToUInt16(Port));
         }
 
-        [System.Runtime.InteropServices.DllImport("ezdnaapi.dll", EntryPoint="EzChadLoadServer")]
+        [DllImport("ezdnaapi.dll", EntryPoint="EzChadLoadServer")]
         public static extern int EzChadLoadServer();
-        [System.Runtime.InteropServices.DllImport("ezdnaapi.dll", EntryPoint="EzChadUnloadServer")]
+        [DllImport("ezdnaapi.dll", EntryPoint="EzChadUnloadServer")]
         public static extern int EzChadUnloadServer();
-        [System.Runtime.InteropServices.DllImport("ezdnaapi.dll", EntryPoint="EzChadGetServerUrl")]
+        [DllImport("ezdnaapi.dll", EntryPoint="EzChadGetServerUrl")]
         private static extern int EzChadGetServerUrl(StringBuilder ServerURL, ushort ServerURLLength);
         /// <summary>
         /// Reads the configured server URL into a 1024-character buffer. On a non-zero status the
@@ -97,25 +97,25 @@ namespace CybeDex.eDNA.EzDNAApiNet
         /// </summary>
         public static int EzChadGetServerUrl(out string ChadServerURL)
         {
-            StringBuilder builder = new StringBuilder(0x400);
+            StringBuilder strServerURL = new StringBuilder(0x400);
             // The length passed to native code is the buffer capacity plus one, so 0x400 gives
             // 1025. The cast to ushort matches the native signature, and a capacity above 65534
             // would wrap.
-            int num = EzChadGetServerUrl(builder, (ushort) (builder.Capacity + 1));
-            if (num == 0)
+            int result = EzChadGetServerUrl(strServerURL, (ushort) (strServerURL.Capacity + 1));
+            if (result == 0)
             {
-                // TrimEnd(new char[1]) strips trailing NUL characters left from the native buffer.
+                // TrimEnd('\0') strips trailing NUL characters left from the native buffer.
                 // Trim() then removes surrounding whitespace.
-                ChadServerURL = builder.ToString().TrimEnd(new char[1]).Trim();
-                return num;
+                ChadServerURL = strServerURL.ToString().TrimEnd('\0').Trim();
+                return result;
             }
             ChadServerURL = "";
-            return num;
+            return result;
         }
 
-        [System.Runtime.InteropServices.DllImport("ezdnaapi.dll", EntryPoint="EzChadIsServerConnected")]
+        [DllImport("ezdnaapi.dll", EntryPoint="EzChadIsServerConnected")]
         public static extern int EzChadIsServerConnected();
-        [System.Runtime.InteropServices.DllImport("ezdnaapi.dll", EntryPoint="EzChadSplitReference")]
+        [DllImport("ezdnaapi.dll", EntryPoint="EzChadSplitReference")]
         private static extern int EzChadSplitReference(string Reference, StringBuilder ControlName, int ControlNameLength, StringBuilder InstanceName, int InstanceNameLength, StringBuilder AttributeName, int AttributeNameLength);
         /// <summary>
         /// Splits a full reference into control, instance and attribute names, each read from its
@@ -123,26 +123,26 @@ namespace CybeDex.eDNA.EzDNAApiNet
         /// </summary>
         public static int EzChadSplitReference(string Reference, out string ControlName, out string InstanceName, out string AttributeName)
         {
-            StringBuilder builder = new StringBuilder(0x400);
-            StringBuilder builder2 = new StringBuilder(0x400);
-            StringBuilder builder3 = new StringBuilder(0x400);
+            StringBuilder strControlName = new StringBuilder(0x400);
+            StringBuilder strInstanceName = new StringBuilder(0x400);
+            StringBuilder strAttributeName = new StringBuilder(0x400);
             // Each length argument is that buffer's capacity plus one, 1025 here. The same pattern
             // of passing Capacity + 1 is used for every buffer in this class.
-            int num = EzChadSplitReference(Reference, builder, builder.Capacity + 1, builder2, builder2.Capacity + 1, builder3, builder3.Capacity + 1);
-            if (num == 0)
+            int result = EzChadSplitReference(Reference, strControlName, strControlName.Capacity + 1, strInstanceName, strInstanceName.Capacity + 1, strAttributeName, strAttributeName.Capacity + 1);
+            if (result == 0)
             {
-                ControlName = builder.ToString().TrimEnd(new char[1]).Trim();
-                InstanceName = builder2.ToString().TrimEnd(new char[1]).Trim();
-                AttributeName = builder3.ToString().TrimEnd(new char[1]).Trim();
-                return num;
+                ControlName = strControlName.ToString().TrimEnd('\0').Trim();
+                InstanceName = strInstanceName.ToString().TrimEnd('\0').Trim();
+                AttributeName = strAttributeName.ToString().TrimEnd('\0').Trim();
+                return result;
             }
             ControlName = "";
             InstanceName = "";
             AttributeName = "";
-            return num;
+            return result;
         }
 
-        [System.Runtime.InteropServices.DllImport("ezdnaapi.dll", EntryPoint="EzChadSplitInstAttribPath")]
+        [DllImport("ezdnaapi.dll", EntryPoint="EzChadSplitInstAttribPath")]
         private static extern int EzChadSplitInstAttribPath(string Path, StringBuilder InstanceName, int InstanceNameLength, StringBuilder AttributeName, int AttributeNameLength);
         /// <summary>
         /// Splits an instance/attribute path into its two parts. On failure both outputs are empty
@@ -150,21 +150,21 @@ namespace CybeDex.eDNA.EzDNAApiNet
         /// </summary>
         public static int EzChadSplitInstAttribPath(string Path, out string InstanceName, out string AttributeName)
         {
-            StringBuilder builder = new StringBuilder(0x400);
-            StringBuilder builder2 = new StringBuilder(0x400);
-            int num = EzChadSplitInstAttribPath(Path, builder, builder.Capacity + 1, builder2, builder2.Capacity + 1);
-            if (num == 0)
+            StringBuilder strInstanceName = new StringBuilder(0x400);
+            StringBuilder strAttributeName = new StringBuilder(0x400);
+            int result = EzChadSplitInstAttribPath(Path, strInstanceName, strInstanceName.Capacity + 1, strAttributeName, strAttributeName.Capacity + 1);
+            if (result == 0)
             {
-                InstanceName = builder.ToString().TrimEnd(new char[1]).Trim();
-                AttributeName = builder2.ToString().TrimEnd(new char[1]).Trim();
-                return num;
+                InstanceName = strInstanceName.ToString().TrimEnd('\0').Trim();
+                AttributeName = strAttributeName.ToString().TrimEnd('\0').Trim();
+                return result;
             }
             InstanceName = "";
             AttributeName = "";
-            return num;
+            return result;
         }
 
-        [System.Runtime.InteropServices.DllImport("ezdnaapi.dll", EntryPoint="EzChadGetInstance")]
+        [DllImport("ezdnaapi.dll", EntryPoint="EzChadGetInstance")]
         private static extern int EzChadGetInstance(int ParameterType, string Server, string Parent, int ParentId, string Class, int ClassId, string Path, string Instance, int InstanceId, out int Key);
         /// <summary>
         /// The Server argument is not forwarded: an empty string is passed in its place. The enum
@@ -175,9 +175,9 @@ namespace CybeDex.eDNA.EzDNAApiNet
             return EzChadGetInstance(Convert.ToInt32(ParameterType), "", Parent, ParentId, Class, ClassId, Path, Instance, InstanceId, out Key);
         }
 
-        [System.Runtime.InteropServices.DllImport("ezdnaapi.dll", EntryPoint="EzChadGetInstanceSize")]
+        [DllImport("ezdnaapi.dll", EntryPoint="EzChadGetInstanceSize")]
         public static extern int EzChadGetInstanceSize(int Key);
-        [System.Runtime.InteropServices.DllImport("ezdnaapi.dll", EntryPoint="EzChadGetInstanceRec")]
+        [DllImport("ezdnaapi.dll", EntryPoint="EzChadGetInstanceRec")]
         private static extern int EzChadGetInstanceRec(int Key, int Record, StringBuilder Server, int ServerLength, StringBuilder Parent, int ParentLength, out int ParentId, StringBuilder Class, int ClassLength, out int ClassId, StringBuilder Path, int PathLength, StringBuilder Instance, int InstanceLength, out int InstanceId);
         /// <summary>
         /// Reads one record from a result set opened by EzChadGetInstance, using 300-character
@@ -186,21 +186,21 @@ namespace CybeDex.eDNA.EzDNAApiNet
         /// </summary>
         public static int EzChadGetInstanceRec(int Key, int Record, out string Server, out string Parent, out int ParentId, out string Class, out int ClassId, out string Path, out string Instance, out int InstanceId)
         {
-            StringBuilder builder = new StringBuilder(300);
-            StringBuilder builder2 = new StringBuilder(300);
-            StringBuilder builder3 = new StringBuilder(300);
-            StringBuilder builder4 = new StringBuilder(300);
-            StringBuilder builder5 = new StringBuilder(300);
-            int num = EzChadGetInstanceRec(Key, Record, builder, builder.Capacity + 1, builder2, builder2.Capacity + 1, out ParentId, builder3, builder3.Capacity + 1, out ClassId, builder4, builder4.Capacity + 1, builder5, builder5.Capacity + 1, out InstanceId);
-            if(num == 0)
+            StringBuilder strServer = new StringBuilder(300);
+            StringBuilder strParent = new StringBuilder(300);
+            StringBuilder strClass = new StringBuilder(300);
+            StringBuilder strPath = new StringBuilder(300);
+            StringBuilder strInstance = new StringBuilder(300);
+            int result = EzChadGetInstanceRec(Key, Record, strServer, strServer.Capacity + 1, strParent, strParent.Capacity + 1, out ParentId, strClass, strClass.Capacity + 1, out ClassId, strPath, strPath.Capacity + 1, strInstance, strInstance.Capacity + 1, out InstanceId);
+            if(result == 0)
             {
-                // Trim(new char[1]) strips NUL characters from both ends, unlike the TrimEnd form
+                // Trim('\0') strips NUL characters from both ends, unlike the TrimEnd form
                 // used in the ednaxmlremote wrappers. The second Trim() removes whitespace.
-                Server = builder.ToString().Trim(new char[1]).Trim();
-                Parent = builder2.ToString().Trim(new char[1]).Trim();
-                Class = builder3.ToString().Trim(new char[1]).Trim();
-                Path = builder4.ToString().Trim(new char[1]).Trim();
-                Instance = builder5.ToString().Trim(new char[1]).Trim();
+                Server = strServer.ToString().Trim('\0').Trim();
+                Parent = strParent.ToString().Trim('\0').Trim();
+                Class = strClass.ToString().Trim('\0').Trim();
+                Path = strPath.ToString().Trim('\0').Trim();
+                Instance = strInstance.ToString().Trim('\0').Trim();
             }
             else
             {
@@ -213,12 +213,12 @@ namespace CybeDex.eDNA.EzDNAApiNet
                 Instance = "";
                 InstanceId = -1;
             }
-            return num;
+            return result;
         }
 
-        [System.Runtime.InteropServices.DllImport("ezdnaapi.dll", EntryPoint="EzChadGetInstanceRemoveKey")]
+        [DllImport("ezdnaapi.dll", EntryPoint="EzChadGetInstanceRemoveKey")]
         public static extern int EzChadGetInstanceRemoveKey(int Key);
-        [System.Runtime.InteropServices.DllImport("ezdnaapi.dll", EntryPoint="EzChadGetInstAttribute")]
+        [DllImport("ezdnaapi.dll", EntryPoint="EzChadGetInstAttribute")]
         private static extern int EzChadGetInstAttribute(int ParameterType, int FullValue, string Server, string Parent, string Instance, int InstanceId, string Attribute, int AttributeId, string Path, out int Key);
         /// <summary>
         /// FullValue is marshalled as 1 for true and 0 for false. As in EzChadGetInstance, the
@@ -229,9 +229,9 @@ namespace CybeDex.eDNA.EzDNAApiNet
             return EzChadGetInstAttribute(Convert.ToInt32(ParameterType), FullValue ? 1 : 0, "", Parent, Instance, InstanceId, Attribute, AttributeId, Path, out Key);
         }
 
-        [System.Runtime.InteropServices.DllImport("ezdnaapi.dll", EntryPoint="EzChadGetInstAttributeSize")]
+        [DllImport("ezdnaapi.dll", EntryPoint="EzChadGetInstAttributeSize")]
         public static extern int EzChadGetInstAttributeSize(int Key);
-        [System.Runtime.InteropServices.DllImport("ezdnaapi.dll", EntryPoint="EzChadGetInstAttributeRec")]
+        [DllImport("ezdnaapi.dll", EntryPoint="EzChadGetInstAttributeRec")]
         private static extern int EzChadGetInstAttributeRec(int Key, int Record, StringBuilder Server, int ServerLength, StringBuilder Parent, int ParentLength, out int ParentId, StringBuilder Instance, int InstanceLength, out int InstanceId, StringBuilder Attribute, int AttributeLength, out int AttributeId, StringBuilder Path, int PathLength, StringBuilder Type, int TypeLength, out int IsArray, StringBuilder Value, int ValueLength, StringBuilder DataSource, int DataSourceLength, StringBuilder DataPointValueAsString, int DataPointValueAsStringLength, out double DataPointValueAsDouble, StringBuilder DataPointTimeAsString, int DataPointTimeAsStringLength, out int DataPointTimeAsInt, StringBuilder DataPointStatusAsString, int DataPointStatusAsStringLength, out ushort DataPointStatusAsUshort, StringBuilder DataPointDescription, int DataPointDescriptionLength, StringBuilder DataPointUnits, int DataPointUnitsLength, out int RetVal);
         /// <summary>
         /// Returns base attribute fields and data-point fields for one record in a single call.
@@ -240,39 +240,39 @@ namespace CybeDex.eDNA.EzDNAApiNet
         /// </summary>
         public static int EzChadGetInstAttributeRec(int Key, int Record, out string Server, out string Parent, out int ParentId, out string Instance, out int InstanceId, out string Attribute, out int AttributeId, out string Path, out string Type, out bool IsArray, out string Value, out string DataSource, out string DataPointValueAsString, out double DataPointValueAsDouble, out string DataPointTimeAsString, out int DataPointTimeAsInt, out string DataPointStatusAsString, out ushort DataPointStatusAsUshort, out string DataPointDescription, out string DataPointUnits, out int RetVal)
         {
-            StringBuilder builder = new StringBuilder(300);
-            StringBuilder builder2 = new StringBuilder(300);
-            StringBuilder builder3 = new StringBuilder(300);
-            StringBuilder builder4 = new StringBuilder(300);
-            StringBuilder builder5 = new StringBuilder(300);
-            StringBuilder builder6 = new StringBuilder(300);
-            StringBuilder builder7 = new StringBuilder(300);
-            StringBuilder builder8 = new StringBuilder(300);
-            StringBuilder builder9 = new StringBuilder(0x40);
-            StringBuilder builder10 = new StringBuilder(0x20);
-            StringBuilder builder11 = new StringBuilder(0x80);
-            StringBuilder builder12 = new StringBuilder(0x80);
-            StringBuilder builder13 = new StringBuilder(0x20);
+            StringBuilder strServer = new StringBuilder(300);
+            StringBuilder strParent = new StringBuilder(300);
+            StringBuilder strInstance = new StringBuilder(300);
+            StringBuilder strAttribute = new StringBuilder(300);
+            StringBuilder strPath = new StringBuilder(300);
+            StringBuilder strType = new StringBuilder(300);
+            StringBuilder strValue = new StringBuilder(300);
+            StringBuilder strDataSource = new StringBuilder(300);
+            StringBuilder strDataPointValueAsString = new StringBuilder(0x40);
+            StringBuilder strDataPointTimeAsString = new StringBuilder(0x20);
+            StringBuilder strDataPointStatusAsString = new StringBuilder(0x80);
+            StringBuilder strDataPointDescription = new StringBuilder(0x80);
+            StringBuilder strDataPointUnits = new StringBuilder(0x20);
             // The native side reports the array flag as an int, so it is read into a local and
             // converted to bool after the call. Any non-zero value means true.
             int isArrayFlag = 0;
-            int num2 = EzChadGetInstAttributeRec(Key, Record, builder, builder.Capacity + 1, builder2, builder2.Capacity + 1, out ParentId, builder3, builder3.Capacity + 1, out InstanceId, builder4, builder4.Capacity + 1, out AttributeId, builder5, builder5.Capacity + 1, builder6, builder6.Capacity + 1, out isArrayFlag, builder7, builder7.Capacity + 1, builder8, builder8.Capacity + 1, builder9, builder9.Capacity + 1, out DataPointValueAsDouble, builder10, builder10.Capacity + 1, out DataPointTimeAsInt, builder11, builder11.Capacity + 1, out DataPointStatusAsUshort, builder12, builder12.Capacity + 1, builder13, builder13.Capacity + 1, out RetVal);
-            if(num2 == 0)
+            int result = EzChadGetInstAttributeRec(Key, Record, strServer, strServer.Capacity + 1, strParent, strParent.Capacity + 1, out ParentId, strInstance, strInstance.Capacity + 1, out InstanceId, strAttribute, strAttribute.Capacity + 1, out AttributeId, strPath, strPath.Capacity + 1, strType, strType.Capacity + 1, out isArrayFlag, strValue, strValue.Capacity + 1, strDataSource, strDataSource.Capacity + 1, strDataPointValueAsString, strDataPointValueAsString.Capacity + 1, out DataPointValueAsDouble, strDataPointTimeAsString, strDataPointTimeAsString.Capacity + 1, out DataPointTimeAsInt, strDataPointStatusAsString, strDataPointStatusAsString.Capacity + 1, out DataPointStatusAsUshort, strDataPointDescription, strDataPointDescription.Capacity + 1, strDataPointUnits, strDataPointUnits.Capacity + 1, out RetVal);
+            if(result == 0)
             {
-                Server = builder.ToString().Trim(new char[1]).Trim();
-                Parent = builder2.ToString().Trim(new char[1]).Trim();
-                Instance = builder3.ToString().Trim(new char[1]).Trim();
-                Attribute = builder4.ToString().Trim(new char[1]).Trim();
-                Path = builder5.ToString().Trim(new char[1]).Trim();
-                Type = builder6.ToString().Trim(new char[1]).Trim();
+                Server = strServer.ToString().Trim('\0').Trim();
+                Parent = strParent.ToString().Trim('\0').Trim();
+                Instance = strInstance.ToString().Trim('\0').Trim();
+                Attribute = strAttribute.ToString().Trim('\0').Trim();
+                Path = strPath.ToString().Trim('\0').Trim();
+                Type = strType.ToString().Trim('\0').Trim();
                 IsArray = isArrayFlag != 0;
-                Value = builder7.ToString().Trim(new char[1]).Trim();
-                DataSource = builder8.ToString().Trim(new char[1]).Trim();
-                DataPointValueAsString = builder9.ToString().Trim(new char[1]).Trim();
-                DataPointTimeAsString = builder10.ToString().Trim(new char[1]).Trim();
-                DataPointStatusAsString = builder11.ToString().Trim(new char[1]).Trim();
-                DataPointDescription = builder12.ToString().Trim(new char[1]).Trim();
-                DataPointUnits = builder13.ToString().Trim(new char[1]).Trim();
+                Value = strValue.ToString().Trim('\0').Trim();
+                DataSource = strDataSource.ToString().Trim('\0').Trim();
+                DataPointValueAsString = strDataPointValueAsString.ToString().Trim('\0').Trim();
+                DataPointTimeAsString = strDataPointTimeAsString.ToString().Trim('\0').Trim();
+                DataPointStatusAsString = strDataPointStatusAsString.ToString().Trim('\0').Trim();
+                DataPointDescription = strDataPointDescription.ToString().Trim('\0').Trim();
+                DataPointUnits = strDataPointUnits.ToString().Trim('\0').Trim();
             }
             else
             {
@@ -300,10 +300,10 @@ namespace CybeDex.eDNA.EzDNAApiNet
                 DataPointUnits = "";
                 RetVal = -1;
             }
-            return num2;
+            return result;
         }
 
-        [System.Runtime.InteropServices.DllImport("ezdnaapi.dll", EntryPoint="EzChadGetInstAttributeRecBase")]
+        [DllImport("ezdnaapi.dll", EntryPoint="EzChadGetInstAttributeRecBase")]
         private static extern int EzChadGetInstAttributeRecBase(int Key, int Record, StringBuilder Server, int ServerLength, StringBuilder Parent, int ParentLength, out int ParentId, StringBuilder Instance, int InstanceLength, out int InstanceId, StringBuilder Attribute, int AttributeLength, out int AttributeId, StringBuilder Path, int PathLength, StringBuilder Type, int TypeLength, out int IsArray, StringBuilder Value, int ValueLength, StringBuilder DataSource, int DataSourceLength, out int RetVal);
         /// <summary>
         /// Same as EzChadGetInstAttributeRec without the data-point fields. All eight text buffers
@@ -311,27 +311,27 @@ namespace CybeDex.eDNA.EzDNAApiNet
         /// </summary>
         public static int EzChadGetInstAttributeRecBase(int Key, int Record, out string Server, out string Parent, out int ParentId, out string Instance, out int InstanceId, out string Attribute, out int AttributeId, out string Path, out string Type, out bool IsArray, out string Value, out string DataSource, out int RetVal)
         {
-            StringBuilder builder = new StringBuilder(300);
-            StringBuilder builder2 = new StringBuilder(300);
-            StringBuilder builder3 = new StringBuilder(300);
-            StringBuilder builder4 = new StringBuilder(300);
-            StringBuilder builder5 = new StringBuilder(300);
-            StringBuilder builder6 = new StringBuilder(300);
-            StringBuilder builder7 = new StringBuilder(300);
-            StringBuilder builder8 = new StringBuilder(300);
+            StringBuilder strServer = new StringBuilder(300);
+            StringBuilder strParent = new StringBuilder(300);
+            StringBuilder strInstance = new StringBuilder(300);
+            StringBuilder strAttribute = new StringBuilder(300);
+            StringBuilder strPath = new StringBuilder(300);
+            StringBuilder strType = new StringBuilder(300);
+            StringBuilder strValue = new StringBuilder(300);
+            StringBuilder strDataSource = new StringBuilder(300);
             int isArrayFlag = 0;
-            int num2 = EzChadGetInstAttributeRecBase(Key, Record, builder, builder.Capacity + 1, builder2, builder2.Capacity + 1, out ParentId, builder3, builder3.Capacity + 1, out InstanceId, builder4, builder4.Capacity + 1, out AttributeId, builder5, builder5.Capacity + 1, builder6, builder6.Capacity + 1, out isArrayFlag, builder7, builder7.Capacity + 1, builder8, builder8.Capacity + 1, out RetVal);
-            if(num2 == 0)
+            int result = EzChadGetInstAttributeRecBase(Key, Record, strServer, strServer.Capacity + 1, strParent, strParent.Capacity + 1, out ParentId, strInstance, strInstance.Capacity + 1, out InstanceId, strAttribute, strAttribute.Capacity + 1, out AttributeId, strPath, strPath.Capacity + 1, strType, strType.Capacity + 1, out isArrayFlag, strValue, strValue.Capacity + 1, strDataSource, strDataSource.Capacity + 1, out RetVal);
+            if(result == 0)
             {
-                Server = builder.ToString().Trim(new char[1]).Trim();
-                Parent = builder2.ToString().Trim(new char[1]).Trim();
-                Instance = builder3.ToString().Trim(new char[1]).Trim();
-                Attribute = builder4.ToString().Trim(new char[1]).Trim();
-                Path = builder5.ToString().Trim(new char[1]).Trim();
-                Type = builder6.ToString().Trim(new char[1]).Trim();
+                Server = strServer.ToString().Trim('\0').Trim();
+                Parent = strParent.ToString().Trim('\0').Trim();
+                Instance = strInstance.ToString().Trim('\0').Trim();
+                Attribute = strAttribute.ToString().Trim('\0').Trim();
+                Path = strPath.ToString().Trim('\0').Trim();
+                Type = strType.ToString().Trim('\0').Trim();
                 IsArray = isArrayFlag != 0;
-                Value = builder7.ToString().Trim(new char[1]).Trim();
-                DataSource = builder8.ToString().Trim(new char[1]).Trim();
+                Value = strValue.ToString().Trim('\0').Trim();
+                DataSource = strDataSource.ToString().Trim('\0').Trim();
             }
             else
             {
@@ -349,10 +349,10 @@ namespace CybeDex.eDNA.EzDNAApiNet
                 DataSource = "";
                 RetVal = -1;
             }
-            return num2;
+            return result;
         }
 
-        [System.Runtime.InteropServices.DllImport("ezdnaapi.dll", EntryPoint="EzChadGetInstAttributeRecPtData")]
+        [DllImport("ezdnaapi.dll", EntryPoint="EzChadGetInstAttributeRecPtData")]
         private static extern int EzChadGetInstAttributeRecPtData(int Key, int Record, StringBuilder DataPointValueAsString, int DataPointValueAsStringLength, out double DataPointValueAsDouble, StringBuilder DataPointTimeAsString, int DataPointTimeAsStringLength, out int DataPointTimeAsInt, StringBuilder DataPointStatusAsString, int DataPointStatusAsStringLength, out ushort DataPointStatusAsUshort, StringBuilder DataPointDescription, int DataPointDescriptionLength, StringBuilder DataPointUnits, int DataPointUnitsLength, out int RetVal);
         /// <summary>
         /// Returns only the data-point part of an attribute record, with the same buffer sizes as
@@ -360,19 +360,19 @@ namespace CybeDex.eDNA.EzDNAApiNet
         /// </summary>
         public static int EzChadGetInstAttributeRecPtData(int Key, int Record, out string DataPointValueAsString, out double DataPointValueAsDouble, out string DataPointTimeAsString, out int DataPointTimeAsInt, out string DataPointStatusAsString, out ushort DataPointStatusAsUshort, out string DataPointDescription, out string DataPointUnits, out int RetVal)
         {
-            StringBuilder builder = new StringBuilder(0x40);
-            StringBuilder builder2 = new StringBuilder(0x20);
-            StringBuilder builder3 = new StringBuilder(0x80);
-            StringBuilder builder4 = new StringBuilder(0x80);
-            StringBuilder builder5 = new StringBuilder(0x20);
-            int num2 = EzChadGetInstAttributeRecPtData(Key, Record, builder, builder.Capacity + 1, out DataPointValueAsDouble, builder2, builder2.Capacity + 1, out DataPointTimeAsInt, builder3, builder3.Capacity + 1, out DataPointStatusAsUshort, builder4, builder4.Capacity + 1, builder5, builder5.Capacity + 1, out RetVal);
-            if(num2 == 0)
+            StringBuilder strDataPointValueAsString = new StringBuilder(0x40);
+            StringBuilder strDataPointTimeAsString = new StringBuilder(0x20);
+            StringBuilder strDataPointStatusAsString = new StringBuilder(0x80);
+            StringBuilder strDataPointDescription = new StringBuilder(0x80);
+            StringBuilder strDataPointUnits = new StringBuilder(0x20);
+            int result = EzChadGetInstAttributeRecPtData(Key, Record, strDataPointValueAsString, strDataPointValueAsString.Capacity + 1, out DataPointValueAsDouble, strDataPointTimeAsString, strDataPointTimeAsString.Capacity + 1, out DataPointTimeAsInt, strDataPointStatusAsString, strDataPointStatusAsString.Capacity + 1, out DataPointStatusAsUshort, strDataPointDescription, strDataPointDescription.Capacity + 1, strDataPointUnits, strDataPointUnits.Capacity + 1, out RetVal);
+            if(result == 0)
             {
-                DataPointValueAsString = builder.ToString().Trim(new char[1]).Trim();
-                DataPointTimeAsString = builder2.ToString().Trim(new char[1]).Trim();
-                DataPointStatusAsString = builder3.ToString().Trim(new char[1]).Trim();
-                DataPointDescription = builder4.ToString().Trim(new char[1]).Trim();
-                DataPointUnits = builder5.ToString().Trim(new char[1]).Trim();
+                DataPointValueAsString = strDataPointValueAsString.ToString().Trim('\0').Trim();
+                DataPointTimeAsString = strDataPointTimeAsString.ToString().Trim('\0').Trim();
+                DataPointStatusAsString = strDataPointStatusAsString.ToString().Trim('\0').Trim();
+                DataPointDescription = strDataPointDescription.ToString().Trim('\0').Trim();
+                DataPointUnits = strDataPointUnits.ToString().Trim('\0').Trim();
             }
             else
             {
@@ -386,12 +386,12 @@ namespace CybeDex.eDNA.EzDNAApiNet
                 DataPointUnits = "";
                 RetVal = -1;
             }
-            return num2;
+            return result;
         }
 
-        [System.Runtime.InteropServices.DllImport("ezdnaapi.dll", EntryPoint="EzChadGetInstAttributeRemoveKey")]
+        [DllImport("ezdnaapi.dll", EntryPoint="EzChadGetInstAttributeRemoveKey")]
         public static extern int EzChadGetInstAttributeRemoveKey(int Key);
-        [System.Runtime.InteropServices.DllImport("ezdnaapi.dll", EntryPoint="EzGetChadPointEx")]
+        [DllImport("ezdnaapi.dll", EntryPoint="EzGetChadPointEx")]
         private static extern int EzGetChadPointEx(int ParameterType, string Server, string Parent, string Instance, int InstanceId, string Attribute, string Class, string Point, string Description, string DataSource, string SourceType, out int Key);
         /// <summary>
         /// Thin wrapper over the EzGetChadPointEx export. It passes Server through unchanged,
@@ -402,34 +402,34 @@ namespace CybeDex.eDNA.EzDNAApiNet
             return EzGetChadPointEx(Convert.ToInt32(ParameterType), Server, Parent, Instance, InstanceId, Attribute, Class, Point, Description, DataSource, SourceType, out Key);
         }
 
-        [System.Runtime.InteropServices.DllImport("ezdnaapi.dll", EntryPoint="EzGetChadPointExSize")]
+        [DllImport("ezdnaapi.dll", EntryPoint="EzGetChadPointExSize")]
         public static extern int EzChadGetPointSize(int Key);
-        [System.Runtime.InteropServices.DllImport("ezdnaapi.dll", EntryPoint="EzGetChadPointExRec")]
+        [DllImport("ezdnaapi.dll", EntryPoint="EzGetChadPointExRec")]
         private static extern int EzGetChadPointExRec(int Key, int Record, StringBuilder Server, int ServerLength, StringBuilder Point, int PointLength, StringBuilder Description, int DescriptionLength, out int PointId, StringBuilder Class, int ClassLength, out int ClassId, StringBuilder Attribute, int AttributeLength, out int AttributeId, StringBuilder Path, int PathLength, StringBuilder DataSource, int DataSourceLength, StringBuilder SourceType, int SourceTypeLength);
         /// <summary>
         /// Point and Path get 512-character buffers. Every other text field gets 256.
         /// </summary>
         public static int EzChadGetPointRec(int Key, int Record, out string Server, out string Point, out string Description, out int PointId, out string Class, out int ClassId, out string Attribute, out int AttributeId, out string Path, out string DataSource, out string SourceType)
         {
-            StringBuilder builder = new StringBuilder(0x100);
-            StringBuilder builder2 = new StringBuilder(0x200);
-            StringBuilder builder3 = new StringBuilder(0x100);
-            StringBuilder builder4 = new StringBuilder(0x100);
-            StringBuilder builder5 = new StringBuilder(0x100);
-            StringBuilder builder6 = new StringBuilder(0x200);
-            StringBuilder builder7 = new StringBuilder(0x100);
-            StringBuilder builder8 = new StringBuilder(0x100);
-            int num2 = EzGetChadPointExRec(Key, Record, builder, builder.Capacity + 1, builder2, builder2.Capacity + 1, builder3, builder3.Capacity + 1, out PointId, builder4, builder4.Capacity + 1, out ClassId, builder5, builder5.Capacity + 1, out AttributeId, builder6, builder6.Capacity + 1, builder7, builder7.Capacity + 1, builder8, builder8.Capacity + 1);
-            if(num2 == 0)
+            StringBuilder strServer = new StringBuilder(0x100);
+            StringBuilder strPoint = new StringBuilder(0x200);
+            StringBuilder strDescription = new StringBuilder(0x100);
+            StringBuilder strClass = new StringBuilder(0x100);
+            StringBuilder strAttribute = new StringBuilder(0x100);
+            StringBuilder strPath = new StringBuilder(0x200);
+            StringBuilder strDataSource = new StringBuilder(0x100);
+            StringBuilder strSourceType = new StringBuilder(0x100);
+            int result = EzGetChadPointExRec(Key, Record, strServer, strServer.Capacity + 1, strPoint, strPoint.Capacity + 1, strDescription, strDescription.Capacity + 1, out PointId, strClass, strClass.Capacity + 1, out ClassId, strAttribute, strAttribute.Capacity + 1, out AttributeId, strPath, strPath.Capacity + 1, strDataSource, strDataSource.Capacity + 1, strSourceType, strSourceType.Capacity + 1);
+            if(result == 0)
             {
-                Server = builder.ToString().Trim(new char[1]).Trim();
-                Point = builder2.ToString().Trim(new char[1]).Trim();
-                Description = builder3.ToString().Trim(new char[1]).Trim();
-                Class = builder4.ToString().Trim(new char[1]).Trim();
-                Attribute = builder5.ToString().Trim(new char[1]).Trim();
-                Path = builder6.ToString().Trim(new char[1]).Trim();
-                DataSource = builder7.ToString().Trim(new char[1]).Trim();
-                SourceType = builder8.ToString().Trim(new char[1]).Trim();
+                Server = strServer.ToString().Trim('\0').Trim();
+                Point = strPoint.ToString().Trim('\0').Trim();
+                Description = strDescription.ToString().Trim('\0').Trim();
+                Class = strClass.ToString().Trim('\0').Trim();
+                Attribute = strAttribute.ToString().Trim('\0').Trim();
+                Path = strPath.ToString().Trim('\0').Trim();
+                DataSource = strDataSource.ToString().Trim('\0').Trim();
+                SourceType = strSourceType.ToString().Trim('\0').Trim();
             }
             else
             {
@@ -446,49 +446,49 @@ namespace CybeDex.eDNA.EzDNAApiNet
                 DataSource = "";
                 SourceType = "";
             }
-            return num2;
+            return result;
         }
 
-        [System.Runtime.InteropServices.DllImport("ezdnaapi.dll", EntryPoint="EzGetChadPointExRemoveKey")]
+        [DllImport("ezdnaapi.dll", EntryPoint="EzGetChadPointExRemoveKey")]
         public static extern int EzChadGetPointRemoveKey(int Key);
-        [System.Runtime.InteropServices.DllImport("ezdnaapi.dll", EntryPoint="EzChadSetEffectiveDate")]
+        [DllImport("ezdnaapi.dll", EntryPoint="EzChadSetEffectiveDate")]
         private static extern int EzChadSetEffectiveDate(string EffectiveDate);
         /// <summary>
         /// The entries from here to the end of the class call ednaxmlremote.dll, with the HTTP
         /// server URL passed on each query or edit call. Their exported names end in VB, while the
         /// managed names drop that suffix.
         /// </summary>
-        [System.Runtime.InteropServices.DllImport("ednaxmlremote.dll", EntryPoint="AddChadClassVB")]
+        [DllImport("ednaxmlremote.dll", EntryPoint="AddChadClassVB")]
         public static extern int AddChadClass(string HTTPServerURL, string Server, string Parent, int ParentID, string Class, out int ClassID);
-        [System.Runtime.InteropServices.DllImport("ednaxmlremote.dll", EntryPoint="AddChadClassAttributeVB")]
+        [DllImport("ednaxmlremote.dll", EntryPoint="AddChadClassAttributeVB")]
         public static extern int AddChadClassAttribute(string HTTPServerURL, string Server, string Class, int ClassID, string Attribute, string Type, int ArrayFlag, int MaxArrayLength, string ArrayQualifier, out int AttributeID);
-        [System.Runtime.InteropServices.DllImport("ednaxmlremote.dll", EntryPoint="AddChadInstanceVB")]
+        [DllImport("ednaxmlremote.dll", EntryPoint="AddChadInstanceVB")]
         public static extern int AddChadInstance(string HTTPServerURL, string Server, string Parent, int ParentID, string Class, int ClassID, string Instance, out int InstanceID);
-        [System.Runtime.InteropServices.DllImport("ednaxmlremote.dll", EntryPoint="AddChadInstanceAttribValVB")]
+        [DllImport("ednaxmlremote.dll", EntryPoint="AddChadInstanceAttribValVB")]
         public static extern int AddChadInstanceAttribVal(string HTTPServerURL, string Server, string Parent, string Instance, int InstanceID, string Attribute, int AttributeID, string AttribVal, int AttribValID, string DataSource);
-        [System.Runtime.InteropServices.DllImport("ednaxmlremote.dll", EntryPoint="AddChadInstanceDataPointVB")]
+        [DllImport("ednaxmlremote.dll", EntryPoint="AddChadInstanceDataPointVB")]
         public static extern int AddChadInstanceDataPoint(string HTTPServerURL, string Server, int InstanceID, int PointID);
-        [System.Runtime.InteropServices.DllImport("ednaxmlremote.dll", EntryPoint="AddChadDataPointVB")]
+        [DllImport("ednaxmlremote.dll", EntryPoint="AddChadDataPointVB")]
         public static extern int AddChadDataPoint(string HTTPServerURL, string Server, string DataSource, string Point, string ShortPoint, string Description, out int PointID);
-        [System.Runtime.InteropServices.DllImport("ednaxmlremote.dll", EntryPoint="AddChadeDnaDataPointVB")]
+        [DllImport("ednaxmlremote.dll", EntryPoint="AddChadeDnaDataPointVB")]
         public static extern int AddChadeDnaDataPoint(string HTTPServerURL, string Server, string Point, string ShortPoint, string Description, out int PointID);
-        [System.Runtime.InteropServices.DllImport("ednaxmlremote.dll", EntryPoint="DeleteChadClassVB")]
+        [DllImport("ednaxmlremote.dll", EntryPoint="DeleteChadClassVB")]
         public static extern int DeleteChadClass(string HTTPServerURL, string Server, string Class, int ClassID);
-        [System.Runtime.InteropServices.DllImport("ednaxmlremote.dll", EntryPoint="DeleteChadClassAttributeVB")]
+        [DllImport("ednaxmlremote.dll", EntryPoint="DeleteChadClassAttributeVB")]
         public static extern int DeleteChadClassAttribute(string HTTPServerURL, string Server, string Class, int ClassID, string Attribute, int AttributeID);
-        [System.Runtime.InteropServices.DllImport("ednaxmlremote.dll", EntryPoint="DeleteChadInstanceVB")]
+        [DllImport("ednaxmlremote.dll", EntryPoint="DeleteChadInstanceVB")]
         public static extern int DeleteChadInstance(string HTTPServerURL, string Server, string Parent, string Instance, int InstanceID);
-        [System.Runtime.InteropServices.DllImport("ednaxmlremote.dll", EntryPoint="DeleteChadInstanceAttribValVB")]
+        [DllImport("ednaxmlremote.dll", EntryPoint="DeleteChadInstanceAttribValVB")]
         public static extern int DeleteChadInstanceAttribVal(string HTTPServerURL, string Server, string Parent, string Instance, int InstanceID, string Attribute, int AttributeID);
-        [System.Runtime.InteropServices.DllImport("ednaxmlremote.dll", EntryPoint="DeleteChadInstanceDataPointVB")]
+        [DllImport("ednaxmlremote.dll", EntryPoint="DeleteChadInstanceDataPointVB")]
         public static extern int DeleteChadInstanceDataPoint(string HTTPServerURL, string Server, int InstanceID, int PointID);
-        [System.Runtime.InteropServices.DllImport("ednaxmlremote.dll", EntryPoint="UpdateChadInstanceAttribValVB")]
+        [DllImport("ednaxmlremote.dll", EntryPoint="UpdateChadInstanceAttribValVB")]
         public static extern int UpdateChadInstanceAttribVal(string HTTPServerURL, string Server, string Parent, string Instance, int InstanceID, string Attribute, int AttributeID, string AttribVal, int AttribValID, string DataSource);
         /// <summary>
         /// Fetches the last error text held by ednaxmlremote.dll, so call it right after a failing
         /// call from that library.
         /// </summary>
-        [System.Runtime.InteropServices.DllImport("ednaxmlremote.dll", EntryPoint="GetLastChadErrorVB")]
+        [DllImport("ednaxmlremote.dll", EntryPoint="GetLastChadErrorVB")]
         private static extern int GetLastChadError(StringBuilder sbError, int ErrorSize);
         /// <summary>
         /// Unlike the record readers, this always trims and assigns the buffer content whatever the
@@ -496,17 +496,17 @@ namespace CybeDex.eDNA.EzDNAApiNet
         /// </summary>
         public static int GetLastChadError(out string Error)
         {
-            StringBuilder builder = new StringBuilder(0x400);
-            int num = GetLastChadError(builder, builder.Capacity + 1);
-            Error = builder.ToString().TrimEnd(new char[1]).Trim();
-            return num;
+            StringBuilder strError = new StringBuilder(0x400);
+            int result = GetLastChadError(strError, strError.Capacity + 1);
+            Error = strError.ToString().TrimEnd('\0').Trim();
+            return result;
         }
 
-        [System.Runtime.InteropServices.DllImport("ednaxmlremote.dll", EntryPoint="GetChadInstanceVB")]
+        [DllImport("ednaxmlremote.dll", EntryPoint="GetChadInstanceVB")]
         public static extern int GetChadInstance(string HTTPServerURL, int ParamType, string Server, string Parent, int ParentID, string Class, int ClassID, string Path, string Instance, int InstanceID, out int Key);
-        [System.Runtime.InteropServices.DllImport("ednaxmlremote.dll", EntryPoint="GetChadInstanceVBSize")]
+        [DllImport("ednaxmlremote.dll", EntryPoint="GetChadInstanceVBSize")]
         public static extern int GetChadInstanceSize(int Key);
-        [System.Runtime.InteropServices.DllImport("ednaxmlremote.dll", EntryPoint="GetChadInstanceVBRec")]
+        [DllImport("ednaxmlremote.dll", EntryPoint="GetChadInstanceVBRec")]
         private static extern int GetChadInstanceRec(int Key, int Record, StringBuilder Server, int LenServer, StringBuilder Parent, int LenParent, out int ParentID, StringBuilder Class, int LenClass, out int ClassID, StringBuilder Path, int LenPath, StringBuilder Instance, int LenInstance, out int InstanceID);
         /// <summary>
         /// Reads one record from a set opened by GetChadInstance. On failure only the strings are
@@ -514,40 +514,40 @@ namespace CybeDex.eDNA.EzDNAApiNet
         /// </summary>
         public static int GetChadInstanceRec(int Key, int Record, out string Server, out string Parent, out int ParentID, out string Class, out int ClassID, out string Path, out string Instance, out int InstanceID)
         {
-            StringBuilder builder = new StringBuilder(300);
-            StringBuilder builder2 = new StringBuilder(300);
-            StringBuilder builder3 = new StringBuilder(300);
-            StringBuilder builder4 = new StringBuilder(300);
-            StringBuilder builder5 = new StringBuilder(300);
-            int num = GetChadInstanceRec(Key, Record, builder, builder.Capacity + 1, builder2, builder2.Capacity + 1, out ParentID, builder3, builder3.Capacity + 1, out ClassID, builder4, builder4.Capacity + 1, builder5, builder5.Capacity + 1, out InstanceID);
-            if (num == 0)
+            StringBuilder strServer = new StringBuilder(300);
+            StringBuilder strParent = new StringBuilder(300);
+            StringBuilder strClass = new StringBuilder(300);
+            StringBuilder strPath = new StringBuilder(300);
+            StringBuilder strInstance = new StringBuilder(300);
+            int result = GetChadInstanceRec(Key, Record, strServer, strServer.Capacity + 1, strParent, strParent.Capacity + 1, out ParentID, strClass, strClass.Capacity + 1, out ClassID, strPath, strPath.Capacity + 1, strInstance, strInstance.Capacity + 1, out InstanceID);
+            if (result == 0)
             {
                 // TrimEnd only strips trailing NULs, so a leading NUL would survive into the
                 // result.
-                Server = builder.ToString().TrimEnd(new char[1]).Trim();
-                Parent = builder2.ToString().TrimEnd(new char[1]).Trim();
-                Class = builder3.ToString().TrimEnd(new char[1]).Trim();
-                Path = builder4.ToString().TrimEnd(new char[1]).Trim();
-                Instance = builder5.ToString().TrimEnd(new char[1]).Trim();
-                return num;
+                Server = strServer.ToString().TrimEnd('\0').Trim();
+                Parent = strParent.ToString().TrimEnd('\0').Trim();
+                Class = strClass.ToString().TrimEnd('\0').Trim();
+                Path = strPath.ToString().TrimEnd('\0').Trim();
+                Instance = strInstance.ToString().TrimEnd('\0').Trim();
+                return result;
             }
             Server = "";
             Parent = "";
             Class = "";
             Path = "";
             Instance = "";
-            return num;
+            return result;
         }
 
-        [System.Runtime.InteropServices.DllImport("ednaxmlremote.dll", EntryPoint="GetChadInstanceVBRemoveKey")]
+        [DllImport("ednaxmlremote.dll", EntryPoint="GetChadInstanceVBRemoveKey")]
         public static extern int GetChadInstanceRemoveKey(int Key);
-        [System.Runtime.InteropServices.DllImport("ednaxmlremote.dll", EntryPoint="GetChadInstanceByAttributeVB")]
+        [DllImport("ednaxmlremote.dll", EntryPoint="GetChadInstanceByAttributeVB")]
         public static extern int GetChadInstanceByAttributeValue(string HTTPServerURL, string ClassName, string AttributeName, string AttributeValue, out int Key);
-        [System.Runtime.InteropServices.DllImport("ednaxmlremote.dll", EntryPoint="GetChadClassVB")]
+        [DllImport("ednaxmlremote.dll", EntryPoint="GetChadClassVB")]
         public static extern int GetChadClass(string HTTPServerURL, int ParamType, string Server, string Parent, int ParentID, string Class, int ClassID, out int Key);
-        [System.Runtime.InteropServices.DllImport("ednaxmlremote.dll", EntryPoint="GetChadClassVBSize")]
+        [DllImport("ednaxmlremote.dll", EntryPoint="GetChadClassVBSize")]
         public static extern int GetChadClassSize(int Key);
-        [System.Runtime.InteropServices.DllImport("ednaxmlremote.dll", EntryPoint="GetChadClassVBRec")]
+        [DllImport("ednaxmlremote.dll", EntryPoint="GetChadClassVBRec")]
         private static extern int GetChadClassRec(int Key, int Record, StringBuilder Server, int LenServer, StringBuilder Parent, int LenParent, out int ParentID, StringBuilder Class, int LenClass, out int ClassID);
         /// <summary>
         /// Reads one class record. On failure the strings are "" and ClassID and ParentID are left
@@ -555,30 +555,30 @@ namespace CybeDex.eDNA.EzDNAApiNet
         /// </summary>
         public static int GetChadClassRec(int Key, int Record, out string Server, out string Parent, out int ParentID, out string Class, out int ClassID)
         {
-            StringBuilder builder = new StringBuilder(300);
-            StringBuilder builder2 = new StringBuilder(300);
-            StringBuilder builder3 = new StringBuilder(300);
-            int num = GetChadClassRec(Key, Record, builder, builder.Capacity + 1, builder2, builder2.Capacity + 1, out ParentID, builder3, builder3.Capacity + 1, out ClassID);
-            if (num == 0)
+            StringBuilder strServer = new StringBuilder(300);
+            StringBuilder strParent = new StringBuilder(300);
+            StringBuilder strClass = new StringBuilder(300);
+            int result = GetChadClassRec(Key, Record, strServer, strServer.Capacity + 1, strParent, strParent.Capacity + 1, out ParentID, strClass, strClass.Capacity + 1, out ClassID);
+            if (result == 0)
             {
-                Server = builder.ToString().TrimEnd(new char[1]).Trim();
-                Parent = builder2.ToString().TrimEnd(new char[1]).Trim();
-                Class = builder3.ToString().TrimEnd(new char[1]).Trim();
-                return num;
+                Server = strServer.ToString().TrimEnd('\0').Trim();
+                Parent = strParent.ToString().TrimEnd('\0').Trim();
+                Class = strClass.ToString().TrimEnd('\0').Trim();
+                return result;
             }
             Server = "";
             Parent = "";
             Class = "";
-            return num;
+            return result;
         }
 
-        [System.Runtime.InteropServices.DllImport("ednaxmlremote.dll", EntryPoint="GetChadClassVBRemoveKey")]
+        [DllImport("ednaxmlremote.dll", EntryPoint="GetChadClassVBRemoveKey")]
         public static extern int GetChadClassRemoveKey(int Key);
-        [System.Runtime.InteropServices.DllImport("ednaxmlremote.dll", EntryPoint="GetChadClassAttributeVB")]
+        [DllImport("ednaxmlremote.dll", EntryPoint="GetChadClassAttributeVB")]
         public static extern int GetChadClassAttribute(string HTTPServerURL, string Server, string Class, int ClassID, out int Key);
-        [System.Runtime.InteropServices.DllImport("ednaxmlremote.dll", EntryPoint="GetChadClassAttributeVBSize")]
+        [DllImport("ednaxmlremote.dll", EntryPoint="GetChadClassAttributeVBSize")]
         public static extern int GetChadClassAttributeSize(int Key);
-        [System.Runtime.InteropServices.DllImport("ednaxmlremote.dll", EntryPoint="GetChadClassAttributeVBRec")]
+        [DllImport("ednaxmlremote.dll", EntryPoint="GetChadClassAttributeVBRec")]
         private static extern int GetChadClassAttributeRec(int Key, int Record, StringBuilder Server, int ServerSize, StringBuilder Class, int ClassSize, out int ClassID, StringBuilder Attribute, int AttributeSize, out int AttributeID, StringBuilder Type, int TypeSize, out int Inherited, out int ArrayFlag, out int MaxArrayLength, StringBuilder Array, int ArraySize);
         /// <summary>
         /// ArrayQualifier is the managed name for the native Array buffer. Inherited, ArrayFlag and
@@ -586,36 +586,36 @@ namespace CybeDex.eDNA.EzDNAApiNet
         /// </summary>
         public static int GetChadClassAttributeRec(int Key, int Record, out string Server, out string Class, out int ClassID, out string Attribute, out int AttributeID, out string Type, out int Inherited, out int ArrayFlag, out int MaxArrayLength, out string ArrayQualifier)
         {
-            StringBuilder builder = new StringBuilder(300);
-            StringBuilder builder2 = new StringBuilder(300);
-            StringBuilder builder3 = new StringBuilder(300);
-            StringBuilder builder4 = new StringBuilder(300);
-            StringBuilder builder5 = new StringBuilder(300);
-            int num = GetChadClassAttributeRec(Key, Record, builder, builder.Capacity + 1, builder2, builder2.Capacity + 1, out ClassID, builder3, builder3.Capacity + 1, out AttributeID, builder4, builder4.Capacity + 1, out Inherited, out ArrayFlag, out MaxArrayLength, builder5, builder5.Capacity + 1);
-            if (num == 0)
+            StringBuilder strServer = new StringBuilder(300);
+            StringBuilder strClass = new StringBuilder(300);
+            StringBuilder strAttribute = new StringBuilder(300);
+            StringBuilder strType = new StringBuilder(300);
+            StringBuilder strArray = new StringBuilder(300);
+            int result = GetChadClassAttributeRec(Key, Record, strServer, strServer.Capacity + 1, strClass, strClass.Capacity + 1, out ClassID, strAttribute, strAttribute.Capacity + 1, out AttributeID, strType, strType.Capacity + 1, out Inherited, out ArrayFlag, out MaxArrayLength, strArray, strArray.Capacity + 1);
+            if (result == 0)
             {
-                Server = builder.ToString().TrimEnd(new char[1]).Trim();
-                Class = builder2.ToString().TrimEnd(new char[1]).Trim();
-                Attribute = builder3.ToString().TrimEnd(new char[1]).Trim();
-                Type = builder4.ToString().TrimEnd(new char[1]).Trim();
-                ArrayQualifier = builder5.ToString().TrimEnd(new char[1]).Trim();
-                return num;
+                Server = strServer.ToString().TrimEnd('\0').Trim();
+                Class = strClass.ToString().TrimEnd('\0').Trim();
+                Attribute = strAttribute.ToString().TrimEnd('\0').Trim();
+                Type = strType.ToString().TrimEnd('\0').Trim();
+                ArrayQualifier = strArray.ToString().TrimEnd('\0').Trim();
+                return result;
             }
             Server = "";
             Class = "";
             Attribute = "";
             Type = "";
             ArrayQualifier = "";
-            return num;
+            return result;
         }
 
-        [System.Runtime.InteropServices.DllImport("ednaxmlremote.dll", EntryPoint="GetChadClassAttributeVBRemoveKey")]
+        [DllImport("ednaxmlremote.dll", EntryPoint="GetChadClassAttributeVBRemoveKey")]
         public static extern int GetChadClassAttributeRemoveKey(int Key);
-        [System.Runtime.InteropServices.DllImport("ednaxmlremote.dll", EntryPoint="GetChadInstAttributeVB")]
+        [DllImport("ednaxmlremote.dll", EntryPoint="GetChadInstAttributeVB")]
         public static extern int GetChadInstAttribute(string HTTPServerURL, int ParamType, int FullValue, string Server, string Parent, string Instance, int InstanceID, string Attribute, int AttributeID, string Path, out int Key);
-        [System.Runtime.InteropServices.DllImport("ednaxmlremote.dll", EntryPoint="GetChadInstAttributeVBSize")]
+        [DllImport("ednaxmlremote.dll", EntryPoint="GetChadInstAttributeVBSize")]
         public static extern int GetChadInstAttributeSize(int Key);
-        [System.Runtime.InteropServices.DllImport("ednaxmlremote.dll", EntryPoint="GetChadInstAttributeVBRec")]
+        [DllImport("ednaxmlremote.dll", EntryPoint="GetChadInstAttributeVBRec")]
         private static extern int GetChadInstAttributeRec(int Key, int Record, StringBuilder Server, int LenServer, StringBuilder Parent, int LenParent, out int ParentID, StringBuilder Instance, int LenInstance, out int InstanceID, StringBuilder Attribute, int LenAttribute, out int AttributeID, StringBuilder Path, int LenPath, StringBuilder Type, int LenType, out int ArrayFlag, StringBuilder AttributeValue, int LenAttributeValue, StringBuilder DataSource, int LenDataSource, StringBuilder PointValueString, int LenPointValueString, out double PointValue, StringBuilder TimeString, int LenUtcTimeString, out int UtcTime, StringBuilder StatusString, int LenStatusString, out int Status, StringBuilder Description, int LenDescription, StringBuilder Units, int LenUnits, out int RetVal);
         /// <summary>
         /// Parent gets a 500-character buffer. Every other text buffer gets 300, larger than the
@@ -624,36 +624,36 @@ namespace CybeDex.eDNA.EzDNAApiNet
         /// </summary>
         public static int GetChadInstAttributeRec(int Key, int Record, out string Server, out string Parent, out int ParentID, out string Instance, out int InstanceID, out string Attribute, out int AttributeID, out string Path, out string Type, out int ArrayFlag, out string AttributeValue, out string DataSource, out string PointValueString, out double PointValue, out string TimeString, out int UtcTime, out string StatusString, out int Status, out string Description, out string Units, out int RetVal)
         {
-            StringBuilder builder = new StringBuilder(300);
-            StringBuilder builder2 = new StringBuilder(500);
-            StringBuilder builder3 = new StringBuilder(300);
-            StringBuilder builder4 = new StringBuilder(300);
-            StringBuilder builder5 = new StringBuilder(300);
-            StringBuilder builder6 = new StringBuilder(300);
-            StringBuilder builder7 = new StringBuilder(300);
-            StringBuilder builder8 = new StringBuilder(300);
-            StringBuilder builder9 = new StringBuilder(300);
-            StringBuilder builder10 = new StringBuilder(300);
-            StringBuilder builder11 = new StringBuilder(300);
-            StringBuilder builder12 = new StringBuilder(300);
-            StringBuilder builder13 = new StringBuilder(300);
-            int num2 = GetChadInstAttributeRec(Key, Record, builder, builder.Capacity + 1, builder2, builder2.Capacity + 1, out ParentID, builder3, builder3.Capacity + 1, out InstanceID, builder4, builder4.Capacity + 1, out AttributeID, builder5, builder5.Capacity + 1, builder6, builder6.Capacity + 1, out ArrayFlag, builder7, builder7.Capacity + 1, builder8, builder8.Capacity + 1, builder9, builder9.Capacity + 1, out PointValue, builder10, builder10.Capacity + 1, out UtcTime, builder11, builder11.Capacity + 1, out Status, builder12, builder12.Capacity + 1, builder13, builder13.Capacity + 1, out RetVal);
-            if (num2 == 0)
+            StringBuilder strServer = new StringBuilder(300);
+            StringBuilder strParent = new StringBuilder(500);
+            StringBuilder strInstance = new StringBuilder(300);
+            StringBuilder strAttribute = new StringBuilder(300);
+            StringBuilder strPath = new StringBuilder(300);
+            StringBuilder strType = new StringBuilder(300);
+            StringBuilder strAttributeValue = new StringBuilder(300);
+            StringBuilder strDataSource = new StringBuilder(300);
+            StringBuilder strPointValueString = new StringBuilder(300);
+            StringBuilder strTimeString = new StringBuilder(300);
+            StringBuilder strStatusString = new StringBuilder(300);
+            StringBuilder strDescription = new StringBuilder(300);
+            StringBuilder strUnits = new StringBuilder(300);
+            int result = GetChadInstAttributeRec(Key, Record, strServer, strServer.Capacity + 1, strParent, strParent.Capacity + 1, out ParentID, strInstance, strInstance.Capacity + 1, out InstanceID, strAttribute, strAttribute.Capacity + 1, out AttributeID, strPath, strPath.Capacity + 1, strType, strType.Capacity + 1, out ArrayFlag, strAttributeValue, strAttributeValue.Capacity + 1, strDataSource, strDataSource.Capacity + 1, strPointValueString, strPointValueString.Capacity + 1, out PointValue, strTimeString, strTimeString.Capacity + 1, out UtcTime, strStatusString, strStatusString.Capacity + 1, out Status, strDescription, strDescription.Capacity + 1, strUnits, strUnits.Capacity + 1, out RetVal);
+            if (result == 0)
             {
-                Server = builder.ToString().TrimEnd(new char[1]).Trim();
-                Parent = builder2.ToString().TrimEnd(new char[1]).Trim();
-                Instance = builder3.ToString().TrimEnd(new char[1]).Trim();
-                Attribute = builder4.ToString().TrimEnd(new char[1]).Trim();
-                Path = builder5.ToString().TrimEnd(new char[1]).Trim();
-                Type = builder6.ToString().TrimEnd(new char[1]).Trim();
-                AttributeValue = builder7.ToString().TrimEnd(new char[1]).Trim();
-                DataSource = builder8.ToString().TrimEnd(new char[1]).Trim();
-                PointValueString = builder9.ToString().TrimEnd(new char[1]).Trim();
-                TimeString = builder10.ToString().TrimEnd(new char[1]).Trim();
-                StatusString = builder11.ToString().TrimEnd(new char[1]).Trim();
-                Description = builder12.ToString().TrimEnd(new char[1]).Trim();
-                Units = builder13.ToString().TrimEnd(new char[1]).Trim();
-                return num2;
+                Server = strServer.ToString().TrimEnd('\0').Trim();
+                Parent = strParent.ToString().TrimEnd('\0').Trim();
+                Instance = strInstance.ToString().TrimEnd('\0').Trim();
+                Attribute = strAttribute.ToString().TrimEnd('\0').Trim();
+                Path = strPath.ToString().TrimEnd('\0').Trim();
+                Type = strType.ToString().TrimEnd('\0').Trim();
+                AttributeValue = strAttributeValue.ToString().TrimEnd('\0').Trim();
+                DataSource = strDataSource.ToString().TrimEnd('\0').Trim();
+                PointValueString = strPointValueString.ToString().TrimEnd('\0').Trim();
+                TimeString = strTimeString.ToString().TrimEnd('\0').Trim();
+                StatusString = strStatusString.ToString().TrimEnd('\0').Trim();
+                Description = strDescription.ToString().TrimEnd('\0').Trim();
+                Units = strUnits.ToString().TrimEnd('\0').Trim();
+                return result;
             }
             // Failure resets only the strings. The numeric outputs and RetVal are left as the
             // native call wrote them.
@@ -670,10 +670,10 @@ namespace CybeDex.eDNA.EzDNAApiNet
             StatusString = "";
             Description = "";
             Units = "";
-            return num2;
+            return result;
         }
 
-        [System.Runtime.InteropServices.DllImport("ednaxmlremote.dll", EntryPoint="GetChadInstAttributeVBRecBase")]
+        [DllImport("ednaxmlremote.dll", EntryPoint="GetChadInstAttributeVBRecBase")]
         private static extern int GetChadInstAttributeRecBase(int Key, int Record, StringBuilder Server, int LenServer, StringBuilder Parent, int LenParent, out int ParentID, StringBuilder Instance, int LenInstance, out int InstanceID, StringBuilder Attribute, int LenAttribute, out int AttributeID, StringBuilder Path, int LenPath, StringBuilder Type, int LenType, out int ArrayFlag, StringBuilder AttributeValue, int LenAttributeValue, StringBuilder DataSource, int LenDataSource, out int RetVal);
         /// <summary>
         /// Base attribute fields only. ArrayFlag stays a raw int rather than being converted to
@@ -681,26 +681,26 @@ namespace CybeDex.eDNA.EzDNAApiNet
         /// </summary>
         public static int GetChadInstAttributeRecBase(int Key, int Record, out string Server, out string Parent, out int ParentID, out string Instance, out int InstanceID, out string Attribute, out int AttributeID, out string Path, out string Type, out int ArrayFlag, out string AttributeValue, out string DataSource, out int RetVal)
         {
-            StringBuilder builder = new StringBuilder(300);
-            StringBuilder builder2 = new StringBuilder(300);
-            StringBuilder builder3 = new StringBuilder(300);
-            StringBuilder builder4 = new StringBuilder(300);
-            StringBuilder builder5 = new StringBuilder(300);
-            StringBuilder builder6 = new StringBuilder(300);
-            StringBuilder builder7 = new StringBuilder(300);
-            StringBuilder builder8 = new StringBuilder(300);
-            int num = GetChadInstAttributeRecBase(Key, Record, builder, builder.Capacity + 1, builder2, builder2.Capacity + 1, out ParentID, builder3, builder3.Capacity + 1, out InstanceID, builder4, builder4.Capacity + 1, out AttributeID, builder5, builder5.Capacity + 1, builder6, builder6.Capacity + 1, out ArrayFlag, builder7, builder7.Capacity + 1, builder8, builder8.Capacity + 1, out RetVal);
-            if (num == 0)
+            StringBuilder strServer = new StringBuilder(300);
+            StringBuilder strParent = new StringBuilder(300);
+            StringBuilder strInstance = new StringBuilder(300);
+            StringBuilder strAttribute = new StringBuilder(300);
+            StringBuilder strPath = new StringBuilder(300);
+            StringBuilder strType = new StringBuilder(300);
+            StringBuilder strAttributeValue = new StringBuilder(300);
+            StringBuilder strDataSource = new StringBuilder(300);
+            int result = GetChadInstAttributeRecBase(Key, Record, strServer, strServer.Capacity + 1, strParent, strParent.Capacity + 1, out ParentID, strInstance, strInstance.Capacity + 1, out InstanceID, strAttribute, strAttribute.Capacity + 1, out AttributeID, strPath, strPath.Capacity + 1, strType, strType.Capacity + 1, out ArrayFlag, strAttributeValue, strAttributeValue.Capacity + 1, strDataSource, strDataSource.Capacity + 1, out RetVal);
+            if (result == 0)
             {
-                Server = builder.ToString().TrimEnd(new char[1]).Trim();
-                Parent = builder2.ToString().TrimEnd(new char[1]).Trim();
-                Instance = builder3.ToString().TrimEnd(new char[1]).Trim();
-                Attribute = builder4.ToString().TrimEnd(new char[1]).Trim();
-                Path = builder5.ToString().TrimEnd(new char[1]).Trim();
-                Type = builder6.ToString().TrimEnd(new char[1]).Trim();
-                AttributeValue = builder7.ToString().TrimEnd(new char[1]).Trim();
-                DataSource = builder8.ToString().TrimEnd(new char[1]).Trim();
-                return num;
+                Server = strServer.ToString().TrimEnd('\0').Trim();
+                Parent = strParent.ToString().TrimEnd('\0').Trim();
+                Instance = strInstance.ToString().TrimEnd('\0').Trim();
+                Attribute = strAttribute.ToString().TrimEnd('\0').Trim();
+                Path = strPath.ToString().TrimEnd('\0').Trim();
+                Type = strType.ToString().TrimEnd('\0').Trim();
+                AttributeValue = strAttributeValue.ToString().TrimEnd('\0').Trim();
+                DataSource = strDataSource.ToString().TrimEnd('\0').Trim();
+                return result;
             }
             Server = "";
             Parent = "";
@@ -710,72 +710,72 @@ namespace CybeDex.eDNA.EzDNAApiNet
             Type = "";
             AttributeValue = "";
             DataSource = "";
-            return num;
+            return result;
         }
 
-        [System.Runtime.InteropServices.DllImport("ednaxmlremote.dll", EntryPoint="GetChadInstAttributeVBRecPtData")]
+        [DllImport("ednaxmlremote.dll", EntryPoint="GetChadInstAttributeVBRecPtData")]
         private static extern int GetChadInstAttributeRecPtData(int Key, int Record, StringBuilder ValueString, int LenValue, out double Value, StringBuilder TimeString, int LenTime, out int UtcTime, StringBuilder StatusString, int LenStatus, out int Status, StringBuilder Description, int LenDescription, StringBuilder Units, int LenUnits, out int RetVal);
         /// <summary>
         /// Data-point part only, with all five buffers at 300 characters.
         /// </summary>
         public static int GetChadInstAttributeRecPtData(int Key, int Record, out string ValueString, out double Value, out string TimeString, out int UtcTime, out string StatusString, out int Status, out string Description, out string Units, out int RetVal)
         {
-            StringBuilder builder = new StringBuilder(300);
-            StringBuilder builder2 = new StringBuilder(300);
-            StringBuilder builder3 = new StringBuilder(300);
-            StringBuilder builder4 = new StringBuilder(300);
-            StringBuilder builder5 = new StringBuilder(300);
-            int num = GetChadInstAttributeRecPtData(Key, Record, builder, builder.Capacity + 1, out Value, builder2, builder2.Capacity + 1, out UtcTime, builder3, builder3.Capacity + 1, out Status, builder4, builder4.Capacity + 1, builder5, builder5.Capacity + 1, out RetVal);
-            if (num == 0)
+            StringBuilder strValueString = new StringBuilder(300);
+            StringBuilder strTimeString = new StringBuilder(300);
+            StringBuilder strStatusString = new StringBuilder(300);
+            StringBuilder strDescription = new StringBuilder(300);
+            StringBuilder strUnits = new StringBuilder(300);
+            int result = GetChadInstAttributeRecPtData(Key, Record, strValueString, strValueString.Capacity + 1, out Value, strTimeString, strTimeString.Capacity + 1, out UtcTime, strStatusString, strStatusString.Capacity + 1, out Status, strDescription, strDescription.Capacity + 1, strUnits, strUnits.Capacity + 1, out RetVal);
+            if (result == 0)
             {
-                ValueString = builder.ToString().TrimEnd(new char[1]).Trim();
-                TimeString = builder2.ToString().TrimEnd(new char[1]).Trim();
-                StatusString = builder3.ToString().TrimEnd(new char[1]).Trim();
-                Description = builder4.ToString().TrimEnd(new char[1]).Trim();
-                Units = builder5.ToString().TrimEnd(new char[1]).Trim();
-                return num;
+                ValueString = strValueString.ToString().TrimEnd('\0').Trim();
+                TimeString = strTimeString.ToString().TrimEnd('\0').Trim();
+                StatusString = strStatusString.ToString().TrimEnd('\0').Trim();
+                Description = strDescription.ToString().TrimEnd('\0').Trim();
+                Units = strUnits.ToString().TrimEnd('\0').Trim();
+                return result;
             }
             ValueString = "";
             TimeString = "";
             StatusString = "";
             Description = "";
             Units = "";
-            return num;
+            return result;
         }
 
-        [System.Runtime.InteropServices.DllImport("ednaxmlremote.dll", EntryPoint="GetChadInstAttributeVBRemoveKey")]
+        [DllImport("ednaxmlremote.dll", EntryPoint="GetChadInstAttributeVBRemoveKey")]
         public static extern int GetChadInstAttributeRemoveKey(int Key);
-        [System.Runtime.InteropServices.DllImport("ednaxmlremote.dll", EntryPoint="GetChadPointVB")]
+        [DllImport("ednaxmlremote.dll", EntryPoint="GetChadPointVB")]
         public static extern int GetChadPoint(string HTTPServerURL, int ParamType, string Server, string Parent, string Instance, int InstanceID, string Attribute, string Class, string Point, string Description, string DataSource, out int Key);
-        [System.Runtime.InteropServices.DllImport("ednaxmlremote.dll", EntryPoint="GetChadPointVBRemoveKey")]
+        [DllImport("ednaxmlremote.dll", EntryPoint="GetChadPointVBRemoveKey")]
         public static extern int GetChadPointRemoveKey(int Key);
-        [System.Runtime.InteropServices.DllImport("ednaxmlremote.dll", EntryPoint="GetChadPointVBSize")]
+        [DllImport("ednaxmlremote.dll", EntryPoint="GetChadPointVBSize")]
         public static extern int GetChadPointSize(int Key);
-        [System.Runtime.InteropServices.DllImport("ednaxmlremote.dll", EntryPoint="GetChadPointVBRec")]
+        [DllImport("ednaxmlremote.dll", EntryPoint="GetChadPointVBRec")]
         private static extern int GetChadPointRec(int Key, int Record, StringBuilder Server, int LenServer, StringBuilder Point, int LenPoint, StringBuilder Description, int LenDescription, out int PointID, StringBuilder Class, int LenClass, out int ClassID, StringBuilder Attribute, int LenAttribute, out int AttributeID, StringBuilder Path, int LenPath, StringBuilder DataSource, int LenDataSource);
         /// <summary>
         /// GetChadPoint records carry no SourceType. Use GetChadPointExRec for that field.
         /// </summary>
         public static int GetChadPointRec(int Key, int Record, out string Server, out string Point, out string Description, out int PointID, out string Class, out int ClassID, out string Attribute, out int AttributeID, out string Path, out string DataSource)
         {
-            StringBuilder builder = new StringBuilder(300);
-            StringBuilder builder2 = new StringBuilder(300);
-            StringBuilder builder3 = new StringBuilder(300);
-            StringBuilder builder4 = new StringBuilder(300);
-            StringBuilder builder5 = new StringBuilder(300);
-            StringBuilder builder6 = new StringBuilder(300);
-            StringBuilder builder7 = new StringBuilder(300);
-            int num = GetChadPointRec(Key, Record, builder, builder.Capacity + 1, builder2, builder2.Capacity + 1, builder3, builder3.Capacity + 1, out PointID, builder4, builder4.Capacity + 1, out ClassID, builder5, builder5.Capacity + 1, out AttributeID, builder6, builder6.Capacity + 1, builder7, builder7.Capacity + 1);
-            if (num == 0)
+            StringBuilder strServer = new StringBuilder(300);
+            StringBuilder strPoint = new StringBuilder(300);
+            StringBuilder strDescription = new StringBuilder(300);
+            StringBuilder strClass = new StringBuilder(300);
+            StringBuilder strAttribute = new StringBuilder(300);
+            StringBuilder strPath = new StringBuilder(300);
+            StringBuilder strDataSource = new StringBuilder(300);
+            int result = GetChadPointRec(Key, Record, strServer, strServer.Capacity + 1, strPoint, strPoint.Capacity + 1, strDescription, strDescription.Capacity + 1, out PointID, strClass, strClass.Capacity + 1, out ClassID, strAttribute, strAttribute.Capacity + 1, out AttributeID, strPath, strPath.Capacity + 1, strDataSource, strDataSource.Capacity + 1);
+            if (result == 0)
             {
-                Server = builder.ToString().TrimEnd(new char[1]).Trim();
-                Point = builder2.ToString().TrimEnd(new char[1]).Trim();
-                Description = builder3.ToString().TrimEnd(new char[1]).Trim();
-                Class = builder4.ToString().TrimEnd(new char[1]).Trim();
-                Attribute = builder5.ToString().TrimEnd(new char[1]).Trim();
-                Path = builder6.ToString().TrimEnd(new char[1]).Trim();
-                DataSource = builder7.ToString().TrimEnd(new char[1]).Trim();
-                return num;
+                Server = strServer.ToString().TrimEnd('\0').Trim();
+                Point = strPoint.ToString().TrimEnd('\0').Trim();
+                Description = strDescription.ToString().TrimEnd('\0').Trim();
+                Class = strClass.ToString().TrimEnd('\0').Trim();
+                Attribute = strAttribute.ToString().TrimEnd('\0').Trim();
+                Path = strPath.ToString().TrimEnd('\0').Trim();
+                DataSource = strDataSource.ToString().TrimEnd('\0').Trim();
+                return result;
             }
             Server = "";
             Point = "";
@@ -784,16 +784,16 @@ namespace CybeDex.eDNA.EzDNAApiNet
             Attribute = "";
             Path = "";
             DataSource = "";
-            return num;
+            return result;
         }
 
-        [System.Runtime.InteropServices.DllImport("ednaxmlremote.dll", EntryPoint="GetChadPointExVB")]
+        [DllImport("ednaxmlremote.dll", EntryPoint="GetChadPointExVB")]
         public static extern int GetChadPointEx(string HTTPServerURL, int ParamType, string Server, string Parent, string Instance, int InstanceID, string Attribute, string Class, string Point, string Description, string DataSource, string SourceType, out int Key);
-        [System.Runtime.InteropServices.DllImport("ednaxmlremote.dll", EntryPoint="GetChadPointExVBRemoveKey")]
+        [DllImport("ednaxmlremote.dll", EntryPoint="GetChadPointExVBRemoveKey")]
         public static extern int GetChadPointExRemoveKey(int Key);
-        [System.Runtime.InteropServices.DllImport("ednaxmlremote.dll", EntryPoint="GetChadPointExVBSize")]
+        [DllImport("ednaxmlremote.dll", EntryPoint="GetChadPointExVBSize")]
         public static extern int GetChadPointExSize(int Key);
-        [System.Runtime.InteropServices.DllImport("ednaxmlremote.dll", EntryPoint="GetChadPointExVBRec")]
+        [DllImport("ednaxmlremote.dll", EntryPoint="GetChadPointExVBRec")]
         private static extern int GetChadPointExRec(int Key, int Record, StringBuilder Server, int LenServer, StringBuilder Point, int LenPoint, StringBuilder Description, int LenDescription, out int PointID, StringBuilder Class, int LenClass, out int ClassID, StringBuilder Attribute, int LenAttribute, out int AttributeID, StringBuilder Path, int LenPath, StringBuilder DataSource, int LenDataSource, StringBuilder SourceType, int LenSourceType);
         /// <summary>
         /// The Ex variant adds SourceType after DataSource, with all eight buffers at 300
@@ -801,26 +801,26 @@ namespace CybeDex.eDNA.EzDNAApiNet
         /// </summary>
         public static int GetChadPointExRec(int Key, int Record, out string Server, out string Point, out string Description, out int PointID, out string Class, out int ClassID, out string Attribute, out int AttributeID, out string Path, out string DataSource, out string SourceType)
         {
-            StringBuilder builder = new StringBuilder(300);
-            StringBuilder builder2 = new StringBuilder(300);
-            StringBuilder builder3 = new StringBuilder(300);
-            StringBuilder builder4 = new StringBuilder(300);
-            StringBuilder builder5 = new StringBuilder(300);
-            StringBuilder builder6 = new StringBuilder(300);
-            StringBuilder builder7 = new StringBuilder(300);
-            StringBuilder builder8 = new StringBuilder(300);
-            int num = GetChadPointExRec(Key, Record, builder, builder.Capacity + 1, builder2, builder2.Capacity + 1, builder3, builder3.Capacity + 1, out PointID, builder4, builder4.Capacity + 1, out ClassID, builder5, builder5.Capacity + 1, out AttributeID, builder6, builder6.Capacity + 1, builder7, builder7.Capacity + 1, builder8, builder8.Capacity + 1);
-            if (num == 0)
+            StringBuilder strServer = new StringBuilder(300);
+            StringBuilder strPoint = new StringBuilder(300);
+            StringBuilder strDescription = new StringBuilder(300);
+            StringBuilder strClass = new StringBuilder(300);
+            StringBuilder strAttribute = new StringBuilder(300);
+            StringBuilder strPath = new StringBuilder(300);
+            StringBuilder strDataSource = new StringBuilder(300);
+            StringBuilder strSourceType = new StringBuilder(300);
+            int result = GetChadPointExRec(Key, Record, strServer, strServer.Capacity + 1, strPoint, strPoint.Capacity + 1, strDescription, strDescription.Capacity + 1, out PointID, strClass, strClass.Capacity + 1, out ClassID, strAttribute, strAttribute.Capacity + 1, out AttributeID, strPath, strPath.Capacity + 1, strDataSource, strDataSource.Capacity + 1, strSourceType, strSourceType.Capacity + 1);
+            if (result == 0)
             {
-                Server = builder.ToString().TrimEnd(new char[1]).Trim();
-                Point = builder2.ToString().TrimEnd(new char[1]).Trim();
-                Description = builder3.ToString().TrimEnd(new char[1]).Trim();
-                Class = builder4.ToString().TrimEnd(new char[1]).Trim();
-                Attribute = builder5.ToString().TrimEnd(new char[1]).Trim();
-                Path = builder6.ToString().TrimEnd(new char[1]).Trim();
-                DataSource = builder7.ToString().TrimEnd(new char[1]).Trim();
-                SourceType = builder8.ToString().TrimEnd(new char[1]).Trim();
-                return num;
+                Server = strServer.ToString().TrimEnd('\0').Trim();
+                Point = strPoint.ToString().TrimEnd('\0').Trim();
+                Description = strDescription.ToString().TrimEnd('\0').Trim();
+                Class = strClass.ToString().TrimEnd('\0').Trim();
+                Attribute = strAttribute.ToString().TrimEnd('\0').Trim();
+                Path = strPath.ToString().TrimEnd('\0').Trim();
+                DataSource = strDataSource.ToString().TrimEnd('\0').Trim();
+                SourceType = strSourceType.ToString().TrimEnd('\0').Trim();
+                return result;
             }
             Server = "";
             Point = "";
@@ -830,7 +830,7 @@ namespace CybeDex.eDNA.EzDNAApiNet
             Path = "";
             DataSource = "";
             SourceType = "";
-            return num;
+            return result;
         }
 
         /// <summary>
@@ -850,32 +850,31 @@ namespace CybeDex.eDNA.EzDNAApiNet
         /// </summary>
         public static int GetInstanceByParent(string HTTPServerURL, string Parent, int ParentID, out string[] Instances)
         {
-            string str;
-            string str2;
-            string str3;
-            string str4;
-            string str5;
-            int num;
-            int num4;
-            int num5;
+            string server;
+            string parent;
+            string instance;
+            string className;
+            string path;
+            int key;
+            int classID;
+            int instanceID;
             // ParamType 0 selects lookup by parent. Server, class, path and instance filters are
             // left blank or -1.
-            int num2 = GetChadInstance(HTTPServerURL, 0, "", Parent, ParentID, "", -1, "", "", -1, out num);
-            if (num2 == 0)
+            int result = GetChadInstance(HTTPServerURL, 0, "", Parent, ParentID, "", -1, "", "", -1, out key);
+            if (result == 0)
             {
-                int num3 = GetChadInstanceSize(num);
-                if (num3 > 0)
+                int count = GetChadInstanceSize(key);
+                if (count > 0)
                 {
-                    Instances = new string[num3];
-                    for (int i = 0; i < num3; i++)
+                    Instances = new string[count];
+                    for (int i = 0; i < count; i++)
                     {
                         // The status kept is the one from the last record read, so a failure on an
                         // earlier record can be hidden by a later success. The ParentID parameter
                         // is reused as the out target and gets overwritten.
-                        if ((num2 = GetChadInstanceRec(num, i, out str, out str2, out ParentID, out str4, out num4, out str5, out str3, out num5)) == 0)
+                        if ((result = GetChadInstanceRec(key, i, out server, out parent, out ParentID, out className, out classID, out path, out instance, out instanceID)) == 0)
                         {
-                            // str3 is bound to the Instance output of GetChadInstanceRec.
-                            Instances[i] = str3;
+                            Instances[i] = instance;
                         }
                     }
                 }
@@ -883,13 +882,13 @@ namespace CybeDex.eDNA.EzDNAApiNet
                 {
                     Instances = null;
                 }
-                GetChadInstanceRemoveKey(num);
+                GetChadInstanceRemoveKey(key);
             }
             else
             {
                 Instances = null;
             }
-            return num2;
+            return result;
         }
 
         /// <summary>
@@ -907,28 +906,28 @@ namespace CybeDex.eDNA.EzDNAApiNet
         /// </summary>
         public static int GetInstanceByClass(string HTTPServerURL, string Class, int ClassID, out string[] Classes)
         {
-            string str;
-            string str2;
-            string str3;
-            string str4;
-            int num;
-            string str5;
-            int num4;
-            int num5;
-            int num2 = GetChadInstance(HTTPServerURL, 1, "", "", -1, Class, ClassID, "", "", -1, out num);
-            if (num2 == 0)
+            string server;
+            string parent;
+            string className;
+            string instance;
+            int key;
+            string path;
+            int parentID;
+            int instanceID;
+            int result = GetChadInstance(HTTPServerURL, 1, "", "", -1, Class, ClassID, "", "", -1, out key);
+            if (result == 0)
             {
-                int num3 = GetChadInstanceSize(num);
-                if (num3 > 0)
+                int count = GetChadInstanceSize(key);
+                if (count > 0)
                 {
-                    Classes = new string[num3];
-                    for (int i = 0; i < num3; i++)
+                    Classes = new string[count];
+                    for (int i = 0; i < count; i++)
                     {
-                        // ClassID is reused as the out target, and str4 here receives the Instance
+                        // ClassID is reused as the out target, and instance here receives the Instance
                         // field of each record.
-                        if ((num2 = GetChadInstanceRec(num, i, out str, out str2, out num4, out str3, out ClassID, out str5, out str4, out num5)) == 0)
+                        if ((result = GetChadInstanceRec(key, i, out server, out parent, out parentID, out className, out ClassID, out path, out instance, out instanceID)) == 0)
                         {
-                            Classes[i] = str4;
+                            Classes[i] = instance;
                         }
                     }
                 }
@@ -936,13 +935,13 @@ namespace CybeDex.eDNA.EzDNAApiNet
                 {
                     Classes = null;
                 }
-                GetChadInstanceRemoveKey(num);
+                GetChadInstanceRemoveKey(key);
             }
             else
             {
                 Classes = null;
             }
-            return num2;
+            return result;
         }
 
         /// <summary>
@@ -950,13 +949,13 @@ namespace CybeDex.eDNA.EzDNAApiNet
         /// results with GetDnaPointsSize and GetDnaPointsRec, then release them with
         /// GetDnaPointsRemoveKey.
         /// </summary>
-        [System.Runtime.InteropServices.DllImport("ednaxmlremote.dll", EntryPoint="GetDnaPointsVB")]
+        [DllImport("ednaxmlremote.dll", EntryPoint="GetDnaPointsVB")]
         public static extern int GetDnaPoints(string HTTPServerURL, string Site, string Service, string ShortID, string LongID, string ExtendedID, string Description, string ExtendedDescription, string PointType, string Unit, string ReferenceField01, string ReferenceField02, string ReferenceField03, string ReferenceField04, string ReferenceField05, string ReferenceField06, string ReferenceField07, string ReferenceField08, string ReferenceField09, string ReferenceField10, int ID, int StartIndex, int MaxRows, out int Key);
-        [System.Runtime.InteropServices.DllImport("ednaxmlremote.dll", EntryPoint="GetDnaPointsVBSize")]
+        [DllImport("ednaxmlremote.dll", EntryPoint="GetDnaPointsVBSize")]
         public static extern int GetDnaPointsSize(int Key);
-        [System.Runtime.InteropServices.DllImport("ednaxmlremote.dll", EntryPoint="GetDnaPointsVBRemoveKey")]
+        [DllImport("ednaxmlremote.dll", EntryPoint="GetDnaPointsVBRemoveKey")]
         public static extern int GetDnaPointsRemoveKey(int Key);
-        [System.Runtime.InteropServices.DllImport("ednaxmlremote.dll", EntryPoint="GetDnaPointsVBRec")]
+        [DllImport("ednaxmlremote.dll", EntryPoint="GetDnaPointsVBRec")]
         private static extern int GetDnaPointsRec(int Key, int Record, StringBuilder Site, int LenSite, StringBuilder Service, int LenService, StringBuilder ShortID, int LenShortID, StringBuilder LongID, int LenLongID, StringBuilder ExtID, int LenExtID, StringBuilder Desc, int LenDesc, StringBuilder ExtDesc, int LenExtDesc, StringBuilder PointType, int LenPointType, StringBuilder Unit, int LenUnit, StringBuilder Ref1, int LenRef1, StringBuilder Ref2, int LenRef2, StringBuilder Ref3, int LenRef3, StringBuilder Ref4, int LenRef4, StringBuilder Ref5, int LenRef5, StringBuilder Ref6, int LenRef6, StringBuilder Ref7, int LenRef7, StringBuilder Ref8, int LenRef8, StringBuilder Ref9, int LenRef9, StringBuilder Ref10, int LenRef10, out int ID);
         /// <summary>
         /// Buffer sizes are set per field rather than uniform. For example, PointType gets only 3
@@ -965,48 +964,48 @@ namespace CybeDex.eDNA.EzDNAApiNet
         /// </summary>
         public static int GetDnaPointsRec(int Key, int Record, out string Site, out string Service, out string ShortID, out string LongID, out string ExtendedID, out string Description, out string ExtendedDescription, out string PointType, out string Unit, out string ReferenceField01, out string ReferenceField02, out string ReferenceField03, out string ReferenceField04, out string ReferenceField05, out string ReferenceField06, out string ReferenceField07, out string ReferenceField08, out string ReferenceField09, out string ReferenceField10, out int ID)
         {
-            StringBuilder builder = new StringBuilder(10);
-            StringBuilder builder2 = new StringBuilder(10);
-            StringBuilder builder3 = new StringBuilder(10);
-            StringBuilder builder4 = new StringBuilder(0x3e);
-            StringBuilder builder5 = new StringBuilder(0x98);
-            StringBuilder builder6 = new StringBuilder(0x21);
-            StringBuilder builder7 = new StringBuilder(230);
-            StringBuilder builder8 = new StringBuilder(3);
-            StringBuilder builder9 = new StringBuilder(0x20);
-            StringBuilder builder10 = new StringBuilder(0xfb);
-            StringBuilder builder11 = new StringBuilder(0xfb);
-            StringBuilder builder12 = new StringBuilder(0xfb);
-            StringBuilder builder13 = new StringBuilder(0xfb);
-            StringBuilder builder14 = new StringBuilder(0xfb);
-            StringBuilder builder15 = new StringBuilder(0xfb);
-            StringBuilder builder16 = new StringBuilder(0xfb);
-            StringBuilder builder17 = new StringBuilder(0xfb);
-            StringBuilder builder18 = new StringBuilder(0xfb);
-            StringBuilder builder19 = new StringBuilder(0xfb);
-            int num = GetDnaPointsRec(Key, Record, builder, builder.Capacity + 1, builder2, builder2.Capacity + 1, builder3, builder3.Capacity + 1, builder4, builder4.Capacity + 1, builder5, builder5.Capacity + 1, builder6, builder6.Capacity + 1, builder7, builder7.Capacity + 1, builder8, builder8.Capacity + 1, builder9, builder9.Capacity + 1, builder10, builder10.Capacity + 1, builder11, builder11.Capacity + 1, builder12, builder12.Capacity + 1, builder13, builder13.Capacity + 1, builder14, builder14.Capacity + 1, builder15, builder15.Capacity + 1, builder16, builder16.Capacity + 1, builder17, builder17.Capacity + 1, builder18, builder18.Capacity + 1, builder19, builder19.Capacity + 1, out ID);
-            if (num == 0)
+            StringBuilder strSite = new StringBuilder(10);
+            StringBuilder strService = new StringBuilder(10);
+            StringBuilder strShortID = new StringBuilder(10);
+            StringBuilder strLongID = new StringBuilder(0x3e);
+            StringBuilder strExtID = new StringBuilder(0x98);
+            StringBuilder strDesc = new StringBuilder(0x21);
+            StringBuilder strExtDesc = new StringBuilder(230);
+            StringBuilder strPointType = new StringBuilder(3);
+            StringBuilder strUnit = new StringBuilder(0x20);
+            StringBuilder strRef1 = new StringBuilder(0xfb);
+            StringBuilder strRef2 = new StringBuilder(0xfb);
+            StringBuilder strRef3 = new StringBuilder(0xfb);
+            StringBuilder strRef4 = new StringBuilder(0xfb);
+            StringBuilder strRef5 = new StringBuilder(0xfb);
+            StringBuilder strRef6 = new StringBuilder(0xfb);
+            StringBuilder strRef7 = new StringBuilder(0xfb);
+            StringBuilder strRef8 = new StringBuilder(0xfb);
+            StringBuilder strRef9 = new StringBuilder(0xfb);
+            StringBuilder strRef10 = new StringBuilder(0xfb);
+            int result = GetDnaPointsRec(Key, Record, strSite, strSite.Capacity + 1, strService, strService.Capacity + 1, strShortID, strShortID.Capacity + 1, strLongID, strLongID.Capacity + 1, strExtID, strExtID.Capacity + 1, strDesc, strDesc.Capacity + 1, strExtDesc, strExtDesc.Capacity + 1, strPointType, strPointType.Capacity + 1, strUnit, strUnit.Capacity + 1, strRef1, strRef1.Capacity + 1, strRef2, strRef2.Capacity + 1, strRef3, strRef3.Capacity + 1, strRef4, strRef4.Capacity + 1, strRef5, strRef5.Capacity + 1, strRef6, strRef6.Capacity + 1, strRef7, strRef7.Capacity + 1, strRef8, strRef8.Capacity + 1, strRef9, strRef9.Capacity + 1, strRef10, strRef10.Capacity + 1, out ID);
+            if (result == 0)
             {
-                Site = builder.ToString().TrimEnd(new char[1]).Trim();
-                Service = builder2.ToString().TrimEnd(new char[1]).Trim();
-                ShortID = builder3.ToString().TrimEnd(new char[1]).Trim();
-                LongID = builder4.ToString().TrimEnd(new char[1]).Trim();
-                ExtendedID = builder5.ToString().TrimEnd(new char[1]).Trim();
-                Description = builder6.ToString().TrimEnd(new char[1]).Trim();
-                ExtendedDescription = builder7.ToString().TrimEnd(new char[1]).Trim();
-                PointType = builder8.ToString().TrimEnd(new char[1]).Trim();
-                Unit = builder9.ToString().TrimEnd(new char[1]).Trim();
-                ReferenceField01 = builder10.ToString().TrimEnd(new char[1]).Trim();
-                ReferenceField02 = builder11.ToString().TrimEnd(new char[1]).Trim();
-                ReferenceField03 = builder12.ToString().TrimEnd(new char[1]).Trim();
-                ReferenceField04 = builder13.ToString().TrimEnd(new char[1]).Trim();
-                ReferenceField05 = builder14.ToString().TrimEnd(new char[1]).Trim();
-                ReferenceField06 = builder15.ToString().TrimEnd(new char[1]).Trim();
-                ReferenceField07 = builder16.ToString().TrimEnd(new char[1]).Trim();
-                ReferenceField08 = builder17.ToString().TrimEnd(new char[1]).Trim();
-                ReferenceField09 = builder18.ToString().TrimEnd(new char[1]).Trim();
-                ReferenceField10 = builder19.ToString().TrimEnd(new char[1]).Trim();
-                return num;
+                Site = strSite.ToString().TrimEnd('\0').Trim();
+                Service = strService.ToString().TrimEnd('\0').Trim();
+                ShortID = strShortID.ToString().TrimEnd('\0').Trim();
+                LongID = strLongID.ToString().TrimEnd('\0').Trim();
+                ExtendedID = strExtID.ToString().TrimEnd('\0').Trim();
+                Description = strDesc.ToString().TrimEnd('\0').Trim();
+                ExtendedDescription = strExtDesc.ToString().TrimEnd('\0').Trim();
+                PointType = strPointType.ToString().TrimEnd('\0').Trim();
+                Unit = strUnit.ToString().TrimEnd('\0').Trim();
+                ReferenceField01 = strRef1.ToString().TrimEnd('\0').Trim();
+                ReferenceField02 = strRef2.ToString().TrimEnd('\0').Trim();
+                ReferenceField03 = strRef3.ToString().TrimEnd('\0').Trim();
+                ReferenceField04 = strRef4.ToString().TrimEnd('\0').Trim();
+                ReferenceField05 = strRef5.ToString().TrimEnd('\0').Trim();
+                ReferenceField06 = strRef6.ToString().TrimEnd('\0').Trim();
+                ReferenceField07 = strRef7.ToString().TrimEnd('\0').Trim();
+                ReferenceField08 = strRef8.ToString().TrimEnd('\0').Trim();
+                ReferenceField09 = strRef9.ToString().TrimEnd('\0').Trim();
+                ReferenceField10 = strRef10.ToString().TrimEnd('\0').Trim();
+                return result;
             }
             Site = "";
             Service = "";
@@ -1027,10 +1026,10 @@ namespace CybeDex.eDNA.EzDNAApiNet
             ReferenceField08 = "";
             ReferenceField09 = "";
             ReferenceField10 = "";
-            return num;
+            return result;
         }
 
-        [System.Runtime.InteropServices.DllImport("ednaxmlremote.dll", EntryPoint="SearchDnaPointVB")]
+        [DllImport("ednaxmlremote.dll", EntryPoint="SearchDnaPointVB")]
         public static extern int SearchDnaPoint(string HTTPServerURL, string Site, string Service, string ShortID, string LongID, string ExtendedID, string Description, string ExtendedDescription, string PointType, string Unit, string ReferenceField01, string ReferenceField02, string ReferenceField03, string ReferenceField04, string ReferenceField05, string ReferenceField06, string ReferenceField07, string ReferenceField08, string ReferenceField09, string ReferenceField10, int ID, out int Total);
         /// <summary>
         /// EffectiveDate.ToString() uses the current thread culture, so the text sent to native
@@ -1039,8 +1038,7 @@ namespace CybeDex.eDNA.EzDNAApiNet
         /// </summary>
         public static int EzChadSetEffectiveDate(DateTime EffectiveDate)
         {
-            string str = EffectiveDate.ToString();
-            return EzChadSetEffectiveDate(str);
+            return EzChadSetEffectiveDate(EffectiveDate.ToString());
         }
     }
 }

@@ -220,13 +220,11 @@ namespace CybeDex.eDNA.EzDNAApiNet
             // The length argument is read from the builder's Capacity, so changing the 0x400 above
             // also changes what the native side is told it may write.
             int result = DnaFlushShortIdRecords(Service, MessageStr, MessageStr.Capacity + 1);
-            string str = MessageStr.ToString();
-            // A new char array of length one holds a single '\0', so TrimEnd strips trailing NUL
-            // characters left in the native buffer before Trim removes surrounding whitespace.
-            char[] trimChars = new char[1];
-            // The NUL characters are stripped first because Trim alone does not treat '\0' as
-            // whitespace, so it would stop at a trailing NUL and leave any whitespace before it.
-            Message = str.TrimEnd(trimChars).Trim();
+            // TrimEnd('\0') strips trailing NUL characters left in the native buffer before Trim
+            // removes surrounding whitespace. The NUL characters are stripped first because Trim
+            // alone does not treat '\0' as whitespace, so it would stop at a trailing NUL and
+            // leave any whitespace before it.
+            Message = MessageStr.ToString().TrimEnd('\0').Trim();
             return result;
         }
 
@@ -238,13 +236,10 @@ namespace CybeDex.eDNA.EzDNAApiNet
         {
             // Uses the same 0x400 capacity as the short id flush, so messages from both flushes
             // follow one size rule.
-            StringBuilder Message2 = new StringBuilder(0x400);
-            int result = DnaFlushLongIdRecords(Service, Message2, Message2.Capacity + 1);
-            string str = Message2.ToString();
-            // Same single '\0' trim set as the short id flush, so both flushes clean the message
-            // the same way.
-            char[] trimChars = new char[1];
-            Message = str.TrimEnd(trimChars).Trim();
+            StringBuilder MessageStr = new StringBuilder(0x400);
+            int result = DnaFlushLongIdRecords(Service, MessageStr, MessageStr.Capacity + 1);
+            // Trimmed as in the short id flush, so both flushes clean the message the same way.
+            Message = MessageStr.ToString().TrimEnd('\0').Trim();
             return result;
         }
     }

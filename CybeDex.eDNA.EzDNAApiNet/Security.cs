@@ -108,10 +108,10 @@ namespace CybeDex.eDNA.EzDNAApiNet
             int ret = DnaGetNextSecurityEventUser(Key, userstr, (ushort)(userstr.Capacity + 1), permstr, (ushort)(permstr.Capacity + 1));
             if (ret == 0)
             {
-                // new char[1] holds a single '\0', so TrimEnd strips the trailing NUL padding left
-                // in the buffer. Trim then removes any space padding.
-                User = userstr.ToString().TrimEnd(new char[1]).Trim();
-                Permissions = permstr.ToString().TrimEnd(new char[1]).Trim();
+                // TrimEnd('\0') strips the trailing NUL padding left in the buffer. Trim then
+                // removes any space padding.
+                User = userstr.ToString().TrimEnd('\0').Trim();
+                Permissions = permstr.ToString().TrimEnd('\0').Trim();
             }
             else
             {
@@ -149,8 +149,8 @@ namespace CybeDex.eDNA.EzDNAApiNet
                 {
                     // Only the first AppCount elements, as returned by the DLL, are copied. Any
                     // slots allocated beyond that are dropped.
-                    AppID[i] = ApplicationID[i].ToString().TrimEnd(new char[1]).Trim();
-                    AppDesc[i] = ApplicationDescription[i].ToString().TrimEnd(new char[1]).Trim();
+                    AppID[i] = ApplicationID[i].ToString().TrimEnd('\0').Trim();
+                    AppDesc[i] = ApplicationDescription[i].ToString().TrimEnd('\0').Trim();
                 }
             }
             else
@@ -182,8 +182,8 @@ namespace CybeDex.eDNA.EzDNAApiNet
                 AuthLevel = new string[UserCount];
                 for (int i = 0; i < UserCount; i++)
                 {
-                    UserID[i] = UserId[i].ToString().TrimEnd(new char[1]).Trim();
-                    AuthLevel[i] = AuthorizationLevel[i].ToString().TrimEnd(new char[1]).Trim();
+                    UserID[i] = UserId[i].ToString().TrimEnd('\0').Trim();
+                    AuthLevel[i] = AuthorizationLevel[i].ToString().TrimEnd('\0').Trim();
                 }
             }
             else
@@ -214,8 +214,8 @@ namespace CybeDex.eDNA.EzDNAApiNet
                 EventDesc = new string[EventCount];
                 for (int i = 0; i < EventCount; i++)
                 {
-                    EventID[i] = EventId[i].ToString().TrimEnd(new char[1]).Trim();
-                    EventDesc[i] = EventDescription[i].ToString().TrimEnd(new char[1]).Trim();
+                    EventID[i] = EventId[i].ToString().TrimEnd('\0').Trim();
+                    EventDesc[i] = EventDescription[i].ToString().TrimEnd('\0').Trim();
                 }
             }
             else
@@ -246,8 +246,8 @@ namespace CybeDex.eDNA.EzDNAApiNet
                 AuthLevel = new string[UserCount];
                 for (int i = 0; i < UserCount; i++)
                 {
-                    UserID[i] = UserId[i].ToString().TrimEnd(new char[1]).Trim();
-                    AuthLevel[i] = AuthorizationLevel[i].ToString().TrimEnd(new char[1]).Trim();
+                    UserID[i] = UserId[i].ToString().TrimEnd('\0').Trim();
+                    AuthLevel[i] = AuthorizationLevel[i].ToString().TrimEnd('\0').Trim();
                 }
             }
             else
@@ -279,8 +279,8 @@ namespace CybeDex.eDNA.EzDNAApiNet
                 Password = new string[UserCount];
                 for (int i = 0; i < UserCount; i++)
                 {
-                    UserID[i] = UserId[i].ToString().TrimEnd(new char[1]).Trim();
-                    Password[i] = UserPassword[i].ToString().TrimEnd(new char[1]).Trim();
+                    UserID[i] = UserId[i].ToString().TrimEnd('\0').Trim();
+                    Password[i] = UserPassword[i].ToString().TrimEnd('\0').Trim();
                 }
             }
             else
@@ -302,8 +302,8 @@ namespace CybeDex.eDNA.EzDNAApiNet
             int ret = DNAGetNextSecurityAdministratorLoginList(Key, userstr, (ushort)(userstr.Capacity + 1), passstr, (ushort)(passstr.Capacity + 1));
             if (ret == 0)
             {
-                User = userstr.ToString().TrimEnd(new char[1]).Trim();
-                Password = passstr.ToString().TrimEnd(new char[1]).Trim();
+                User = userstr.ToString().TrimEnd('\0').Trim();
+                Password = passstr.ToString().TrimEnd('\0').Trim();
             }
             else
             {
@@ -323,8 +323,8 @@ namespace CybeDex.eDNA.EzDNAApiNet
             int ret = DNAGetNextSecurityApplication(Key, appStr, (ushort)(appStr.Capacity + 1), desStr, (ushort)(desStr.Capacity + 1));
             if (ret == 0)
             {
-                Application = appStr.ToString().TrimEnd(new char[1]).Trim();
-                ApplicationDescription = desStr.ToString().TrimEnd(new char[1]).Trim();
+                Application = appStr.ToString().TrimEnd('\0').Trim();
+                ApplicationDescription = desStr.ToString().TrimEnd('\0').Trim();
             }
             else
             {
@@ -343,8 +343,8 @@ namespace CybeDex.eDNA.EzDNAApiNet
             int ret = DNAGetNextSecurityApplicationUser(Key, idstr, (ushort)(idstr.Capacity + 1), levelstr, (ushort)(levelstr.Capacity + 1));
             if (ret == 0)
             {
-                UserID = idstr.ToString().TrimEnd(new char[1]).Trim();
-                AuthorizationLevel = levelstr.ToString().TrimEnd(new char[1]).Trim();
+                UserID = idstr.ToString().TrimEnd('\0').Trim();
+                AuthorizationLevel = levelstr.ToString().TrimEnd('\0').Trim();
             }
             else
             {
@@ -363,8 +363,8 @@ namespace CybeDex.eDNA.EzDNAApiNet
             int ret = DNAGetNextSecurityEvent(Key, evenStr, (ushort)(evenStr.Capacity + 1), desStr, (ushort)(desStr.Capacity + 1));
             if (ret == 0)
             {
-                Event = evenStr.ToString().TrimEnd(new char[1]).Trim();
-                EventDescription = desStr.ToString().TrimEnd(new char[1]).Trim();
+                Event = evenStr.ToString().TrimEnd('\0').Trim();
+                EventDescription = desStr.ToString().TrimEnd('\0').Trim();
             }
             else
             {
@@ -397,7 +397,7 @@ namespace CybeDex.eDNA.EzDNAApiNet
             {
                 for (int i = 0; i < Count; ++i)
                 {
-                    string UserId = User[i].ToString().TrimEnd(new char[1]).Trim();
+                    string UserId = User[i].ToString().TrimEnd('\0').Trim();
                     // A page that starts at Key can return Key again as its first entry, so an ID
                     // equal to the previous one is skipped. For example, if page 1 ends with "bob"
                     // and page 2 begins with "bob", "bob" is added once. Only the immediately
@@ -456,7 +456,7 @@ namespace CybeDex.eDNA.EzDNAApiNet
                 UserID = new string[Count];
                 for (int i = 0; i < Count; ++i)
                 {
-                    UserID[i] = userId[i].ToString().TrimEnd(new char[1]).Trim();
+                    UserID[i] = userId[i].ToString().TrimEnd('\0').Trim();
                 }
             }
             else
