@@ -142,22 +142,22 @@ namespace CybeDex.eDNA.EzDNAApiNet
                 case UberDataTypeEnum.UDR_DATA_TYPE_STRING:
                     strValue = Encoding.Default.GetString(inValueByte).TrimEnd('\0');
                     // Text shorter than a number's width leaves that number at 0.
-                    dValue = inValueByte.Length < 8 ? 0 : (double)BitConverter.ToDouble(inValueByte, 0);
-                    fValue = inValueByte.Length < 4 ? 0 : (float)BitConverter.ToSingle(inValueByte, 0);
+                    dValue = inValueByte.Length < 8 ? 0 : BitConverter.ToDouble(inValueByte, 0);
+                    fValue = inValueByte.Length < 4 ? 0 : BitConverter.ToSingle(inValueByte, 0);
                     break;
                 case UberDataTypeEnum.UDR_DATA_TYPE_DOUBLE:
                     // BitConverter reads in the machine's byte order starting at offset 0. It
                     // needs at least 8 bytes here, 4 for a single and 8 for an Int64. A shorter
                     // array throws ArgumentException, and a null array throws
                     // ArgumentNullException.
-                    dValue = (double)BitConverter.ToDouble(inValueByte, 0);
+                    dValue = BitConverter.ToDouble(inValueByte, 0);
                     // The float copy can lose precision. For example, 0.1 as a double becomes
                     // about 0.100000001 as a float. Equals for the DOUBLE type compares dValue
                     // only.
                     fValue = Convert.ToSingle(dValue);
                     break;
                 case UberDataTypeEnum.UDR_DATA_TYPE_FLOAT:
-                    fValue = (float)BitConverter.ToSingle(inValueByte, 0);
+                    fValue = BitConverter.ToSingle(inValueByte, 0);
                     // Widening float to double is exact, so dValue equals fValue here.
                     dValue = Convert.ToDouble(fValue);
                     break;
