@@ -11,8 +11,7 @@ namespace Esri.ArcGISRuntime.Design
     /// </summary>
     internal class ImageTiledLayerMetadata : AttributeTableBuilder
     {
-        public ImageTiledLayerMetadata() :
-            base()
+        public ImageTiledLayerMetadata()
         {
             AddCallback(EsriTypes.ImageTiledLayerType, b =>
             {

@@ -14,8 +14,8 @@ namespace Esri.ArcGISRuntime.Design
             AddCallback(EsriTypes.LayerType, b =>
             {
                 // No negative scales: both lower bounds are 0 and no upper bound is set.
-                b.AddCustomAttributes("MaxScale", new NumberRangesAttribute(new double?(0), new double?(0), new double?(), new double?(), false), new CategoryAttribute(Resources.CommonProperties));
-                b.AddCustomAttributes("MinScale", new NumberRangesAttribute(new double?(0), new double?(0), new double?(), new double?(), false), new CategoryAttribute(Resources.CommonProperties));
+                b.AddCustomAttributes("MaxScale", new NumberRangesAttribute(0, 0, null, null, false), new CategoryAttribute(Resources.CommonProperties));
+                b.AddCustomAttributes("MinScale", new NumberRangesAttribute(0, 0, null, null, false), new CategoryAttribute(Resources.CommonProperties));
                 b.AddCustomAttributes("Name", new CategoryAttribute(Resources.CommonProperties));
                 b.AddCustomAttributes("ShowInLegend", new EditorBrowsableAttribute(EditorBrowsableState.Advanced), new CategoryAttribute(Resources.CommonProperties));
                 // Opacity is a fraction shown scaled by 100 with no decimals, so 0.75 shows as

@@ -14,8 +14,7 @@ namespace Esri.ArcGISRuntime.Design
     /// </summary>
     internal class MapViewMetadata : AttributeTableBuilder
     {
-        public MapViewMetadata() :
-            base()
+        public MapViewMetadata()
         {
             AddCallback(EsriTypes.MapViewType, b =>
             {
@@ -46,7 +45,7 @@ namespace Esri.ArcGISRuntime.Design
                 // This attaches MapViewDefaultInitializer as a designer feature for the map view.
                 // The scene view registers no such feature.
                 b.AddCustomAttributes(new FeatureAttribute(typeof(MapViewDefaultInitializer)));
-                b.AddCustomAttributes(new Microsoft.Windows.Design.ToolboxCategoryAttribute("ArcGIS Runtime", false));
+                b.AddCustomAttributes(new Microsoft.Windows.Design.ToolboxCategoryAttribute(Common.ToolboxCategoryPaths.ESRI, false));
             });
         }
     }

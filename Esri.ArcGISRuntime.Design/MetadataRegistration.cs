@@ -7,7 +7,7 @@ namespace Esri.ArcGISRuntime.Design
 {
     public class MetadataRegistration : Common.MetadataRegistrationBase, IProvideAttributeTable
     {
-        public MetadataRegistration() : base()
+        public MetadataRegistration()
         {
             Type type = EsriTypes.ArcGISRuntimeEnvironmentType;
             AssemblyName assemblyInfo = type.Assembly.GetName();

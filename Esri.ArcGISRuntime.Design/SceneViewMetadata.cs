@@ -13,8 +13,7 @@ namespace Esri.ArcGISRuntime.Design
     /// </summary>
     internal class SceneViewMetadata : AttributeTableBuilder
     {
-        public SceneViewMetadata() :
-            base()
+        public SceneViewMetadata()
         {
             AddCallback(EsriTypes.SceneViewType, b =>
             {
@@ -42,9 +41,9 @@ namespace Esri.ArcGISRuntime.Design
                     new PropertyOrderAttribute(PropertyOrder.Early), new CategoryAttribute(Resources.SceneViewLightSettings));
                 b.AddCustomAttributes("AmbientLightColor",
                     new CategoryAttribute(Resources.SceneViewLightSettings));
-                // This is a type-level attribute with no property name. The category string must
-                // match MapViewMetadata's so both controls share one toolbox group.
-                b.AddCustomAttributes(new Microsoft.Windows.Design.ToolboxCategoryAttribute("ArcGIS Runtime", false));
+                // This is a type-level attribute with no property name. MapViewMetadata uses the same
+                // category, so both controls share one toolbox group.
+                b.AddCustomAttributes(new Microsoft.Windows.Design.ToolboxCategoryAttribute(Common.ToolboxCategoryPaths.ESRI, false));
             });
         }
     }

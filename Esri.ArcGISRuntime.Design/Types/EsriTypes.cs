@@ -27,34 +27,34 @@ namespace Esri.ArcGISRuntime.Design.Types
         /// Cached on first read. typeof never yields null, so each field is set once; two threads
         /// racing here both store the same Type.
         /// </summary>
-        static Type s_tiledLayerType;
-        public static System.Type ImageTiledLayerType
+        static Type s_imageTiledLayerType;
+        public static Type ImageTiledLayerType
         {
             get
             {
-                if (s_tiledLayerType == null)
+                if (s_imageTiledLayerType == null)
                 {
-                    s_tiledLayerType = typeof(Esri.ArcGISRuntime.Mapping.ImageTiledLayer);
+                    s_imageTiledLayerType = typeof(Esri.ArcGISRuntime.Mapping.ImageTiledLayer);
                 }
-                return s_tiledLayerType;
+                return s_imageTiledLayerType;
             }
         }
 
-        static Type s_arcGISTiledLayer;
-        public static System.Type ArcGISTiledLayerType
+        static Type s_arcGISTiledLayerType;
+        public static Type ArcGISTiledLayerType
         {
             get
             {
-                if (s_arcGISTiledLayer == null)
+                if (s_arcGISTiledLayerType == null)
                 {
-                    s_arcGISTiledLayer = typeof(Esri.ArcGISRuntime.Mapping.ArcGISTiledLayer);
+                    s_arcGISTiledLayerType = typeof(Esri.ArcGISRuntime.Mapping.ArcGISTiledLayer);
                 }
-                return s_arcGISTiledLayer;
+                return s_arcGISTiledLayerType;
             }
         }
 
         static Type s_imageAdjustmentLayerType;
-        public static System.Type ImageAdjustmentLayerType
+        public static Type ImageAdjustmentLayerType
         {
             get
             {
@@ -66,34 +66,34 @@ namespace Esri.ArcGISRuntime.Design.Types
             }
         }
 
-        static Type s_arcGISMapImageLayer;
-        public static System.Type ArcGISMapImageLayerType
+        static Type s_arcGISMapImageLayerType;
+        public static Type ArcGISMapImageLayerType
         {
             get
             {
-                if (s_arcGISMapImageLayer == null)
+                if (s_arcGISMapImageLayerType == null)
                 {
-                    s_arcGISMapImageLayer = typeof(Esri.ArcGISRuntime.Mapping.ArcGISMapImageLayer);
+                    s_arcGISMapImageLayerType = typeof(Esri.ArcGISRuntime.Mapping.ArcGISMapImageLayer);
                 }
-                return s_arcGISMapImageLayer;
+                return s_arcGISMapImageLayerType;
             }
         }
 
-        static Type s_ArcGISVectorTiledLayer;
-        public static System.Type ArcGISVectorTiledLayerType
+        static Type s_arcGISVectorTiledLayerType;
+        public static Type ArcGISVectorTiledLayerType
         {
             get
             {
-                if (s_ArcGISVectorTiledLayer == null)
+                if (s_arcGISVectorTiledLayerType == null)
                 {
-                    s_ArcGISVectorTiledLayer = typeof(Esri.ArcGISRuntime.Mapping.ArcGISVectorTiledLayer);
+                    s_arcGISVectorTiledLayerType = typeof(Esri.ArcGISRuntime.Mapping.ArcGISVectorTiledLayer);
                 }
-                return s_ArcGISVectorTiledLayer;
+                return s_arcGISVectorTiledLayerType;
             }
         }
 
         static Type s_featureLayerType;
-        public static System.Type FeatureLayerType
+        public static Type FeatureLayerType
         {
             get
             {
@@ -105,16 +105,16 @@ namespace Esri.ArcGISRuntime.Design.Types
             }
         }
 
-        static Type s_RasterLayerType;
-        public static System.Type RasterLayerType
+        static Type s_rasterLayerType;
+        public static Type RasterLayerType
         {
             get
             {
-                if (s_RasterLayerType == null)
+                if (s_rasterLayerType == null)
                 {
-                    s_RasterLayerType = typeof(Esri.ArcGISRuntime.Mapping.RasterLayer);
+                    s_rasterLayerType = typeof(Esri.ArcGISRuntime.Mapping.RasterLayer);
                 }
-                return s_RasterLayerType;
+                return s_rasterLayerType;
             }
         }
 
@@ -149,7 +149,7 @@ namespace Esri.ArcGISRuntime.Design.Types
         {
             get
             {
-                return new Microsoft.Windows.Design.PropertyEditing.NewItemTypesAttribute(EsriTypes.ArcGISVectorTiledLayerType, EsriTypes.ArcGISTiledLayerType, EsriTypes.ArcGISMapImageLayerType, EsriTypes.RasterLayerType, EsriTypes.FeatureLayerType);
+                return new Microsoft.Windows.Design.PropertyEditing.NewItemTypesAttribute(ArcGISVectorTiledLayerType, ArcGISTiledLayerType, ArcGISMapImageLayerType, RasterLayerType, FeatureLayerType);
             }
         }
     }
