@@ -302,22 +302,22 @@ namespace LSCVSReport.Controllers
                     rawResults = new TableOperations<ITOASystemEvent>(itoaConnection).QueryRecords($"{SortField} {(ascending ? "ASC" : "DESC")}").ToList();
             }
 
-            List<SystemEvent> itoaResults = new List<SystemEvent>(rawResults.Count());
+            List<SystemEvent> itoaResults = new List<SystemEvent>(rawResults.Count);
 
             using (AdoDataConnection connection = new AdoDataConnection(Connection))
             {
-                foreach (ITOASystemEvent crt in rawResults)
+                foreach (ITOASystemEvent itoaEvent in rawResults)
                 {
-                    SystemEvent newEvent = new SystemEvent(crt);
+                    SystemEvent newEvent = new SystemEvent(itoaEvent);
 
                     // Cause and note are looked up one event at a time, which costs two local
                     // queries per outage event returned.
-                    LSCVSCauseITOA causeInfo = (new TableOperations<LSCVSCauseITOA>(connection)).QueryRecordWhere("ID = {0}", newEvent.ID);
+                    LSCVSCauseITOA causeInfo = new TableOperations<LSCVSCauseITOA>(connection).QueryRecordWhere("ID = {0}", newEvent.ID);
 
                     if (causeInfo != null)
                         newEvent.LSCVSCause = causeInfo.Cause;
                     
-                    NoteITOA noteInfo = (new TableOperations<NoteITOA>(connection)).QueryRecordWhere("ID = {0}", newEvent.ID);
+                    NoteITOA noteInfo = new TableOperations<NoteITOA>(connection).QueryRecordWhere("ID = {0}", newEvent.ID);
 
                     if (noteInfo != null)
                         newEvent.Note = noteInfo.Note;
