@@ -78,7 +78,7 @@ namespace CybeDex.eDNA.EzDNAApiNet
             // Five digits can still exceed the ushort range. For example, "70000" passes the
             // length and digit checks but fails here, where Convert.ToUInt16 would otherwise
             // throw.
-            if (Convert.ToUInt32(Port) > 0xffff)
+            if (Convert.ToUInt32(Port) > ushort.MaxValue)
             {
                 return -1;
             }
@@ -97,8 +97,8 @@ namespace CybeDex.eDNA.EzDNAApiNet
         /// </summary>
         public static int EzChadGetServerUrl(out string ChadServerURL)
         {
-            StringBuilder strServerURL = new StringBuilder(0x400);
-            // The length passed to native code is the buffer capacity plus one, so 0x400 gives
+            StringBuilder strServerURL = new StringBuilder(1024);
+            // The length passed to native code is the buffer capacity plus one, so 1024 gives
             // 1025. The cast to ushort matches the native signature, and a capacity above 65534
             // would wrap.
             int result = EzChadGetServerUrl(strServerURL, (ushort) (strServerURL.Capacity + 1));
@@ -123,9 +123,9 @@ namespace CybeDex.eDNA.EzDNAApiNet
         /// </summary>
         public static int EzChadSplitReference(string Reference, out string ControlName, out string InstanceName, out string AttributeName)
         {
-            StringBuilder strControlName = new StringBuilder(0x400);
-            StringBuilder strInstanceName = new StringBuilder(0x400);
-            StringBuilder strAttributeName = new StringBuilder(0x400);
+            StringBuilder strControlName = new StringBuilder(1024);
+            StringBuilder strInstanceName = new StringBuilder(1024);
+            StringBuilder strAttributeName = new StringBuilder(1024);
             // Each length argument is that buffer's capacity plus one, 1025 here. The same pattern
             // of passing Capacity + 1 is used for every buffer in this class.
             int result = EzChadSplitReference(Reference, strControlName, strControlName.Capacity + 1, strInstanceName, strInstanceName.Capacity + 1, strAttributeName, strAttributeName.Capacity + 1);
@@ -150,8 +150,8 @@ namespace CybeDex.eDNA.EzDNAApiNet
         /// </summary>
         public static int EzChadSplitInstAttribPath(string Path, out string InstanceName, out string AttributeName)
         {
-            StringBuilder strInstanceName = new StringBuilder(0x400);
-            StringBuilder strAttributeName = new StringBuilder(0x400);
+            StringBuilder strInstanceName = new StringBuilder(1024);
+            StringBuilder strAttributeName = new StringBuilder(1024);
             int result = EzChadSplitInstAttribPath(Path, strInstanceName, strInstanceName.Capacity + 1, strAttributeName, strAttributeName.Capacity + 1);
             if (result == 0)
             {
@@ -248,11 +248,11 @@ namespace CybeDex.eDNA.EzDNAApiNet
             StringBuilder strType = new StringBuilder(300);
             StringBuilder strValue = new StringBuilder(300);
             StringBuilder strDataSource = new StringBuilder(300);
-            StringBuilder strDataPointValueAsString = new StringBuilder(0x40);
-            StringBuilder strDataPointTimeAsString = new StringBuilder(0x20);
-            StringBuilder strDataPointStatusAsString = new StringBuilder(0x80);
-            StringBuilder strDataPointDescription = new StringBuilder(0x80);
-            StringBuilder strDataPointUnits = new StringBuilder(0x20);
+            StringBuilder strDataPointValueAsString = new StringBuilder(64);
+            StringBuilder strDataPointTimeAsString = new StringBuilder(32);
+            StringBuilder strDataPointStatusAsString = new StringBuilder(128);
+            StringBuilder strDataPointDescription = new StringBuilder(128);
+            StringBuilder strDataPointUnits = new StringBuilder(32);
             // The native side reports the array flag as an int, so it is read into a local and
             // converted to bool after the call. Any non-zero value means true.
             int isArrayFlag = 0;
@@ -360,11 +360,11 @@ namespace CybeDex.eDNA.EzDNAApiNet
         /// </summary>
         public static int EzChadGetInstAttributeRecPtData(int Key, int Record, out string DataPointValueAsString, out double DataPointValueAsDouble, out string DataPointTimeAsString, out int DataPointTimeAsInt, out string DataPointStatusAsString, out ushort DataPointStatusAsUshort, out string DataPointDescription, out string DataPointUnits, out int RetVal)
         {
-            StringBuilder strDataPointValueAsString = new StringBuilder(0x40);
-            StringBuilder strDataPointTimeAsString = new StringBuilder(0x20);
-            StringBuilder strDataPointStatusAsString = new StringBuilder(0x80);
-            StringBuilder strDataPointDescription = new StringBuilder(0x80);
-            StringBuilder strDataPointUnits = new StringBuilder(0x20);
+            StringBuilder strDataPointValueAsString = new StringBuilder(64);
+            StringBuilder strDataPointTimeAsString = new StringBuilder(32);
+            StringBuilder strDataPointStatusAsString = new StringBuilder(128);
+            StringBuilder strDataPointDescription = new StringBuilder(128);
+            StringBuilder strDataPointUnits = new StringBuilder(32);
             int result = EzChadGetInstAttributeRecPtData(Key, Record, strDataPointValueAsString, strDataPointValueAsString.Capacity + 1, out DataPointValueAsDouble, strDataPointTimeAsString, strDataPointTimeAsString.Capacity + 1, out DataPointTimeAsInt, strDataPointStatusAsString, strDataPointStatusAsString.Capacity + 1, out DataPointStatusAsUshort, strDataPointDescription, strDataPointDescription.Capacity + 1, strDataPointUnits, strDataPointUnits.Capacity + 1, out RetVal);
             if(result == 0)
             {
@@ -411,14 +411,14 @@ namespace CybeDex.eDNA.EzDNAApiNet
         /// </summary>
         public static int EzChadGetPointRec(int Key, int Record, out string Server, out string Point, out string Description, out int PointId, out string Class, out int ClassId, out string Attribute, out int AttributeId, out string Path, out string DataSource, out string SourceType)
         {
-            StringBuilder strServer = new StringBuilder(0x100);
-            StringBuilder strPoint = new StringBuilder(0x200);
-            StringBuilder strDescription = new StringBuilder(0x100);
-            StringBuilder strClass = new StringBuilder(0x100);
-            StringBuilder strAttribute = new StringBuilder(0x100);
-            StringBuilder strPath = new StringBuilder(0x200);
-            StringBuilder strDataSource = new StringBuilder(0x100);
-            StringBuilder strSourceType = new StringBuilder(0x100);
+            StringBuilder strServer = new StringBuilder(256);
+            StringBuilder strPoint = new StringBuilder(512);
+            StringBuilder strDescription = new StringBuilder(256);
+            StringBuilder strClass = new StringBuilder(256);
+            StringBuilder strAttribute = new StringBuilder(256);
+            StringBuilder strPath = new StringBuilder(512);
+            StringBuilder strDataSource = new StringBuilder(256);
+            StringBuilder strSourceType = new StringBuilder(256);
             int result = EzGetChadPointExRec(Key, Record, strServer, strServer.Capacity + 1, strPoint, strPoint.Capacity + 1, strDescription, strDescription.Capacity + 1, out PointId, strClass, strClass.Capacity + 1, out ClassId, strAttribute, strAttribute.Capacity + 1, out AttributeId, strPath, strPath.Capacity + 1, strDataSource, strDataSource.Capacity + 1, strSourceType, strSourceType.Capacity + 1);
             if(result == 0)
             {
@@ -496,7 +496,7 @@ namespace CybeDex.eDNA.EzDNAApiNet
         /// </summary>
         public static int GetLastChadError(out string Error)
         {
-            StringBuilder strError = new StringBuilder(0x400);
+            StringBuilder strError = new StringBuilder(1024);
             int result = GetLastChadError(strError, strError.Capacity + 1);
             Error = strError.ToString().TrimEnd('\0').Trim();
             return result;
@@ -967,22 +967,22 @@ namespace CybeDex.eDNA.EzDNAApiNet
             StringBuilder strSite = new StringBuilder(10);
             StringBuilder strService = new StringBuilder(10);
             StringBuilder strShortID = new StringBuilder(10);
-            StringBuilder strLongID = new StringBuilder(0x3e);
-            StringBuilder strExtID = new StringBuilder(0x98);
-            StringBuilder strDesc = new StringBuilder(0x21);
+            StringBuilder strLongID = new StringBuilder(62);
+            StringBuilder strExtID = new StringBuilder(152);
+            StringBuilder strDesc = new StringBuilder(33);
             StringBuilder strExtDesc = new StringBuilder(230);
             StringBuilder strPointType = new StringBuilder(3);
-            StringBuilder strUnit = new StringBuilder(0x20);
-            StringBuilder strRef1 = new StringBuilder(0xfb);
-            StringBuilder strRef2 = new StringBuilder(0xfb);
-            StringBuilder strRef3 = new StringBuilder(0xfb);
-            StringBuilder strRef4 = new StringBuilder(0xfb);
-            StringBuilder strRef5 = new StringBuilder(0xfb);
-            StringBuilder strRef6 = new StringBuilder(0xfb);
-            StringBuilder strRef7 = new StringBuilder(0xfb);
-            StringBuilder strRef8 = new StringBuilder(0xfb);
-            StringBuilder strRef9 = new StringBuilder(0xfb);
-            StringBuilder strRef10 = new StringBuilder(0xfb);
+            StringBuilder strUnit = new StringBuilder(32);
+            StringBuilder strRef1 = new StringBuilder(251);
+            StringBuilder strRef2 = new StringBuilder(251);
+            StringBuilder strRef3 = new StringBuilder(251);
+            StringBuilder strRef4 = new StringBuilder(251);
+            StringBuilder strRef5 = new StringBuilder(251);
+            StringBuilder strRef6 = new StringBuilder(251);
+            StringBuilder strRef7 = new StringBuilder(251);
+            StringBuilder strRef8 = new StringBuilder(251);
+            StringBuilder strRef9 = new StringBuilder(251);
+            StringBuilder strRef10 = new StringBuilder(251);
             int result = GetDnaPointsRec(Key, Record, strSite, strSite.Capacity + 1, strService, strService.Capacity + 1, strShortID, strShortID.Capacity + 1, strLongID, strLongID.Capacity + 1, strExtID, strExtID.Capacity + 1, strDesc, strDesc.Capacity + 1, strExtDesc, strExtDesc.Capacity + 1, strPointType, strPointType.Capacity + 1, strUnit, strUnit.Capacity + 1, strRef1, strRef1.Capacity + 1, strRef2, strRef2.Capacity + 1, strRef3, strRef3.Capacity + 1, strRef4, strRef4.Capacity + 1, strRef5, strRef5.Capacity + 1, strRef6, strRef6.Capacity + 1, strRef7, strRef7.Capacity + 1, strRef8, strRef8.Capacity + 1, strRef9, strRef9.Capacity + 1, strRef10, strRef10.Capacity + 1, out ID);
             if (result == 0)
             {

@@ -214,10 +214,10 @@ namespace CybeDex.eDNA.EzDNAApiNet
         /// </summary>
         public static int DnaFlushShortIdRecords(string Service, out string Message)
         {
-            // The builder starts with 0x400 (1024) characters of capacity, and that capacity sets
+            // The builder starts with 1024 characters of capacity, and that capacity sets
             // the length value passed to the native flush call.
-            StringBuilder MessageStr = new StringBuilder(0x400);
-            // The length argument is read from the builder's Capacity, so changing the 0x400 above
+            StringBuilder MessageStr = new StringBuilder(1024);
+            // The length argument is read from the builder's Capacity, so changing the 1024 above
             // also changes what the native side is told it may write.
             int result = DnaFlushShortIdRecords(Service, MessageStr, MessageStr.Capacity + 1);
             // TrimEnd('\0') strips trailing NUL characters left in the native buffer before Trim
@@ -234,9 +234,9 @@ namespace CybeDex.eDNA.EzDNAApiNet
         /// </summary>
         public static int DnaFlushLongIdRecords(string Service, out string Message)
         {
-            // Uses the same 0x400 capacity as the short id flush, so messages from both flushes
+            // Uses the same 1024 capacity as the short id flush, so messages from both flushes
             // follow one size rule.
-            StringBuilder MessageStr = new StringBuilder(0x400);
+            StringBuilder MessageStr = new StringBuilder(1024);
             int result = DnaFlushLongIdRecords(Service, MessageStr, MessageStr.Capacity + 1);
             // Trimmed as in the short id flush, so both flushes clean the message the same way.
             Message = MessageStr.ToString().TrimEnd('\0').Trim();
