@@ -141,7 +141,7 @@ namespace CybeDex.eDNA.EzDNAApiNet
         /// SizeConst requires the array to have exactly 32 elements when it is marshalled to native
         /// code.
         /// </summary>
-        [MarshalAs(UnmanagedType.ByValArray, SizeConst = (int)HistoryConstants.MAX_DATAPOINT_ARRAY)]
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = HistoryConstants.MAX_DATAPOINT_ARRAY)]
         public T_DataPointValue[] DataPointStruct;
     }
 
@@ -158,7 +158,7 @@ namespace CybeDex.eDNA.EzDNAApiNet
         public ushort LastMillis;
         public ushort Status;
         public ushort Size;
-        [MarshalAs(UnmanagedType.ByValArray, SizeConst = (int)HistoryConstants.MAX_DATAPOINT_ARRAY)]
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = HistoryConstants.MAX_DATAPOINT_ARRAY)]
         public T_HSDataPointValue[] DataPointStruct;
     }
 

@@ -1349,7 +1349,7 @@ namespace CybeDex.eDNA.EzDNAApiNet
             T_DataPointValue dataPointStruct,
                             lastDataValue;
             UInt32          Key;
-            Int32           LromTime;
+            Int32           currentSecs;
 
             endPoints = 0;
             errorsPoints = 0;
@@ -1362,7 +1362,7 @@ namespace CybeDex.eDNA.EzDNAApiNet
             maxPoints = local.endPointRange - local.startPointRange + 1;
             T_DataPointValueList[] dataMatrix = local.dataMatrix;
 
-            UInt16 makeVar = local.readMethod;
+            UInt16 readMethod = local.readMethod;
 
             Key = 0;
             for (int uLcv = 0; uLcv < maxPoints; uLcv++)
@@ -1381,7 +1381,7 @@ namespace CybeDex.eDNA.EzDNAApiNet
                 // Reading continues from that existing key.
                 if (dataMatrix[u].Status == T_DataPointValueList.KEY_INIT)
                 {
-                    switch (makeVar)
+                    switch (readMethod)
                     {
                         case (UInt16)(eDNAHistoryEnum.EDNA_HIST_RAW):
                             rc = DnaGetHistRawUTC(dataMatrix[u].PointId, (int)local.startSecs, (int)local.endSecs, out Key);
@@ -1437,15 +1437,15 @@ namespace CybeDex.eDNA.EzDNAApiNet
                     dataPointStruct.Value = 0.0;
                     dataPointStruct.Seconds = 0;
                     dataPointStruct.Status = "";
-                    LromTime = 0;
+                    currentSecs = 0;
 
                     // This status buffer holds 12 characters, much less than the 255 used
                     // elsewhere, so longer status text is cut short.
-                    StringBuilder input2 = new StringBuilder(12);
-                    rc = DnaGetNextHistUTC((UInt32)dataMatrix[u].Key, out dataPointStruct.Value, out LromTime, input2, (ushort)(input2.Capacity + 1));
+                    StringBuilder status = new StringBuilder(12);
+                    rc = DnaGetNextHistUTC((UInt32)dataMatrix[u].Key, out dataPointStruct.Value, out currentSecs, status, (ushort)(status.Capacity + 1));
 
-                    dataPointStruct.Seconds = LromTime;
-                    dataPointStruct.Status = input2.ToString();
+                    dataPointStruct.Seconds = currentSecs;
+                    dataPointStruct.Status = status.ToString();
                     if (rc != (Int32)ResultCodes.S_OK)
                     {
                         // If nothing has been read yet, the restart goes from the last value of an
@@ -1467,7 +1467,7 @@ namespace CybeDex.eDNA.EzDNAApiNet
                             dataMatrix[u].Key = Key;
                             UInt32 rawKey = Key;
 
-                            switch (makeVar)
+                            switch (readMethod)
                             {
                                 case (UInt16)(eDNAHistoryEnum.EDNA_HIST_RAW):
                                     rc = DnaGetHistRawUTC(dataMatrix[u].PointId, (int)lastDataValue.Seconds, (int)local.endSecs, out Key);
