@@ -123,11 +123,11 @@ namespace CybeDex.eDNA.EzDNAApiNet
         public static int DNAGetHSFull(string Point, out double Value, out string ValueString, out DateTime Time,
             out ushort StatusCode, out string Status, out string Description, out string Units)
         {
-            StringBuilder vs = new StringBuilder(17);
-            StringBuilder ts = new StringBuilder(40);
-            StringBuilder ss = new StringBuilder(255);
-            StringBuilder desc = new StringBuilder(25);
-            StringBuilder u = new StringBuilder(9);
+            StringBuilder vs = new StringBuilder(GeneralConstants.MAX_VALUE_STRING_SIZE);
+            StringBuilder ts = new StringBuilder(GeneralConstants.MAX_TIME_STRING_SIZE);
+            StringBuilder ss = new StringBuilder(GeneralConstants.MAX_STATUS_STRING_SIZE);
+            StringBuilder desc = new StringBuilder(GeneralConstants.DESCRIPTION_SIZE);
+            StringBuilder u = new StringBuilder(GeneralConstants.UNITS_SIZE);
             // The five-character buffer holds a milliseconds field such as ".000". Millis is still
             // added to Time below, so a nonzero value would be carried through.
             StringBuilder ms = new StringBuilder(5); //value will always be ".000" since these
@@ -177,19 +177,18 @@ namespace CybeDex.eDNA.EzDNAApiNet
         /// <remarks>Will fail if point does not exist. Use DRServer View Real-Time Values to check point existence.</remarks>
         public static int DNAGetRTAllUTC(string Point, out double Value, out int Time, out string Status, out string Desc, out string Units)
         {
-            StringBuilder desc = new StringBuilder(255);
-            StringBuilder d = new StringBuilder(25);
-            StringBuilder u = new StringBuilder(9);
+            StringBuilder s = new StringBuilder(GeneralConstants.MAX_STATUS_STRING_SIZE);
+            StringBuilder d = new StringBuilder(GeneralConstants.DESCRIPTION_SIZE);
+            StringBuilder u = new StringBuilder(GeneralConstants.UNITS_SIZE);
             uint t = 0;
-            // The native time is a uint but the public out parameter is an int. The status text is
-            // read into the 255-character builder named desc, and the description into d.
-            int stat = DNAGetRTAllUTC(Point, out Value, out t, desc, (ushort)(desc.Capacity + 1), d, (ushort)(d.Capacity + 1), u, (ushort)(u.Capacity + 1));
+            // The native time is a uint but the public out parameter is an int.
+            int stat = DNAGetRTAllUTC(Point, out Value, out t, s, (ushort)(s.Capacity + 1), d, (ushort)(d.Capacity + 1), u, (ushort)(u.Capacity + 1));
             if (stat == 0)
             {
                 // Convert.ToInt32 throws OverflowException when the native seconds value exceeds
                 // int.MaxValue, instead of wrapping.
                 Time = Convert.ToInt32(t);
-                Status = desc.ToString().TrimEnd('\0').Trim();
+                Status = s.ToString().TrimEnd('\0').Trim();
                 Desc = d.ToString().TrimEnd('\0').Trim();
                 Units = u.ToString().TrimEnd('\0').Trim();
             }
@@ -216,10 +215,10 @@ namespace CybeDex.eDNA.EzDNAApiNet
         /// <remarks>Will fail if point does not exist. Use DRServer View Real-Time Values to check point existence.</remarks>
         public static int DNAGetRTAll(string Point, out double Value, out DateTime Time, out string Status, out string Desc, out string Units)
         {
-            StringBuilder t = new StringBuilder(40);
-            StringBuilder s = new StringBuilder(255);
-            StringBuilder d = new StringBuilder(25);
-            StringBuilder u = new StringBuilder(9);
+            StringBuilder t = new StringBuilder(GeneralConstants.MAX_TIME_STRING_SIZE);
+            StringBuilder s = new StringBuilder(GeneralConstants.MAX_STATUS_STRING_SIZE);
+            StringBuilder d = new StringBuilder(GeneralConstants.DESCRIPTION_SIZE);
+            StringBuilder u = new StringBuilder(GeneralConstants.UNITS_SIZE);
             int stat = DNAGetRTAll(Point, out Value, t, (ushort)(t.Capacity + 1), s, (ushort)(s.Capacity + 1), d, (ushort)(d.Capacity + 1), u, (ushort)(u.Capacity + 1));
             if (stat == 0)
             {
@@ -273,15 +272,15 @@ namespace CybeDex.eDNA.EzDNAApiNet
                     // 40 for time, 255 for status, 25 for description, 9 for units. The bare
                     // lengths passed to DNAGetRTAllList2 below equal these widths, not width + 1
                     // as in the other calls.
-                    tar[i] = new string((char)0, 40);
-                    sss[i] = new string((char)0, 255);
-                    desc[i] = new string((char)0, 25);
-                    uar[i] = new string((char)0, 9);
+                    tar[i] = new string((char)0, GeneralConstants.MAX_TIME_STRING_SIZE);
+                    sss[i] = new string((char)0, GeneralConstants.MAX_STATUS_STRING_SIZE);
+                    desc[i] = new string((char)0, GeneralConstants.DESCRIPTION_SIZE);
+                    uar[i] = new string((char)0, GeneralConstants.UNITS_SIZE);
                 }
                 // PointIDs.Length is cast to ushort. A list longer than 65535 would wrap to a
                 // smaller count, so the native side would see fewer entries than the arrays hold.
-                stat = DNAGetRTAllList2((ushort)(PointIDs.Length), PointIDs, Values, tar, 40,
-                    StatusCodes, sss, 255, desc, 25, uar, 9);
+                stat = DNAGetRTAllList2((ushort)(PointIDs.Length), PointIDs, Values, tar, GeneralConstants.MAX_TIME_STRING_SIZE,
+                    StatusCodes, sss, GeneralConstants.MAX_STATUS_STRING_SIZE, desc, GeneralConstants.DESCRIPTION_SIZE, uar, GeneralConstants.UNITS_SIZE);
                 if (stat == 0)
                 {
                     ValueStrings = new string[PointIDs.Length];
@@ -356,13 +355,13 @@ namespace CybeDex.eDNA.EzDNAApiNet
                 StatusCodes = new ushort[PointIDs.Length];
                 for (int i = 0; i < PointIDs.Length; i++)
                 {
-                    tar[i] = new string((char)0, 40);
-                    sss[i] = new string((char)0, 255);
+                    tar[i] = new string((char)0, GeneralConstants.MAX_TIME_STRING_SIZE);
+                    sss[i] = new string((char)0, GeneralConstants.MAX_STATUS_STRING_SIZE);
                 }
                 // Passing null with a length of 0 for descriptions and units asks the same native
                 // call for status and time only. Those outputs are not allocated here.
-                stat = DNAGetRTAllList2((ushort)(PointIDs.Length), PointIDs, Values, tar, 40,
-                    StatusCodes, sss, 255, null, 0, null, 0);
+                stat = DNAGetRTAllList2((ushort)(PointIDs.Length), PointIDs, Values, tar, GeneralConstants.MAX_TIME_STRING_SIZE,
+                    StatusCodes, sss, GeneralConstants.MAX_STATUS_STRING_SIZE, null, 0, null, 0);
                 if (stat == 0)
                 {
                     ValueStrings = new string[PointIDs.Length];
@@ -413,11 +412,11 @@ namespace CybeDex.eDNA.EzDNAApiNet
         public static int DNAGetRTFull(string Point, out double Value, out string ValueString, out DateTime Time, 
             out ushort StatusCode, out string Status, out string Description, out string Units)
         {
-            StringBuilder vStr = new StringBuilder(17);
-            StringBuilder tStr = new StringBuilder(40);
-            StringBuilder stat = new StringBuilder(255);
-            StringBuilder desc = new StringBuilder(25);
-            StringBuilder unit = new StringBuilder(9);
+            StringBuilder vStr = new StringBuilder(GeneralConstants.MAX_VALUE_STRING_SIZE);
+            StringBuilder tStr = new StringBuilder(GeneralConstants.MAX_TIME_STRING_SIZE);
+            StringBuilder stat = new StringBuilder(GeneralConstants.MAX_STATUS_STRING_SIZE);
+            StringBuilder desc = new StringBuilder(GeneralConstants.DESCRIPTION_SIZE);
+            StringBuilder unit = new StringBuilder(GeneralConstants.UNITS_SIZE);
             int Secs;
             int rc = DNAGetRTFull(Point, out Value, vStr, (ushort)(vStr.Capacity + 1), out Secs, tStr, (ushort)(tStr.Capacity + 1),
                 out StatusCode, stat, (ushort)(stat.Capacity + 1), desc, (ushort)(desc.Capacity + 1), unit, (ushort)(unit.Capacity + 1));
@@ -463,18 +462,18 @@ namespace CybeDex.eDNA.EzDNAApiNet
             out string ValueString, out ushort Status, out string StatusString, out long RawStatus, out string RawStatusString, 
             out string Description, out string Units)
         {
-            StringBuilder utcStr = new StringBuilder(40);
-            StringBuilder vStr = new StringBuilder(17);
-            StringBuilder statStr = new StringBuilder(255);
-            StringBuilder rawStatStr = new StringBuilder(255);
-            StringBuilder desc = new StringBuilder(25);
-            StringBuilder unit = new StringBuilder(9);
+            StringBuilder utcStr = new StringBuilder(GeneralConstants.MAX_TIME_STRING_SIZE);
+            StringBuilder vStr = new StringBuilder(GeneralConstants.MAX_VALUE_STRING_SIZE);
+            StringBuilder statStr = new StringBuilder(GeneralConstants.MAX_STATUS_STRING_SIZE);
+            StringBuilder rawStatStr = new StringBuilder(GeneralConstants.MAX_RAW_STATUS_STRING_SIZE);
+            StringBuilder desc = new StringBuilder(GeneralConstants.DESCRIPTION_SIZE);
+            StringBuilder unit = new StringBuilder(GeneralConstants.UNITS_SIZE);
             byte dataType;
-            // This is the fixed 16-byte buffer for the raw value object, with 16 also passed as
-            // its length. It is handed unchanged to UberValueObject, and for data type 4 its first
-            // two bytes are read again as a ushort.
-            byte[] byValueArray = new byte[16];
-            int stat = EzGetRTFull(PointName, out UtcTime, out NanoSeconds, utcStr, (ushort)(utcStr.Capacity + 1), out dataType, byValueArray, (ushort)16, 
+            // This is the fixed 16-byte buffer for the raw value object, with its size also passed
+            // as its length. It is handed unchanged to UberValueObject, and for a multi-state value
+            // its first two bytes are read again as a ushort.
+            byte[] byValueArray = new byte[GeneralConstants.UBER_VALUE_SIZE];
+            int stat = EzGetRTFull(PointName, out UtcTime, out NanoSeconds, utcStr, (ushort)(utcStr.Capacity + 1), out dataType, byValueArray, (ushort)GeneralConstants.UBER_VALUE_SIZE, 
                 vStr, (ushort)(vStr.Capacity + 1), out Status, statStr, (ushort)(statStr.Capacity + 1), out RawStatus, rawStatStr, (ushort)(rawStatStr.Capacity + 1), 
                 desc, (ushort)(desc.Capacity + 1), unit, (ushort)(unit.Capacity + 1));
             if (stat == 0)
@@ -486,8 +485,8 @@ namespace CybeDex.eDNA.EzDNAApiNet
                 Description = desc.ToString().TrimEnd('\0').Trim();
                 Units = unit.ToString().TrimEnd('\0').Trim();
                 Value = new UberValueObject(dataType, byValueArray);
-                // Type 4 gets the extra multi-state decode, the same as in the list version.
-                if (dataType == 4)
+                // A multi-state value gets the extra decode, the same as in the list version.
+                if (dataType == (byte)UberDataTypeEnum.UDR_DATA_TYPE_MULTI_STATE)
                 {
                     Value.multiStateObject.usValue = BitConverter.ToUInt16(byValueArray, 0);
                 }
@@ -538,18 +537,18 @@ namespace CybeDex.eDNA.EzDNAApiNet
                     // The strings are prefilled with NUL characters so that each LPStr element is
                     // marshalled out as a native buffer of that many characters, which native code
                     // then overwrites. The widths line up with the lengths passed in the call.
-                    utcStrs[i] = new string((char)0, 40);
-                    vStrs[i] = new string((char)0, 17);
-                    statStrs[i] = new string((char)0, 255);
-                    rawStatStrs[i] = new string((char)0, 255);
-                    descs[i] = new string((char)0, 25);
-                    uns[i] = new string((char)0, 9);
+                    utcStrs[i] = new string((char)0, GeneralConstants.MAX_TIME_STRING_SIZE);
+                    vStrs[i] = new string((char)0, GeneralConstants.MAX_VALUE_STRING_SIZE);
+                    statStrs[i] = new string((char)0, GeneralConstants.MAX_STATUS_STRING_SIZE);
+                    rawStatStrs[i] = new string((char)0, GeneralConstants.MAX_RAW_STATUS_STRING_SIZE);
+                    descs[i] = new string((char)0, GeneralConstants.DESCRIPTION_SIZE);
+                    uns[i] = new string((char)0, GeneralConstants.UNITS_SIZE);
                     // Each point gets 16 bytes of unmanaged memory, because native code writes the
                     // raw value object through these pointers and managed arrays cannot be handed
-                    // over as an array of buffers. The call below passes 16 as LenValueObject, so
-                    // the two numbers must stay equal. Every allocation is freed in both the
-                    // success and the failure branch.
-                    iVals[i] = Marshal.AllocHGlobal(16);
+                    // over as an array of buffers. The call below passes the same size as
+                    // LenValueObject. Every allocation is freed in both the success and the
+                    // failure branch.
+                    iVals[i] = Marshal.AllocHGlobal(GeneralConstants.UBER_VALUE_SIZE);
                 }
                 // These lengths are one larger than the prefilled string widths: 40→41, 17→18,
                 // 255→256, 25→26, 9→10. This follows the same room-for-the-terminator convention
@@ -557,14 +556,14 @@ namespace CybeDex.eDNA.EzDNAApiNet
                 // changing its length here breaks that pairing.
                 stat = EzGetRTFullList((ushort)(PointIDs.Length), PointIDs,
                     UtcTimes, NanoSeconds, utcStrs, (ushort)(41), dataTypes, iVals, 
-                    (ushort)(16), vStrs, (ushort)(18), Statuses, statStrs, (ushort)(256), 
+                    (ushort)GeneralConstants.UBER_VALUE_SIZE, vStrs, (ushort)(18), Statuses, statStrs, (ushort)(256), 
                     RawStatuses, rawStatStrs, (ushort)(256), descs, (ushort)(26), uns, (ushort)(10));
                 if (stat == 0)
                 {
                     // One 16-byte scratch array is reused for every point. Each UberValueObject
                     // therefore receives the same array instance, so no element can rely on
                     // keeping its own copy of these bytes once later iterations overwrite them.
-                    byte[] byVal = new byte[16];
+                    byte[] byVal = new byte[GeneralConstants.UBER_VALUE_SIZE];
                     UtcTimeStrings = new string[PointIDs.Length];
                     Values = new UberValueObject[PointIDs.Length];
                     ValueStrings = new string[PointIDs.Length];
@@ -582,13 +581,13 @@ namespace CybeDex.eDNA.EzDNAApiNet
                         Units[i] = uns[i].ToString().TrimEnd('\0').Trim();
                         // Copy before free. The bytes must be read out of the unmanaged block
                         // before FreeHGlobal releases it, or the read touches freed memory.
-                        Marshal.Copy(iVals[i], byVal, 0, 16);
+                        Marshal.Copy(iVals[i], byVal, 0, GeneralConstants.UBER_VALUE_SIZE);
                         Marshal.FreeHGlobal(iVals[i]);
                         Values[i] = new UberValueObject(dataTypes[i], byVal);
-                        // Data type 4 additionally gets a multi-state value decoded from the first
+                        // A multi-state value additionally gets its code decoded from the first
                         // two bytes of the value block as a little-endian ushort. Other types rely
                         // only on the UberValueObject constructor.
-                        if (dataTypes[i] == 4)
+                        if (dataTypes[i] == (byte)UberDataTypeEnum.UDR_DATA_TYPE_MULTI_STATE)
                         {
                             Values[i].multiStateObject.usValue = BitConverter.ToUInt16(byVal, 0);
                         }
@@ -823,7 +822,7 @@ namespace CybeDex.eDNA.EzDNAApiNet
         public static int EzSvcGetValue(string PointName, out double Value, out DateTime Time, out string Status, out string StringValue)
         {
             RTR psRTR = new RTR();
-            StringBuilder strStatusString = new StringBuilder(255);
+            StringBuilder strStatusString = new StringBuilder(GeneralConstants.MAX_STATUS_STRING_SIZE);
             // The length passed is Capacity + 1, which leaves room for the native terminator
             // beyond the characters the builder can hold. Every single-point wrapper here uses
             // this same convention.
