@@ -290,7 +290,7 @@ namespace LSCVSReport.Controllers
             string whereClause = string.Join(" AND ", createITOAFilters(filters));
 
 
-            List<ITOASystemEvent> rawResults = new List<ITOASystemEvent>();
+            List<ITOASystemEvent> rawResults;
 
             // The outage events are read over a separate connection, then their causes and notes
             // are read from the local store.
