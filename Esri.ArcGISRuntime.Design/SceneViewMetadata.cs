@@ -41,8 +41,8 @@ namespace Esri.ArcGISRuntime.Design
                     new PropertyOrderAttribute(PropertyOrder.Early), new CategoryAttribute(Resources.SceneViewLightSettings));
                 b.AddCustomAttributes("AmbientLightColor",
                     new CategoryAttribute(Resources.SceneViewLightSettings));
-                // This is a type-level attribute with no property name. MapViewMetadata uses the same
-                // category, so both controls share one toolbox group.
+                // This is a type-level attribute with no property name. MapViewMetadata uses the
+                // same category, so both controls share one toolbox group.
                 b.AddCustomAttributes(new Microsoft.Windows.Design.ToolboxCategoryAttribute(Common.ToolboxCategoryPaths.ESRI, false));
             });
         }
